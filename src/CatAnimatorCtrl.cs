@@ -300,8 +300,8 @@ public class CatAnimatorCtrl : MonoBehaviour
         {
             Transform item = fishContainer.GetChild(i);
             SpriteRenderer spr = item.GetComponent<SpriteRenderer>();
-            item.GetChild(0).gameObject.SetActive(fishList[i].fishVersion == FishVersion.Common ? false : true);
-            string path = "Assets/Images/Fishs/fish_" + (fishList[i].fishCfgId).ToString() + (fishList[i].fishVersion == FishVersion.Common ? ".png" : "1.png");
+            item.GetChild(0).gameObject.SetActive(fishList[i].fishVersion == FishVersion.Normal ? false : true);
+            string path = "Assets/Images/Fishs/fish_" + (fishList[i].fishCfgId).ToString() + (fishList[i].fishVersion == FishVersion.Normal ? ".png" : "1.png");
             Main.utils.SetImage(spr, path);
             item.localScale = fishSize * fishList[i].fishCfg.tank_size;
         }

@@ -101,7 +101,7 @@ namespace ProjectCode
             {
                 Main.model.backPackModel.AddCatDec(commodityCfg.item_id);
             }else if(commodityCfg.type == 4){
-                Main.model.backPackModel.ChangeTankDecorHold(commodityCfg.item_id, 1);
+                Main.model.backPackModel.ChangeTankDecorHold(commodityCfg.item_id, curNum);
             }
 
             //扣除本次购买数量

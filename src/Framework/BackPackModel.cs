@@ -49,7 +49,7 @@ namespace Framework
         public CatDecorationSet curCatDec { get; set; } = new CatDecorationSet();
         public TankDecorationStorage tankDecHold { get; set; } = new TankDecorationStorage();
 
-        public void Init(ISaveData saveData)
+        public void Init(ISaveData saveData = null)
         {
             if (saveData is BackPackData data)
             {

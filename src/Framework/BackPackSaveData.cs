@@ -137,7 +137,7 @@ namespace Framework
         public bool ShouldRetain(FishInfo fishInfo)
         {
             if(fishInfo.isLocked || (retainedRainbowGlitter && fishInfo.fishVersion == FishVersion.Glitter 
-                && Common.Instance().GetFishScore(fishInfo) == FishScore.UnBelievable)
+                && Common.Instance().GetFishScore(fishInfo) == FishScore.Rainbow)
                 || (!fishInfo.isDecorItem && !fishInfo.isTrash && retainedRarities.Contains(fishInfo.fishCfg.rare)) ||
                 (!fishInfo.isDecorItem && !fishInfo.isTrash && retainedQualities.Contains((int)Common.Instance().GetFishScore(fishInfo))) ||
                 (retainedVersions.Contains(fishInfo.fishVersion)) || fishInfo.isTaskItem || (fishInfo.isDecorItem && retainedTreasures))

@@ -7,7 +7,7 @@ namespace Framework
         public bool isFirstOpeningGame = true;
         public List<int> completedGuides = new List<int>();
 
-        public void Init(ISaveData saveData)
+        public void Init(ISaveData saveData = null)
         {
             if (!(saveData is GuideData data))
             {

@@ -171,7 +171,7 @@ namespace Framework
             }
         }
 
-        public void Init(ISaveData saveData)
+        public void Init(ISaveData saveData = null)
         {
             MapData data = saveData as MapData;
             if(data == null)

@@ -135,7 +135,7 @@ namespace Framework
 
         public long lastSaveTime { get; set; }
 
-        public void Init(ISaveData saveData)
+        public void Init(ISaveData saveData = null)
         {
             string version = Main.model.settingModel.version.Substring(0, 3);
             PlayerData data = saveData as PlayerData;

@@ -378,7 +378,7 @@ namespace ProjectCode
             GameObject rainbowGlitter = item.Find("fish/rainbowGlitter").gameObject;
 
             string fishPath;
-            if (fishInfo.fishVersion == FishVersion.Glitter && (Common.Instance().GetFishScore(fishInfo)==FishScore.Normal))
+            if (fishInfo.fishVersion == FishVersion.Glitter && (Common.Instance().GetFishScore(fishInfo)==FishScore.Rainbow))
             {                
                 fishPath = "Assets/Images/Fishs/fish_" + fishInfo.fishCfg.id + "1.png";
                 rainbowGlitter.SetActive(true);

@@ -47,6 +47,11 @@ namespace Framework
             };
         }
 
+        public void LoadAssetAsync<T>(string path, Callback callback, object a, object b = null)
+        {
+            LoadAssetAsync<T>(path, callback, new object[] { a, b });
+        }
+
         ///借助设置的标签批量加载
         public void LoadAssetsAsync<T>(List<string> keys, System.Action<List<T>> callback)
         {

@@ -154,7 +154,7 @@ namespace Framework
 		{
 			rewardId = 0;
 			int dialogId;
-			if( dialogType == DialogType.Normal )
+			if( dialogType == DialogType.Auto )
 			{
 				int index = UnityEngine.Random.Range(0, usedDialog.Count); //旧的NPC在解锁完所有对话之后直接从已使用的里面随机
 				dialogId = usedDialog[index];

@@ -81,5 +81,10 @@ namespace Framework
                 }
             }
         }
+
+        public void Send(EventType eventType, object a, object b = null)
+        {
+            Send(eventType, new object[] { a, b });
+        }
     }
 }

@@ -90,6 +90,11 @@ namespace Framework
             }
         }
 
+        public void OpenPopup(string path, object a, object b = null)
+        {
+            OpenPopup(path, new object[] { a, b });
+        }
+
         private void LoadPopupFinish(Object asset, string path, object[] data)
         {
             if (popDic.ContainsKey(path))
@@ -186,6 +191,11 @@ namespace Framework
         public bool IsTopPopop(string path)
         {
             return this.popList[this.popList.Count - 1] == path;
+        }
+
+        public void OpenTip(string path, object a, object b = null)
+        {
+            OpenTip(path, new object[] { a, b });
         }
 
         public void OpenTip(string path, object[] data)
@@ -312,6 +322,11 @@ namespace Framework
                 }
                 this.tipsDic[Main.prefabPaths.DialogBoxChoice].Clear();
             }
+        }
+
+        public void OpenGuidePopup(string path, object a)
+        {
+            OpenGuidePopup(path, new object[] { a });
         }
 
         public void OpenGuidePopup(string path, object[] data)

@@ -15,7 +15,7 @@ namespace Framework
 
         public OtherSetting otherSetting = new();
 
-        public void Init(ISaveData saveData)
+        public void Init(ISaveData saveData = null)
         {
             var settingData = saveData as SettingData;
 

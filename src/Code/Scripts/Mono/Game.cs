@@ -1288,7 +1288,7 @@ namespace ProjectCode
                 //钓到流光版
                 AchievementManager.Instance().CheckConditionalAchievement("FIRST_CAUGHT_BRILLANT", fishInfo.fishVersion == FishVersion.Glitter);
                 //钓到S鱼
-                AchievementManager.Instance().CheckConditionalAchievement("FIRST_CAUGHT_RAINBOW", Common.Instance().GetFishScore(fishInfo) == FishScore.S);
+                AchievementManager.Instance().CheckConditionalAchievement("FIRST_CAUGHT_RAINBOW", Common.Instance().GetFishScore(fishInfo) == FishScore.Rainbow);
                 //钓到S流光
                 AchievementManager.Instance().CheckConditionalAchievement("FIRST_CAUGHT_RAINBOW_BRILLANT", (int)Common.Instance().GetFishScore(fishInfo) == 0 && fishInfo.fishVersion == FishVersion.Glitter);
 

@@ -50,7 +50,7 @@ namespace Framework
             return true;
         }
 
-        public void LoadConfigData(Action<object[]> callback, object[] data = null)
+        public void LoadConfigData(Action<object[]> callback = null, object[] data = null)
         {
             Addressables.LoadAssetsAsync<TextAsset>("configs", null).Completed += (handle) =>
             {

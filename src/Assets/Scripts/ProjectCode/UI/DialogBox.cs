@@ -49,7 +49,7 @@ namespace ProjectCode
             isMainStoryDialog = false;
             //显示速度
             LanguageType curLanguage = Main.model.settingModel.languageType;
-            if (curLanguage == LanguageType.CN || curLanguage == LanguageType.CN_BFT || curLanguage == LanguageType.KO || curLanguage == LanguageType.KO_BFT)
+            if (curLanguage == LanguageType.Chinese || curLanguage == LanguageType.TraditionalChinese || curLanguage == LanguageType.Korean || curLanguage == LanguageType.Japanese)
             {
                 textIntervalNum = 0.04f;
             }

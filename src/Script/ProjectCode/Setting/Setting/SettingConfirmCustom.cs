@@ -36,7 +36,7 @@ namespace ProjectCode
 
         private void OnClickBtnConfirm()
         {
-            if (eventType != EventType.none)
+            if (eventType != EventType.None)
             {
                 Main.evtMgr.Send(eventType);
             }

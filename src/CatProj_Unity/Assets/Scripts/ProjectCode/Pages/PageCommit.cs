@@ -157,7 +157,7 @@ namespace ProjectCode
             var glitter = item.Find("fish/glitter").gameObject;
             var rainbowGlitter = item.Find("fish/rainbowGlitter").gameObject;
             string assetFish = null;
-            if (fishInfo.fishVersion == FishVersion.Glitter && Common.Instance().GetFishScore(fishInfo) == FishScore.Perfect)
+            if (fishInfo.fishVersion == FishVersion.Glitter && Common.Instance().GetFishScore(fishInfo) == FishScore.Rainbow)
             {
                 assetFish = "Assets/Images/Fishs/fish_" + fishInfo.fishCfg.id + "1.png";
                 rainbowGlitter.SetActive(true);

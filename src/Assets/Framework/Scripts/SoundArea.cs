@@ -1,0 +1,8 @@
+namespace Framework
+{
+    public enum SoundArea
+    {
+        Indoor,
+        Outdoor
+    }
+}

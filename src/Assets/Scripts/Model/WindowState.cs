@@ -1,0 +1,10 @@
+namespace Framework
+{
+    public enum WindowState
+    {
+        Normal,
+        FullScreen,
+        Wallpaper,
+        TablePet
+    }
+}

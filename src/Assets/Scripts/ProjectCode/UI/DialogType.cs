@@ -1,0 +1,8 @@
+namespace Framework
+{
+    public enum DialogType
+    {
+        Manual,
+        Auto
+    }
+}

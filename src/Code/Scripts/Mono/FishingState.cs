@@ -1,0 +1,11 @@
+namespace Framework
+{
+    public enum FishingState
+    {
+        Waiting,
+        Throwing,
+        Lifting,
+        Successing,
+        SlackingOff
+    }
+}

@@ -1,0 +1,11 @@
+namespace Framework
+{
+    public enum FishScore
+    {
+        Rainbow,
+        Gold,
+        Silver,
+        Bronze,
+        Plain
+    }
+}

@@ -1,0 +1,13 @@
+namespace Framework
+{
+    public enum NumericAchCategory
+    {
+        Chum,
+        Task,
+        TankDecorations,
+        TreasureCatalog,
+        Trash,
+        GoldCoin,
+        CatDecorations
+    }
+}

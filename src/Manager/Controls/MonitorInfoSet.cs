@@ -1,0 +1,9 @@
+namespace Framework
+{
+    public class MonitorInfoSet
+    {
+        public ScreenRect MonitorRect;
+        public bool IsPrimary;
+        public bool IsCurrent;
+    }
+}

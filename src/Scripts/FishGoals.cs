@@ -1,0 +1,9 @@
+namespace Framework
+{
+    public enum FishGoals
+    {
+        GlitterUnlocked,
+        NumReached,
+        WeightReached
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.CursorMode (Unity engine).
+namespace UnityEngine
+{
+    public enum CursorMode
+    {
+        Auto,
+        ForceSoftware
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.UI.Toggle (Unity engine): isOn raises onValueChanged when it changes.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        private bool m_IsOn;
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        protected internal override void OnAfterClone()
+        {
+            onValueChanged = new ToggleEvent();
+        }
+    }
+}
