@@ -26,12 +26,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ClearAchievement(string pchName)
-        {
-            achievements.Remove(pchName);
-            return true;
-        }
-
         public static bool SetStat(string pchName, int nData)
         {
             intStats[pchName] = nData;
@@ -42,16 +36,6 @@ namespace Steamworks
         {
             floatStats[pchName] = fData;
             return true;
-        }
-
-        public static bool GetStat(string pchName, out int pData)
-        {
-            return intStats.TryGetValue(pchName, out pData);
-        }
-
-        public static bool GetStat(string pchName, out float pData)
-        {
-            return floatStats.TryGetValue(pchName, out pData);
         }
 
         public static bool StoreStats()

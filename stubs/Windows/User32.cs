@@ -57,18 +57,14 @@ namespace Windows
             return true;
         }
 
-        public static int GetWindowLong(IntPtr hWnd, int nIndex)
-        {
-            return nIndex == GWL_STYLE ? SimulatedDesktop.windowStyle : 0;
-        }
-
         public static int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong)
         {
-            int old = GetWindowLong(hWnd, nIndex);
-            if (nIndex == GWL_STYLE)
+            if (nIndex != GWL_STYLE)
             {
-                SimulatedDesktop.windowStyle = dwNewLong;
+                return 0;
             }
+            int old = SimulatedDesktop.windowStyle;
+            SimulatedDesktop.windowStyle = dwNewLong;
             return old;
         }
 

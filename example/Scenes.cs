@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using Framework;
+using ProjectCode;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.UI;
+
+namespace Example
+{
+    // What the Unity player's scenes and prefabs would hold: only the objects a run reaches, made with
+    // the stand-in's helper. The example and the tests register these.
+    public static class Scenes
+    {
+        public const string Login = "Login";
+        public const string Main = "Assets/Scenes/Main.unity";
+
+        public static readonly string[] Sounds =
+        {
+            "sfx_car", "sfx_coin", "sfx_dialog", "sfx_enter_basket", "sfx_enter_room", "sfx_glitter", "sfx_lift_end",
+            "sfx_lift_repeat_1", "sfx_lift_repeat_2", "sfx_throw", "amb_sunny", "amb_rainy"
+        };
+
+        public static readonly string[] Music = { "start", "1_morning", "1_noon", "1_dusk", "1_night" };
+
+        public static Login login;
+        public static Game game;
+        public static MainSceneOpeningAnim mainOpening;
+
+        // The first component of that type under the object with that tag, or null.
+        public static T Find<T>(string tag) where T : Component
+        {
+            GameObject layer = GameObject.FindGameObjectWithTag(tag);
+            return layer == null ? null : layer.GetComponentInChildren<T>();
+        }
+
+        public static void Register()
+        {
+            PlayerHost.RegisterScene(Login, BuildLogin);
+            PlayerHost.RegisterScene(Main, BuildMain);
+            RegisterPrefabs();
+        }
+
+        public static void BuildLogin()
+        {
+            if (AudioManager.Instance == null)
+            {
+                MakeAudioManager();
+            }
+            Canvas ui = PlayerHost.Make<Canvas>("Canvas");
+            GameObject loginGo = new GameObject("Login");
+            loginGo.SetActive(false);
+            loginGo.transform.SetParent(ui.transform, false);
+            login = loginGo.AddComponent<Login>();
+            login.btnGroup = PlayerHost.Child(loginGo, "btnGroup");
+            login.btnGroup.SetActive(false);
+            login.btnStart = LanguageButton(login.btnGroup, "btnStart", "L_start");
+            login.btnExit = LanguageButton(login.btnGroup, "btnExit", "L_exit");
+            login.btnSetting = LanguageButton(login.btnGroup, "btnSetting", "L_setting");
+            login.btnCredits = LanguageButton(login.btnGroup, "btnCredits", "L_credits");
+            login.btnQuestionnaire = LanguageButton(login.btnGroup, "btnQuestionnaire", "L_questionnaire");
+            login.btnQuestionnaire.gameObject.SetActive(false);
+            login.btnPedia = LanguageButton(login.btnGroup, "btnPedia", "L_pedia");
+            login.btnPedia.gameObject.SetActive(false);
+            OpeningAnim opening = PlayerHost.Child<OpeningAnim>(loginGo, "Opening");
+            login.openingAnim = PlayerHost.Child<PlayableDirector>(opening.gameObject, "Timeline");
+            opening.gameObject.SetActive(false);
+            login.anim = PlayerHost.Child<Animator>(loginGo, "StartAnim");
+            login.anim.gameObject.AddComponent<OpeningAnim>();
+            login.anim.gameObject.SetActive(false);
+            PlayerHost.Fill(login);
+            login.logo.gameObject.SetActive(false);
+            login.pageSetting.SetActive(false);
+            login.pageCredits.SetActive(false);
+            loginGo.SetActive(true);
+        }
+
+        public static void BuildMain()
+        {
+            GameObject ui = new GameObject("UI");
+            PlayerHost.Make<Camera>("UICamera");
+            PlayerHost.Child(ui, "pageLayer").tag = "pageLayer";
+            GameObject lowTipLayer = PlayerHost.Child(ui, "lowTipLayer", typeof(Image));
+            lowTipLayer.tag = "lowTipLayer";
+            lowTipLayer.GetComponent<Image>().enabled = false;
+            PlayerHost.Child(ui, "GuideLayer").tag = "GuideLayer";
+
+            game = PlayerHost.Make<Game>("Game", null, false);
+            game.campsite.SetActive(false);
+            game.gameObject.SetActive(true);
+            mainOpening = PlayerHost.Make<MainSceneOpeningAnim>("MainSceneOpeningAnim", ui.transform);
+        }
+
+        public static void RegisterPrefabs()
+        {
+            for (int id = 2001; id <= 2006; id++)
+            {
+                Prefab("Assets/Prefabs/Spot/Spot_" + id + ".prefab", MakeSpot(id));
+            }
+            PrefabPaths paths = global::Framework.Main.prefabPaths;
+            PageGuide guide = PlayerHost.Make<PageGuide>("PageGuide", null, false);
+            guide.BaseText.gameObject.AddComponent<Text>();
+            Prefab(paths.PageGuide, guide);
+            Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
+            Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
+        }
+
+        static UnlockFishTips MakeUnlockFishTips()
+        {
+            UnlockFishTips tips = With(PlayerHost.Make<UnlockFishTips>("UnlockFishTips", null, false), typeof(Animation));
+            tips.fishImage.gameObject.AddComponent<ItemTipsBtn>();
+            return tips;
+        }
+
+        // Adds a component to the object of another, as a prefab's object would hold both.
+        public static T With<T>(T component, params System.Type[] types) where T : Component
+        {
+            foreach (System.Type type in types)
+            {
+                component.gameObject.AddComponent(type);
+            }
+            return component;
+        }
+
+        // Registers an inactive object as the prefab at that address; its copies are active.
+        public static T Prefab<T>(string address, T component) where T : Component
+        {
+            PlayerHost.Register(address, component.gameObject);
+            component.gameObject.SetActive(true);
+            return component;
+        }
+
+        public static Spot MakeSpot(int id)
+        {
+            Spot spot = PlayerHost.Make<Spot>("Spot_" + id, null, false);
+            spot.ambSoundSunny = "amb_sunny";
+            spot.ambSoundRainy = "amb_rainy";
+            spot.gameObject.AddComponent<Animator>();
+            GameObject catGo = new GameObject("Cat");
+            catGo.SetActive(false);
+            catGo.transform.SetParent(spot.transform, false);
+            catGo.AddComponent<SpriteRenderer>();
+            PlayerHost.Child(catGo, "CatTransition", typeof(SpriteRenderer));
+            CatAnimatorCtrl cat = catGo.AddComponent<CatAnimatorCtrl>();
+            PlayerHost.Fill(cat);
+            for (int i = 0; i < 10; i++)
+            {
+                cat.hatMaterials.Add(new Material());
+            }
+            for (int i = 1; i <= 6; i++)
+            {
+                PlayerHost.Child(cat.Shine, "shine" + i);
+            }
+            PlayerHost.Child(cat.fishImage.gameObject, "glitter");
+            cat.decBack.gameObject.AddComponent<Animator>();
+            cat.decFront.gameObject.AddComponent<Animator>();
+            catGo.SetActive(true);
+            return spot;
+        }
+
+        static Button LanguageButton(GameObject parent, string name, string key)
+        {
+            Button button = PlayerHost.Child<Button>(parent, name);
+            GameObject label = PlayerHost.Child(button.gameObject, "Text", typeof(Text));
+            LanguageText text = label.AddComponent<LanguageText>();
+            text.key = key;
+            text.enabled = false;
+            return button;
+        }
+
+        static void MakeAudioManager()
+        {
+            GameObject go = new GameObject("AudioManager");
+            go.SetActive(false);
+            AudioManager audio = go.AddComponent<AudioManager>();
+            PlayerHost.Fill(audio);
+            audio.musicGroupNum = 1;
+            audio.sounds = new List<AudioManager.Sound>();
+            foreach (string name in Sounds)
+            {
+                audio.sounds.Add(new AudioManager.Sound { clip = new AudioClip { name = name }, volume = 1f, soundArea = SoundArea.Outdoor });
+            }
+            foreach (string name in Music)
+            {
+                audio.music.Add(new AudioClip { name = name });
+            }
+            go.SetActive(true);
+        }
+    }
+}
