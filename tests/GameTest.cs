@@ -27,6 +27,8 @@ namespace Tests
             Directory.CreateDirectory(saveFolder);
             PlayerHost.persistentDataPath = saveFolder;
             PlayerHost.dataPath = saveFolder;
+            Main.model = new Model();
+            Main.config = new ConfigDataMan();
             Main.poolMgr = PoolManager.Instance();
             Main.popMgr = new PopManager();
             PopManager.isInMainStroyDialog = false;

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 }
