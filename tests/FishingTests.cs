@@ -63,12 +63,15 @@ namespace Tests
                 basket.Add(new FishInfo(true, 19901));
             }
 
+            // a bite already on the line still comes in; then the cat rests
             clips.Run(60f);
-            Assert.Equal(Main.model.playerModel.basketCapacity, basket.Count);
+            int full = basket.Count;
+            clips.Run(60f);
+            Assert.Equal(full, basket.Count);
             Assert.Equal("Rest", CatAnimatorCtrl.Instance.anim.triggers.Last(t => t == "Rest" || t == "RestOver"));
             Assert.Equal("BasketFull", CatAnimatorCtrl.Instance.basket.currentState);
 
-            basket.RemoveAt(0);
+            basket.RemoveRange(0, full - Main.model.playerModel.basketCapacity + 1);
             clips.Run(60f);
             Assert.Contains("RestOver", CatAnimatorCtrl.Instance.anim.triggers);
             Assert.Equal(Main.model.playerModel.basketCapacity, basket.Count);

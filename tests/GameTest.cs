@@ -37,6 +37,8 @@ namespace Tests
             Game.startled = false;
             Game.pettable = false;
             HUD.isInCampsite = false;
+            Steamworks.SteamApps.ownedDlc.Clear();
+            Steamworks.SteamUserStats.achievements.Clear();
             Scenes.Register();
         }
 
