@@ -196,27 +196,22 @@ public class Common
     // caught share of the treasures the catalogue shows (17000-19000, not hidden, DLC2 ones when owned)
     public float GetTreasuresCompletionRate()
     {
-        int got = 0;
-        int total = 0;
-        foreach (Fg_fish fishCfg in Main.config.Fg_fish.list)
-        {
-            if (IsTreasure(fishCfg))
-            {
-                got += IsCaught(fishCfg.id) ? 1 : 0;
-                total++;
-            }
-        }
-        return total == 0 ? 0 : (float)got / total;
+        return GetCaughtRate(IsTreasure);
     }
 
     // caught share of the miracle fish (13000-16999)
     public float GetMiracleCompletionRate()
     {
+        return GetCaughtRate(IsMiracleFish);
+    }
+
+    private float GetCaughtRate(System.Predicate<Fg_fish> counts)
+    {
         int got = 0;
         int total = 0;
         foreach (Fg_fish fishCfg in Main.config.Fg_fish.list)
         {
-            if (IsMiracleFish(fishCfg))
+            if (counts(fishCfg))
             {
                 got += IsCaught(fishCfg.id) ? 1 : 0;
                 total++;
