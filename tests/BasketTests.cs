@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Example;
@@ -9,13 +10,19 @@ using Xunit;
 
 namespace Tests
 {
-    public class BasketTests : GameTest
+    public class BasketTests : GameTest, IDisposable
     {
-        // A new process starts with a new model and the basket ordered by catch.
+        // A new process starts with a new model (and leaves one for the next test) and the basket ordered by catch.
         public BasketTests()
         {
             Main.model = new Model();
             PageFishBasket.curSelectedOrder = 1;
+        }
+
+        void IDisposable.Dispose()
+        {
+            Dispose();
+            Main.model = new Model();
         }
 
         [Fact]
@@ -155,7 +162,7 @@ namespace Tests
             Assert.False(page.autoSellingOn.gameObject.activeSelf);
         }
 
-        internal static FishInfo Catch(int id, float weight, FishVersion version = FishVersion.Normal)
+        static FishInfo Catch(int id, float weight, FishVersion version = FishVersion.Normal)
         {
             FishInfo fish = new FishInfo(Main.config.Fg_fish.GetValue(id), weight, version);
             Main.model.backPackModel.fishBasket.Add(fish);

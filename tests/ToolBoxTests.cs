@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Example;
@@ -10,11 +11,17 @@ using Xunit;
 
 namespace Tests
 {
-    public class ToolBoxTests : GameTest
+    public class ToolBoxTests : GameTest, IDisposable
     {
-        // A new process starts with a new model.
+        // A new process starts with a new model (and leaves one for the next test).
         public ToolBoxTests()
         {
+            Main.model = new Model();
+        }
+
+        void IDisposable.Dispose()
+        {
+            Dispose();
             Main.model = new Model();
         }
 
