@@ -10,21 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class BasketTests : GameTest, IDisposable
+    public class BasketTests : GameTest
     {
-        // A new process starts with a new model (and leaves one for the next test) and the basket ordered by catch.
-        public BasketTests()
-        {
-            Main.model = new Model();
-            PageFishBasket.curSelectedOrder = 1;
-        }
-
-        void IDisposable.Dispose()
-        {
-            Dispose();
-            Main.model = new Model();
-        }
-
         [Fact]
         public void BasketSortsSelectsSellsLocksAndPutsTreasuresAway()
         {

@@ -37,6 +37,7 @@ namespace Tests
             Game.startled = false;
             Game.pettable = false;
             HUD.isInCampsite = false;
+            PageFishBasket.curSelectedOrder = 1;
             Steamworks.SteamApps.ownedDlc.Clear();
             Steamworks.SteamUserStats.achievements.Clear();
             Scenes.Register();

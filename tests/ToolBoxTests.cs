@@ -11,20 +11,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class ToolBoxTests : GameTest, IDisposable
+    public class ToolBoxTests : GameTest
     {
-        // A new process starts with a new model (and leaves one for the next test).
-        public ToolBoxTests()
-        {
-            Main.model = new Model();
-        }
-
-        void IDisposable.Dispose()
-        {
-            Dispose();
-            Main.model = new Model();
-        }
-
         [Fact]
         public void BaitTabChoosesAUsableBaitTheCatThenUsesAndChumRowsOpenTheirUse()
         {
