@@ -39,6 +39,10 @@ namespace Tests
             Assert.False(soldOut.GetComponent<Button>().interactable);
 
             shop.btnDec.onClick.Invoke();
+            List<Fg_commodity> picks = bag.GetCurrentRandomDecor();
+            picks.Add(Main.config.Fg_commodity.GetValue(5122));
+            picks.ForEach(pick => Assert.NotNull(Row(shop.tankDecContent, pick.name)));
+            Assert.Equal(new HashSet<Fg_commodity>(picks).Count + 4, Shown(shop.tankDecContent));
             Buy(Row(shop.catDecContent, "L_7001"), null);
             Assert.Contains(7001, bag.catDecHold);
             Assert.True(Row(shop.catDecContent, "L_7001").Find("SoldOut").gameObject.activeSelf);
@@ -50,6 +54,160 @@ namespace Tests
             Assert.Equal(3, bag.tankDecHold.itemHold[random.item_id]);
             Assert.Equal(0, bag.propShopStock[random.id]);
             Assert.Equal(10000 - 400 - 1600 - 1200 - 800 - 3 * random.price, bag.goldCoin);
+        }
+
+        [Fact]
+        public void ShopHidesRowsUntilTheirPrerequisiteIsBoughtOrTheirDlcOwned()
+        {
+            EnterGameAfterGuide();
+            RegisterPages();
+            BackPackModel bag = Main.model.backPackModel;
+            bag.businessmanInfo.level = 2;
+            bag.AddCoin(5000, false);
+            PageShop shop = OpenShop();
+            Assert.Null(Row(shop.propContent, "L_6042"));
+            Buy(Row(shop.propContent, "L_6002"), null);
+            Assert.True(bag.propHold.ContainsKey(6002));
+            Assert.NotNull(Row(shop.propContent, "L_6042"));
+            Assert.True(Row(shop.propContent, "L_6002").Find("SoldOut").gameObject.activeSelf);
+            Main.popMgr.ClosePopup(Main.prefabPaths.PageShop);
+
+            bag.businessmanInfo.level = 8;
+            Assert.Null(Row(OpenShop().propContent, "L_6036"));
+            Main.popMgr.ClosePopup(Main.prefabPaths.PageShop);
+            Steamworks.SteamApps.ownedDlc.Add(DLCManager.DLC2_APP_ID);
+            try
+            {
+                DLCManager.Instance().LoadDLCCatalog();
+                Transform dlcRow = Row(OpenShop().propContent, "L_6036");
+                Assert.Equal(Text("L_990508"), dlcRow.Find("price/Text (Legacy) (2)").GetComponent<Text>().text);
+            }
+            finally
+            {
+                Steamworks.SteamApps.ownedDlc.Clear();
+                DLCManager.Instance().LoadDLCCatalog();
+            }
+        }
+
+        [Fact]
+        public void ShopRefusesWhatTheGoldCannotPayAndRestocksOnTheHour()
+        {
+            EnterGameAfterGuide();
+            RegisterPages();
+            BackPackModel bag = Main.model.backPackModel;
+            bag.AddCoin(700, false);
+            PageShop shop = OpenShop();
+            Transform basket = Row(shop.propContent, "L_6001");
+            Assert.Equal(Main.consts.RED_TEXT_COLOR, basket.Find("price/Text (Legacy) (2)").GetComponent<Text>().color);
+            basket.GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Null(Page<PageBuy>());
+
+            Buy(Row(shop.propContent, "L_6041"), buy => buy.btnMax.onClick.Invoke());
+            Assert.Equal(100, bag.goldCoin);
+            Assert.Equal("2", Row(shop.propContent, "L_6041").Find("Text (Legacy) (3)").GetComponent<Text>().text);
+            bag.AddCoin(1000, false);
+            Buy(Row(shop.propContent, "L_6041"), buy => buy.btnMax.onClick.Invoke());
+            Assert.Equal(700, bag.goldCoin);
+            Assert.Equal(5, bag.propHold[6041]);
+            Assert.True(Row(shop.propContent, "L_6041").Find("SoldOut").gameObject.activeSelf);
+
+            bag.lastShopRefreshTime -= 3601 * 1000L;
+            PlayerHost.Run(1.1f);
+            Assert.Equal("5", Row(shop.propContent, "L_6041").Find("Text (Legacy) (3)").GetComponent<Text>().text);
+            Assert.True(Row(shop.propContent, "L_6041").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
+        public void AutoPurchaseBuysBaitAndDecorationsWhileOn()
+        {
+            EnterGameAfterGuide();
+            RegisterPages();
+            BackPackModel bag = Main.model.backPackModel;
+            bag.businessmanInfo.level = 4;
+            bag.AddCoin(40000, false);
+            PageShop shop = OpenShop();
+            Assert.False(shop.autoPurchasingOff.gameObject.activeSelf);
+            Buy(Row(shop.propContent, "L_6030"), null);
+            Assert.True(shop.autoPurchasingOff.gameObject.activeSelf);
+
+            shop.autoPurchasingOff.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            ProjectCode.AutoPurchasingSetting auto = Page<ProjectCode.AutoPurchasingSetting>();
+            auto.bait.isOn = true;
+            Assert.Equal(40, bag.baitHold[3002]);
+            auto.btnTurnOff.onClick.Invoke();
+            Assert.True(bag.autoPurchasingSetting.isOn);
+            Assert.True(shop.autoPurchasingOn.gameObject.activeSelf);
+            Assert.Equal(240, bag.baitHold[3002]);
+            Assert.Equal(200, bag.baitHold[3005]);
+            Assert.Equal(30000 - 200 * 30, bag.goldCoin);
+            Assert.Equal("0", Row(shop.baitContent, "L_3002").Find("Text (Legacy) (3)").GetComponent<Text>().text);
+
+            auto.decor.isOn = true;
+            foreach (Fg_commodity decor in bag.GetCurrentRandomDecor())
+            {
+                Assert.Equal(3, bag.tankDecHold.itemHold[decor.item_id]);
+            }
+            auto.btnTurnOn.onClick.Invoke();
+            Assert.False(bag.autoPurchasingSetting.isOn);
+            Assert.True(shop.autoPurchasingOff.gameObject.activeSelf);
+            long gold = bag.goldCoin;
+            auto.bait.isOn = false;
+            auto.bait.isOn = true;
+            Assert.Equal(gold, bag.goldCoin);
+        }
+
+        [Fact]
+        public void AutoPurchaseSpendsNoMoreGoldThanHeld()
+        {
+            StartTitle();
+            BackPackModel bag = Main.model.backPackModel;
+            bag.AddCoin(500, false);
+            bag.autoPurchasingSetting.SetAutoPurchaseBait(true);
+            bag.autoPurchasingSetting.SetAutoPurchase(true);
+            Assert.Equal(240, bag.baitHold[3002]);
+            Assert.Equal(25, bag.baitHold[3003]);
+            Assert.Equal(0, bag.goldCoin);
+        }
+
+        [Fact]
+        public void HoveringAPropRowShowsItsTipBesideIt()
+        {
+            EnterGameAfterGuide();
+            RegisterPages();
+            ItemTipsBtn row = Row(OpenShop().propContent, "L_6001").GetComponent<ItemTipsBtn>();
+            ItemTips tips = row.showTips.GetComponent<ItemTips>();
+            row.OnPointerEnter(new PointerEventData(null));
+            Assert.True(tips.gameObject.activeSelf);
+            Assert.Equal(Text("L_6001"), tips.nameText.text);
+            Assert.Equal(Text("L_6001_d"), tips.des1Text.text);
+            Assert.Equal(new Vector3(110, 0, 0), tips.transform.localPosition);
+            row.OnPointerExit(new PointerEventData(null));
+            Assert.False(tips.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ItemTipsKeepInsideThePageOrStayPutAndShowUpToThreeTexts()
+        {
+            EnterGameAfterGuide();
+            RegisterPages();
+            ItemTipsBtn row = Row(OpenShop().propContent, "L_6041").GetComponent<ItemTipsBtn>();
+            row.transform.localPosition = new Vector3(0, -200, 0);
+            row.OnPointerEnter(new PointerEventData(null));
+            Assert.Equal(0f, row.showTips.transform.localPosition.y);
+            row.OnPointerExit(new PointerEventData(null));
+
+            row.positionStay = true;
+            row.showTips.transform.localPosition = new Vector3(5, 5, 0);
+            row.SetData("name", "des1", "des2");
+            row.OnPointerEnter(new PointerEventData(null));
+            ItemTips tips = row.showTips.GetComponent<ItemTips>();
+            Assert.Equal(new[] { "name", "des1", "des2" }, new[] { tips.nameText.text, tips.des1Text.text, tips.des2Text.text });
+            Assert.Equal(new Vector3(5, 5, 0), row.showTips.transform.localPosition);
+            row.SetData("other", "des3");
+            row.OnPointerClick(new PointerEventData(null));
+            Assert.Equal(new[] { "other", "des3" }, new[] { tips.nameText.text, tips.des1Text.text });
         }
 
         // Clicks a row, lets PageBuy open, sets the amount and confirms.
@@ -92,6 +250,16 @@ namespace Tests
                 }
             }
             return null;
+        }
+
+        private static int Shown(Transform content)
+        {
+            int shown = 0;
+            for (int i = 1; i < content.childCount; i++)
+            {
+                shown += content.GetChild(i).gameObject.activeSelf ? 1 : 0;
+            }
+            return shown;
         }
 
         private static void RegisterPages()
