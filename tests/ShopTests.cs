@@ -39,6 +39,7 @@ namespace Tests
             Assert.False(soldOut.GetComponent<Button>().interactable);
 
             shop.btnDec.onClick.Invoke();
+            // the hour's picks, the last stocked decoration, and the four unstocked ones of levels 0-1
             List<Fg_commodity> picks = bag.GetCurrentRandomDecor();
             picks.Add(Main.config.Fg_commodity.GetValue(5122));
             picks.ForEach(pick => Assert.NotNull(Row(shop.tankDecContent, pick.name)));
