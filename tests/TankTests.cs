@@ -1,0 +1,253 @@
+using Example;
+using Framework;
+using ProjectCode;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class TankTests : GameTest, System.IDisposable
+    {
+        // The models are static: a new process starts with new ones (and the next test too).
+        public TankTests()
+        {
+            Main.model = new Model();
+            Tank.DecorModeEnabled = false;
+        }
+
+        public new void Dispose()
+        {
+            base.Dispose();
+            Main.model = new Model();
+        }
+
+        [Fact]
+        public void TankShowsItsFishTakesFoodAndTurnsGiftsIntoCoins()
+        {
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            bag.incomeTank.fishInfos.Add(NewFish(10101, 0.5f));
+            bag.incomeTank.fishInfos.Add(NewFish(10103, 3f));
+            bag.UseItem(6009, 1);
+            bag.appreciateTanks[0].fishInfos.Add(NewFish(10102, 0.2f));
+            HUD hud = MakeHud();
+            RegisterTank();
+            PlayerHost.Step();
+
+            hud.btnFishTank.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Tank tank = Tank.Instance;
+            Assert.Equal(2, tank.fishContent.childCount);
+            Assert.Equal("Income Tank", tank.tankName.GetChild(0).GetComponent<Text>().text);
+            PageGuide guide = GameObject.FindGameObjectWithTag("GuideLayer").GetComponentInChildren<PageGuide>();
+            guide.btnNext.onClick.Invoke();
+            Assert.Contains((int)GuideKey.ENTER_THE_TANK, Main.model.guideModel.completedGuides);
+
+            PlayerHost.SetMouse(new Vector3(100, 100, 0));
+            PlayerHost.MouseDown(0);
+            PlayerHost.Run(20f);
+            PlayerHost.MouseUp(0);
+            Assert.Equal(40, tank.baitContent.childCount);
+            Assert.Equal(2, tank.giftContent.childCount);
+            int gifts = bag.incomeTank.fishInfos[0].tankIncome + bag.incomeTank.fishInfos[1].tankIncome;
+            Assert.Equal(gifts, tank.giftContent.GetChild(0).GetComponent<FishGift>().num + tank.giftContent.GetChild(1).GetComponent<FishGift>().num);
+
+            long coins = bag.goldCoin;
+            tank.switchR.onClick.Invoke();
+            Assert.Equal(coins + gifts, bag.goldCoin);
+            Assert.Equal("Display Tank 1", tank.tankName.GetChild(0).GetComponent<Text>().text);
+            Assert.Equal(1, tank.fishContent.childCount);
+            tank.switchL.onClick.Invoke();
+            Assert.Equal(2, tank.fishContent.childCount);
+
+            tank.btnMaximize.onClick.Invoke();
+            tank.btnShrink.onClick.Invoke();
+            Assert.Equal(new[] { "Maximize", "NormalMode" }, tank.GetComponent<Animator>().triggers);
+            Assert.Equal(new[] { "UIHide", "UIShow" }, hud.transform.Find("ani").GetComponent<Animation>().played);
+
+            tank.transform.Find("btnClose").GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step();
+            Assert.True(tank == null);
+            Assert.False(Main.popMgr.IsHaveOpenPopup());
+        }
+
+        [Fact]
+        public void FishMoveBetweenTheBasketAndTheTanksWithTheBonusShown()
+        {
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            bag.UseItem(6009, 1);
+            bag.fishBasket.Add(NewFish(10101, 0.5f));
+            bag.fishBasket.Add(NewFish(10103, 3f));
+            PageFishTank page = OpenPageFishTank();
+            Assert.Equal("Income Tank", page.leftTankTitle.text);
+            Assert.Equal("Basket", page.rightTankTitle.text);
+
+            Row(page.basketSvl, "L_10103").onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            FishInfo fish = Assert.Single(bag.incomeTank.fishInfos);
+            Assert.Equal(10103, fish.fishCfgId);
+            Assert.Single(bag.fishBasket);
+            Assert.Equal(1, Tank.Instance.fishContent.childCount);
+            Assert.Equal("1/5", page.tankNum.text);
+            Assert.Equal("(+0%)", page.fishAdd.text);
+            Assert.Equal(fish.tankIncome + " / h", page.earnings.text);
+            Assert.Equal(fish.tankIncome + " / h", Tank.Instance.tankName.GetChild(1).GetComponentInChildren<Text>().text);
+
+            Row(page.tankSvl, "L_10103").onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            Assert.Empty(bag.incomeTank.fishInfos);
+            Assert.Equal(2, bag.fishBasket.Count);
+            Assert.Equal(0, Tank.Instance.fishContent.childCount);
+
+            page.btnPubInRight.onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            Assert.Equal("Display Tank 1", page.leftTankTitle.text);
+            Row(page.basketSvl, "L_10101").onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            Assert.Single(bag.appreciateTanks[0].fishInfos);
+            Assert.False(page.incomeInfo.gameObject.activeSelf);
+            page.btnPutInLeft.onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            Assert.True(page.incomeInfo.gameObject.activeSelf);
+            Assert.Equal("(+1%)", page.fishAdd.text);
+        }
+
+        [Fact]
+        public void ATankTakesNoMoreThanItsLevelAllowsAndFullOfGlitterEarnsTheAchievements()
+        {
+            SteamUserStats.achievements.Clear();
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            for (int i = 0; i < 6; i++)
+            {
+                bag.fishBasket.Add(new FishInfo(Main.config.Fg_fish.GetValue(10101), 0.5f, FishVersion.Glitter));
+            }
+            PageFishTank page = OpenPageFishTank();
+
+            for (int i = 0; i < 6; i++)
+            {
+                Row(page.basketSvl, "L_10101").onClick.Invoke();
+                PlayerHost.Run(0.5f);
+            }
+            Assert.Equal(5, bag.incomeTank.fishInfos.Count);
+            Assert.Single(bag.fishBasket);
+            Assert.Equal("5/5", page.tankNum.text);
+            Assert.Equal(new[] { "" }, page.tankNum.GetComponent<Animation>().played);
+            Assert.True(SteamUserStats.achievements["ACH_TANK_FULL"]);
+            Assert.True(SteamUserStats.achievements["ACH_TANK_FULL_GLITTER"]);
+        }
+
+        private static PageFishTank OpenPageFishTank()
+        {
+            RegisterTank();
+            RegisterPageFishTank();
+            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            PlayerHost.Step(1f / 60f, 3);
+            Tank.Instance.btnFishTank.onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            return GameObject.FindGameObjectWithTag("pageLayer").GetComponentInChildren<PageFishTank>();
+        }
+
+        // The shown row of a list whose name reads that fish's name.
+        private static Button Row(ScrollViewList list, string fishName)
+        {
+            string text = Main.config.Fg_language.GetLanguageText(fishName);
+            foreach (Transform row in list.GetComponent<ScrollRect>().content)
+            {
+                if (row.gameObject.activeSelf && row.Find("name").GetComponent<Text>().text == text)
+                {
+                    return row.GetComponent<Button>();
+                }
+            }
+            return null;
+        }
+
+        private static void RegisterPageFishTank()
+        {
+            PageFishTank page = PlayerHost.Make<PageFishTank>("PagefishTank", null, false);
+            page.basketNum.gameObject.AddComponent<Animation>();
+            page.tankNum.gameObject.AddComponent<Animation>();
+            Scenes.With(page.btnPrice, typeof(ItemTipsBtn), typeof(Image));
+            Scenes.With(page.btnRare, typeof(ItemTipsBtn), typeof(Image));
+            foreach (ScrollViewList list in new[] { page.basketSvl, page.tankSvl })
+            {
+                GameObject item = List(list);
+                PlayerHost.Child(item, "Rarity", typeof(Image));
+                PlayerHost.Child(item, "fish", typeof(Image));
+                PlayerHost.Child(item, "fish/glitter");
+                PlayerHost.Child(item, "fish/rainbowGlitter");
+                PlayerHost.Child(item, "fish/FX", typeof(Image));
+                PlayerHost.Child(item, "name", typeof(Text));
+                PlayerHost.Child(item, "weight", typeof(Text));
+                PlayerHost.Child(item, "price/price", typeof(Text));
+                PlayerHost.Child(item, "score", typeof(Image));
+            }
+            Scenes.Prefab(Main.prefabPaths.PagefishTank, page);
+        }
+
+        private static FishInfo NewFish(int id, float weight)
+        {
+            return new FishInfo(Main.config.Fg_fish.GetValue(id), weight, FishVersion.Normal);
+        }
+
+        // The HUD under the UI root, where the tank finds "UI/HUD/ani".
+        private static HUD MakeHud()
+        {
+            HUD hud = PlayerHost.Make<HUD>("HUD", GameObject.Find("UI").transform, false);
+            PlayerHost.Child(hud.gameObject, "ani", typeof(Animation));
+            PlayerHost.Child(hud.gameObject, "ani/LowerRight1/offset1");
+            PlayerHost.Child(hud.gameObject, "ani/LowerRight2/offset2");
+            PlayerHost.Child(hud.btnDesktopPet.gameObject, "on");
+            hud.fishCountText.gameObject.AddComponent<Animation>();
+            Scenes.Prefab(Main.prefabPaths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
+            hud.gameObject.SetActive(true);
+            return hud;
+        }
+
+        private static Tank RegisterTank()
+        {
+            PrefabPaths paths = Main.prefabPaths;
+            Tank tank = PlayerHost.Make<Tank>("Tank", null, false);
+            tank.gameObject.AddComponent<Animator>();
+            tank.FishReference = new AssetReference(paths.Fish);
+            tank.BaitReference = new AssetReference(paths.Bait);
+            tank.GiftReference = new AssetReference(paths.FishGift);
+            PlayerHost.Child(tank.tankName.gameObject, "name", typeof(Text));
+            PlayerHost.Child(tank.tankName.gameObject, "income/Text", typeof(Text));
+            PlayerHost.Child(tank.gameObject, "btnClose", typeof(Button)).tag = Main.consts.TAG_BTN_CLOSE;
+            PageTankDecoration page = PlayerHost.Fill(tank.pageTankDecoration);
+            foreach (Button button in new[] { page.btnItems, page.btnLight, page.btnFrame, page.btnSand, page.btnWall })
+            {
+                button.gameObject.AddComponent<Image>();
+            }
+            GameObject item = List(page.svl, typeof(Animator));
+            PlayerHost.Child(item, "number", typeof(Text));
+            PlayerHost.Child(item, "fish", typeof(Image));
+            PlayerHost.Child(item, "name", typeof(Text));
+            PlayerHost.Child(item, "Rarity", typeof(Image));
+            PlayerHost.Child(item, "earnings");
+            Scenes.Prefab(paths.Tank, tank);
+            Scenes.Prefab(paths.Fish, PlayerHost.Make<Fish>("Fish", null, false));
+            Scenes.Prefab(paths.Bait, PlayerHost.Make<Image>("Bait", null, false));
+            Scenes.Prefab(paths.FishGift, PlayerHost.Make<FishGift>("FishGift", null, false));
+            return tank;
+        }
+
+        // A scroll list with room for a dozen rows; returns its row template.
+        private static GameObject List(ScrollViewList list, params System.Type[] components)
+        {
+            ((RectTransform)list.transform).sizeDelta = new Vector2(100, 1200);
+            list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(list.gameObject, "content", typeof(GridLayoutGroup)).transform;
+            list.Item = PlayerHost.Child(list.gameObject, "item", components);
+            list.Item.AddComponent<Button>();
+            return list.Item;
+        }
+    }
+}
