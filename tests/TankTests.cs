@@ -4,6 +4,7 @@ using ProjectCode;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -144,6 +145,154 @@ namespace Tests
             Assert.True(SteamUserStats.achievements["ACH_TANK_FULL_GLITTER"]);
         }
 
+        [Fact]
+        public void DecorationsArePlacedMovedFlippedAndPutBackAndTheTankRestyled()
+        {
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            foreach (int id in new[] { 7402, 7302, 7802, 7202 })
+            {
+                bag.ChangeTankDecorHold(id);
+            }
+            bag.ChangeTankDecorHold(17001, 2);
+            RegisterTank();
+            RegisterDecor(17001);
+            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            PlayerHost.Step(1f / 60f, 3);
+            Tank tank = Tank.Instance;
+            PageTankDecoration page = tank.pageTankDecoration;
+
+            tank.btnDecor.onClick.Invoke();
+            Assert.True(Tank.DecorModeEnabled);
+            Row(page.svl, "L_17001").onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            DecorItem decor = Decor(17001);
+            TankDecItem placed = bag.incomeTank.tankDecItems.Find(item => item.id == 17001);
+            Assert.False(string.IsNullOrEmpty(placed.instanceId));
+            Assert.Equal(placed.instanceId, decor.instanceId);
+            Assert.Equal(1, bag.tankDecHold.itemHold[17001]);
+            Assert.True(decor.selectionOutline.activeSelf);
+
+            Vector2 grip = decor.moveButton.transform.position;
+            Vector2 start = decor.GetComponent<RectTransform>().anchoredPosition;
+            decor.OnBeginDrag(new PointerEventData(null) { position = grip });
+            decor.OnDrag(new PointerEventData(null) { position = grip + new Vector2(50, 20) });
+            decor.OnEndDrag(new PointerEventData(null) { position = grip + new Vector2(50, 20) });
+            decor.flipButton.onClick.Invoke();
+            Assert.Equal(start.x + 50, placed.posX);
+            Assert.Equal(start.y + 20, placed.posY);
+            Assert.True(placed.flip);
+
+            page.btnLight.onClick.Invoke();
+            PlayerHost.Step();
+            Row(page.svl, "L_7302").onClick.Invoke();
+            page.btnFrame.onClick.Invoke();
+            PlayerHost.Step();
+            Row(page.svl, "L_7402").onClick.Invoke();
+            page.btnSand.onClick.Invoke();
+            PlayerHost.Step();
+            Row(page.svl, "L_7802").onClick.Invoke();
+            page.btnWall.onClick.Invoke();
+            PlayerHost.Step();
+            Row(page.svl, "L_7202").onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal("Light_7302", tank.lightAnimator.currentState);
+            Assert.Equal("tankFrame_7402", tank.tankFrame.sprite.name);
+            Assert.Equal("Sand_7802", tank.tankSand.sprite.name);
+            Assert.Equal("tankWall_7202", tank.tankWall.sprite.name);
+            page.exit.onClick.Invoke();
+            Assert.False(Tank.DecorModeEnabled);
+
+            tank.OnClickClose();
+            PlayerHost.Step();
+            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            PlayerHost.Step(1f / 60f, 3);
+            decor = Decor(17001);
+            Assert.Equal(new Vector2(placed.posX, placed.posY), decor.GetComponent<RectTransform>().anchoredPosition);
+            Assert.True(decor.IsFlipped());
+            Assert.Equal("tankFrame_7402", Tank.Instance.tankFrame.sprite.name);
+
+            decor.removeButton.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.DoesNotContain(bag.incomeTank.tankDecItems, item => item.id == 17001);
+            Assert.Equal(2, bag.tankDecHold.itemHold[17001]);
+            Assert.Null(Decor(17001));
+        }
+
+        [Fact]
+        public void Dlc1OrnamentsShowOnlyWhenOwnedAndATankHoldsAtMostAHundredDecorations()
+        {
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            bag.incomeTank.tankDecItems.Add(new TankDecItem(75001, 0, -450));
+            bag.ChangeTankDecorHold(17001, 1);
+            RegisterTank();
+            foreach (int id in new[] { 17001, 75001, 75002, 75003 })
+            {
+                RegisterDecor(id);
+            }
+            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Null(Decor(75001));
+            Assert.Null(Row(Tank.Instance.pageTankDecoration.svl, "L_75002"));
+
+            try
+            {
+                SteamApps.ownedDlc.Add(DLCManager.DLC1_APP_ID);
+                DLCManager.Instance().LoadDLCCatalog();
+                Tank.Instance.OnClickClose();
+                PlayerHost.Step();
+                Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+                PlayerHost.Step(1f / 60f, 3);
+                ScrollViewList list = Tank.Instance.pageTankDecoration.svl;
+                Assert.NotNull(Decor(75001));
+                Assert.Null(Row(list, "L_75001"));
+                Row(list, "L_75002").onClick.Invoke();
+                PlayerHost.Step(1f / 60f, 3);
+                Assert.NotNull(Decor(75002));
+                Assert.Null(Row(list, "L_75002"));
+                Assert.NotNull(Row(list, "L_75003"));
+            }
+            finally
+            {
+                SteamApps.ownedDlc.Clear();
+                DLCManager.Instance().LoadDLCCatalog();
+            }
+
+            while (bag.incomeTank.tankDecItems.Count < 100)
+            {
+                bag.incomeTank.tankDecItems.Add(new TankDecItem(7547, 0, -450));
+            }
+            Row(Tank.Instance.pageTankDecoration.svl, "L_17001").onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Null(Decor(17001));
+            Assert.Equal(1, bag.tankDecHold.itemHold[17001]);
+        }
+
+        // The decoration of that id shown in the open tank, or null.
+        private static DecorItem Decor(int id)
+        {
+            foreach (DecorItem decor in Tank.Instance.decorContainer.GetComponentsInChildren<DecorItem>())
+            {
+                if (decor.id == id)
+                {
+                    return decor;
+                }
+            }
+            return null;
+        }
+
+        private static void RegisterDecor(int id)
+        {
+            DecorItem decor = PlayerHost.Make<DecorItem>("TankDec_" + id, null, false);
+            decor.decorImage = PlayerHost.Child<Image>(decor.gameObject, "Image");
+            decor.gameObject.AddComponent<CanvasGroup>();
+            decor.moveButton.gameObject.AddComponent<Image>();
+            Scenes.Prefab("Assets/Prefabs/TankDec/TankDec_" + id + ".prefab", decor);
+        }
+
         private static PageFishTank OpenPageFishTank()
         {
             RegisterTank();
@@ -234,6 +383,10 @@ namespace Tests
             PlayerHost.Child(item, "Rarity", typeof(Image));
             PlayerHost.Child(item, "earnings");
             Scenes.Prefab(paths.Tank, tank);
+            for (int id = 7547; id <= 7560; id++)
+            {
+                RegisterDecor(id);
+            }
             Scenes.Prefab(paths.Fish, PlayerHost.Make<Fish>("Fish", null, false));
             Scenes.Prefab(paths.Bait, PlayerHost.Make<Image>("Bait", null, false));
             Scenes.Prefab(paths.FishGift, PlayerHost.Make<FishGift>("FishGift", null, false));
