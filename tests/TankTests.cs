@@ -74,6 +74,10 @@ namespace Tests
             PlayerHost.Step();
             Assert.True(tank == null);
             Assert.False(Main.popMgr.IsHaveOpenPopup());
+            hud.btnFishTank.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.False(Tank.Instance == null);
+            Assert.Null(GameObject.FindGameObjectWithTag("GuideLayer").GetComponentInChildren<PageGuide>());
         }
 
         [Fact]
