@@ -38,6 +38,7 @@ namespace Tests
             Game.pettable = false;
             HUD.isInCampsite = false;
             PageFishBasket.curSelectedOrder = 1;
+            Tank.DecorModeEnabled = false;
             Steamworks.SteamApps.ownedDlc.Clear();
             Steamworks.SteamUserStats.achievements.Clear();
             Scenes.Register();

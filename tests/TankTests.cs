@@ -10,21 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class TankTests : GameTest, System.IDisposable
+    public class TankTests : GameTest
     {
-        // The models are static: a new process starts with new ones (and the next test too).
-        public TankTests()
-        {
-            Main.model = new Model();
-            Tank.DecorModeEnabled = false;
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            Main.model = new Model();
-        }
-
         [Fact]
         public void TankShowsItsFishTakesFoodAndTurnsGiftsIntoCoins()
         {
@@ -126,7 +113,6 @@ namespace Tests
         [Fact]
         public void ATankTakesNoMoreThanItsLevelAllowsAndFullOfGlitterEarnsTheAchievements()
         {
-            SteamUserStats.achievements.Clear();
             EnterGameAfterGuide();
             BackPackModel bag = Main.model.backPackModel;
             Main.model.playerModel.tankLevel = 40500;
