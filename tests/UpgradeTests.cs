@@ -1,0 +1,119 @@
+using Example;
+using Framework;
+using ProjectCode;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class UpgradeTests : GameTest
+    {
+        // The upgrade page as its prefab holds it: four rows (distance, strength, size, tank).
+        private static PageUpgrade MakePageUpgrade()
+        {
+            PageUpgrade page = PlayerHost.Make<PageUpgrade>("PageUpgrade", null, false);
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject item = PlayerHost.Child(page.levelUpContent.gameObject, "item" + i, typeof(Button), typeof(ItemTipsBtn));
+                for (int j = 0; j < 5; j++)
+                {
+                    PlayerHost.Child(item, "SecondaryLv/lv" + j, typeof(Image), typeof(Animation));
+                }
+                PlayerHost.Child(item, "extra", typeof(Text), typeof(Animation)).SetActive(false);
+                PlayerHost.Child(item, "Text (Legacy) (1)", typeof(Text), typeof(Animation));
+                PlayerHost.Child(item, "Text (Legacy) (2)", typeof(Text));
+                PlayerHost.Child(item, "price/Text (Legacy) (2)", typeof(Text));
+                PlayerHost.Child(item, "price/icon");
+                PlayerHost.Child(item, "FXlevelUp/font").SetActive(false);
+                PlayerHost.Child(item, "FXlevelUp", typeof(ParticleSystem));
+                GameObject image = PlayerHost.Child(item, "Image", typeof(Image), typeof(Animator));
+                PageUpgradeAnimCtrl anim = image.AddComponent<PageUpgradeAnimCtrl>();
+                anim.image = image.GetComponent<Image>();
+                anim.animator = image.GetComponent<Animator>();
+            }
+            return page;
+        }
+
+        private PageUpgrade OpenUpgrade()
+        {
+            Scenes.Prefab(Main.prefabPaths.PageUpgrade, MakePageUpgrade());
+            Main.popMgr.OpenPopup(Main.prefabPaths.PageUpgrade, null);
+            PlayerHost.Step(1f / 60f, 3);
+            return Scenes.Find<PageUpgrade>("pageLayer");
+        }
+
+        private static string Shown(PageUpgrade page, int row, string path)
+        {
+            return page.levelUpContent.GetChild(row).Find(path).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void UpgradingGearRaisesLevelsChargesCoinsAndBuysTheTank()
+        {
+            EnterGameAfterGuide();
+            Main.model.backPackModel.AddCoin(5000, false);
+            PageUpgrade page = OpenUpgrade();
+
+            Assert.Equal("1", Shown(page, 0, "Text (Legacy) (1)"));
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_401"), Shown(page, 0, "Text (Legacy) (2)"));
+            Assert.Equal("100", Shown(page, 0, "price/Text (Legacy) (2)"));
+            Assert.Equal("0", Shown(page, 3, "Text (Legacy) (1)"));
+            Assert.Equal("3000", Shown(page, 3, "price/Text (Legacy) (2)"));
+
+            page.levelUpContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(40101, Main.model.playerModel.distanceLevel);
+            Assert.Equal(4900, Main.model.backPackModel.goldCoin);
+            Assert.Equal("180", Shown(page, 0, "price/Text (Legacy) (2)"));
+            Assert.Equal(Color.white, page.levelUpContent.GetChild(0).Find("SecondaryLv").GetChild(1).GetComponent<Image>().color);
+            Assert.NotEqual(Color.white, page.levelUpContent.GetChild(0).Find("SecondaryLv").GetChild(0).GetComponent<Image>().color);
+
+            // the tank bought: the first tank, its picture played, the HUD told
+            bool unlocked = false;
+            Main.evtMgr.On(Framework.EventType.OnUnlockTank, data => unlocked = true, page);
+            Transform tankRow = page.levelUpContent.GetChild(3);
+            tankRow.GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.True(unlocked);
+            Assert.Equal(40500, Main.model.playerModel.tankLevel);
+            Assert.Equal(1900, Main.model.backPackModel.goldCoin);
+            Assert.Equal("1", Shown(page, 3, "Text (Legacy) (1)"));
+            PageUpgradeAnimCtrl anim = tankRow.Find("Image").GetComponent<PageUpgradeAnimCtrl>();
+            Assert.Equal("Upgrade", anim.animator.currentState);
+            Assert.Equal("Upgrade_40501", anim.image.sprite.name);
+            Assert.True(tankRow.Find("FXlevelUp/font").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ShortCoinsRefuseAndTopLevelsShowMaxWithTheirAchievements()
+        {
+            EnterGameAfterGuide();
+            PlayerModel player = Main.model.playerModel;
+            player.distanceLevel = 40108;
+            player.strengthLevel = 40209;
+            player.sizeLevel = 40409;
+            player.tankLevel = 40505;
+            PageUpgrade page = OpenUpgrade();
+            Button distance = page.levelUpContent.GetChild(0).GetComponent<Button>();
+
+            Assert.Equal(Consts.Instance().RED_TEXT_COLOR, page.levelUpContent.GetChild(0).Find("price/Text (Legacy) (2)").GetComponent<Text>().color);
+            distance.onClick.Invoke();
+            Assert.Equal(40108, player.distanceLevel);
+            Assert.Equal(0, Main.model.backPackModel.goldCoin);
+
+            Assert.Equal("MAX", Shown(page, 1, "price/Text (Legacy) (2)"));
+            Assert.False(page.levelUpContent.GetChild(1).Find("price/icon").gameObject.activeSelf);
+            Assert.True(SteamUserStats.achievements.ContainsKey("ACH_LEVEL_MAX_UPGRADE_2"));
+            Assert.False(SteamUserStats.achievements.ContainsKey("ACH_LEVEL_MAX_UPGRADE_ALL"));
+
+            Main.model.backPackModel.AddCoin(11019, false);
+            distance.onClick.Invoke();
+            Assert.Equal(40109, player.distanceLevel);
+            Assert.Equal("MAX", Shown(page, 0, "price/Text (Legacy) (2)"));
+            Assert.True(SteamUserStats.achievements.ContainsKey("ACH_LEVEL_MAX_UPGRADE_ALL"));
+            distance.onClick.Invoke();
+            Assert.Equal(40109, player.distanceLevel);
+        }
+    }
+}
