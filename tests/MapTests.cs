@@ -1,0 +1,87 @@
+using Example;
+using Framework;
+using ProjectCode;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class MapTests : GameTest
+    {
+        // The map page as its prefab holds it: a button per spot, named Spot_<id>, and the car.
+        private static PageMap MakePageMap()
+        {
+            PageMap page = PlayerHost.Make<PageMap>("PageMap", null, false);
+            for (int id = 2001; id <= 2006; id++)
+            {
+                PlayerHost.Child(page.spotContent.gameObject, "Spot_" + id, typeof(Button), typeof(ItemTipsBtn));
+            }
+            page.car.gameObject.AddComponent<Animation>();
+            return page;
+        }
+
+        private PageMap OpenMap()
+        {
+            Scenes.Prefab(Main.prefabPaths.PageMap, MakePageMap());
+            Main.popMgr.OpenPopup(Main.prefabPaths.PageMap, null);
+            PlayerHost.Step(1f / 60f, 3);
+            return Scenes.Find<PageMap>("pageLayer");
+        }
+
+        [Fact]
+        public void ChoosingAnUnlockedSpotLoadsItAndSwitchesABaitItCannotUse()
+        {
+            Game game = EnterGameAfterGuide();
+            Main.model.backPackModel.UseItem(Main.config.Fg_item.GetValue(6003), 1);
+            Main.model.backPackModel.AddBait(3003, 5);
+            Main.model.playerModel.baitId = 3003;
+            Assert.Equal("camp_20010", game.campsiteSky.sprite.name);
+
+            PageMap page = OpenMap();
+            Button here = page.spotContent.Find("Spot_2001").GetComponent<Button>();
+            Button there = page.spotContent.Find("Spot_2003").GetComponent<Button>();
+            Assert.False(here.interactable);
+            Assert.True(there.interactable && there.gameObject.activeSelf);
+            Assert.False(page.spotContent.Find("Spot_2002").gameObject.activeSelf);
+
+            there.onClick.Invoke();
+            Assert.Equal(2003, Main.model.mapModel.curMapId);
+            Assert.True(AudioManager.Instance.sounds.Find(s => s.clip.name == "sfx_car").source.isPlaying);
+            Assert.True(page.car.GetComponent<Animation>().isPlaying);
+            PlayerHost.Run(2f);
+
+            Assert.False(Main.popMgr.IsHaveOpenPopup());
+            Assert.Equal(1, game.spotContent.childCount);
+            Assert.StartsWith("Spot_2003", game.spotContent.GetChild(0).name);
+            Assert.Equal("camp_20030", game.campsiteSky.sprite.name);
+            Assert.Equal("camp_20031", game.campsiteScene.sprite.name);
+            int bait = Main.model.playerModel.baitId;
+            Assert.Contains(bait, Main.config.Fg_spot.GetValue(2003).bait_usable);
+            Assert.True(bait == 3001 || Main.model.backPackModel.baitHold.ContainsKey(bait));
+            Assert.True(Steamworks.SteamUserStats.achievements.ContainsKey("ACH_FIRST_ENTER_MAP_3"));
+        }
+
+        [Fact]
+        public void ABaitUsableAtTheNewSpotIsKeptElseThePlainBaitWhenNoneUsableIsHeld()
+        {
+            EnterGameAfterGuide();
+            BackPackModel backPack = Main.model.backPackModel;
+            backPack.UseItem(Main.config.Fg_item.GetValue(6002), 1);
+            backPack.UseItem(Main.config.Fg_item.GetValue(6004), 1);
+            backPack.baitHold.Remove(3002);
+            backPack.AddBait(3003, 5);
+            Main.model.playerModel.baitId = 3003;
+
+            OpenMap().spotContent.Find("Spot_2002").GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Run(2f);
+            Assert.Equal(2002, Main.model.mapModel.curMapId);
+            Assert.Equal(3003, Main.model.playerModel.baitId);
+
+            OpenMap().spotContent.Find("Spot_2004").GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Run(2f);
+            Assert.Equal(2004, Main.model.mapModel.curMapId);
+            Assert.Equal(3001, Main.model.playerModel.baitId);
+        }
+    }
+}
