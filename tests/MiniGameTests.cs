@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Example;
+using Framework;
+using ProjectCode;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class MiniGameTests : GameTest
+    {
+        private static readonly Vector3 aidPosition = new Vector3(300, 300, 0);
+
+        // Spot 2001 with the aid sign the cat shows (a click item named btnAid) and the cat's fish in a container of their own.
+        private static Spot MakeSpotWithAid()
+        {
+            Spot spot = Scenes.MakeSpot(2001);
+            GameObject btnAid = PlayerHost.Child(spot.gameObject, "btnAid", typeof(PolygonCollider2D));
+            btnAid.transform.localPosition = aidPosition;
+            btnAid.SetActive(false);
+            spot.clickItems.Add(btnAid.GetComponent<PolygonCollider2D>());
+            CatAnimatorCtrl cat = spot.GetComponentInChildren<CatAnimatorCtrl>(true);
+            cat.exclamation = btnAid;
+            cat.fishImage.transform.SetParent(PlayerHost.Child(cat.gameObject, "fishes").transform, false);
+            return spot;
+        }
+
+        // The mini-game zone: the slide bar and its trigger, the fish (inactive until the game starts).
+        private static MiniGame MakeMiniGame()
+        {
+            MiniGame game = PlayerHost.Make<MiniGame>("MiniGameZone", null, false);
+            game.slideBar.gameObject.AddComponent<BoxCollider2D>();
+            game.slideBar.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
+            game.slideBarTrigger = PlayerHost.Child<BoxCollider2D>(game.gameObject, "SlideBarTrigger");
+            GameObject fish = PlayerHost.Child(game.fishesContainer.gameObject, "Fish", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animation), typeof(MiniGameFish));
+            PlayerHost.Child(fish, "GameObject/Image", typeof(Image));
+            fish.SetActive(false);
+            game.fish = fish.GetComponent<Rigidbody2D>();
+            for (int i = 0; i < 6; i++)
+            {
+                game.colors.Add(Color.white);
+            }
+            return game;
+        }
+
+        private void Register()
+        {
+            Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithAid());
+            Scenes.Prefab(Main.prefabPaths.MiniGameZone, MakeMiniGame());
+        }
+
+        private static void Physics(MiniGameFish fish, string message, object arg)
+        {
+            typeof(MiniGameFish).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fish, new[] { arg });
+        }
+
+        private static void ReadGuide()
+        {
+            PageGuide guide = Scenes.Find<PageGuide>("GuideLayer");
+            while (guide != null && guide.gameObject.activeInHierarchy)
+            {
+                guide.btnNext.onClick.Invoke();
+                PlayerHost.Step(1f / 60f, 3);
+            }
+        }
+
+        private void ClickAid()
+        {
+            PlayerHost.SetMouse(aidPosition);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Step();
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step(1f / 60f, 3);
+        }
+
+        // The aid sign shown at a throw, with the mini-game's guide read the first time.
+        private GameObject WaitForAidSign()
+        {
+            Main.model.settingModel.otherSetting.closeTips = true;
+            Main.model.mapModel.curMapInfo.minigameCooldown = 1;
+            GameObject sign = CatAnimatorCtrl.Instance.exclamation;
+            for (int i = 0; i < 200 && !sign.activeSelf; i++)
+            {
+                clips.Run(1f);
+            }
+            Assert.True(sign.activeSelf);
+            return sign;
+        }
+
+        // The mini-game started: the mouse held on the bar until the fish come out.
+        private MiniGame StartMiniGame()
+        {
+            MiniGame game = Scenes.Find<MiniGame>("pageLayer");
+            ReadGuide();
+            PlayerHost.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
+            clips.Run(10f);
+            return game;
+        }
+
+        [Fact]
+        public void TheAidSignOpensTheMiniGameAndTheFishOnTheBarGoIntoTheBasket()
+        {
+            Register();
+            EnterGameAfterGuide();
+            if (GameObject.Find("UI").GetComponent<Canvas>() == null)
+            {
+                GameObject.Find("UI").AddComponent<Canvas>();
+            }
+            GameObject sign = WaitForAidSign();
+            Assert.NotNull(Scenes.Find<PageGuide>("GuideLayer"));
+            ReadGuide();
+            Assert.True(Main.model.guideModel.IsCompletedGuid(9803));
+
+            ClickAid();
+            Assert.False(sign.activeSelf);
+            MiniGame game = StartMiniGame();
+            Assert.True(Main.model.guideModel.IsCompletedGuid(9805));
+            MiniGameFish[] fishes = game.fishesContainer.GetComponentsInChildren<MiniGameFish>();
+            Assert.InRange(fishes.Length, 3, 6);
+            int basket = Main.model.backPackModel.fishBasket.Count;
+
+            for (int i = 0; i < fishes.Length - 1; i++)
+            {
+                Physics(fishes[i], "OnTriggerEnter2D", game.slideBarTrigger);
+            }
+            Physics(fishes[fishes.Length - 1], "OnCollisionEnter2D", new Collision2D { gameObject = new GameObject("FailLine") });
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_991104", fishes.Length - 1), game.result.text);
+
+            clips.Run(5f);
+            Assert.Null(Scenes.Find<MiniGame>("pageLayer"));
+            List<FishInfo> caught = Main.model.backPackModel.fishBasket.Skip(basket).ToList();
+            Assert.Equal(fishes.Length - 1, caught.Count);
+            Assert.All(caught, f => Assert.False(f.isTrash));
+            Assert.Contains("CatLiftSuccessMultiple", CatAnimatorCtrl.Instance.anim.triggers);
+            Assert.False(Main.model.mapModel.curMapInfo.minigameShow);
+        }
+    }
+}
