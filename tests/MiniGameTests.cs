@@ -32,6 +32,7 @@ namespace Tests
         private static MiniGame MakeMiniGame()
         {
             MiniGame game = PlayerHost.Make<MiniGame>("MiniGameZone", null, false);
+            game.result.gameObject.SetActive(false);
             game.slideBar.gameObject.AddComponent<BoxCollider2D>();
             game.slideBar.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
             game.slideBarTrigger = PlayerHost.Child<BoxCollider2D>(game.gameObject, "SlideBarTrigger");
@@ -67,11 +68,13 @@ namespace Tests
             }
         }
 
+        // The aid sign clicked; the draw of the number of fish seeded: 3 fish, or 4 with item 6013.
         private void ClickAid()
         {
             PlayerHost.SetMouse(aidPosition);
             PlayerHost.MouseDown(0);
             PlayerHost.Step();
+            UnityEngine.Random.InitState(43);
             PlayerHost.MouseUp(0);
             PlayerHost.Step(1f / 60f, 3);
         }
@@ -119,7 +122,7 @@ namespace Tests
             MiniGame game = StartMiniGame();
             Assert.True(Main.model.guideModel.IsCompletedGuid(9805));
             MiniGameFish[] fishes = game.fishesContainer.GetComponentsInChildren<MiniGameFish>();
-            Assert.InRange(fishes.Length, 3, 6);
+            Assert.Equal(3, fishes.Length);
             int basket = Main.model.backPackModel.fishBasket.Count;
 
             for (int i = 0; i < fishes.Length - 1; i++)
@@ -127,6 +130,7 @@ namespace Tests
                 Physics(fishes[i], "OnTriggerEnter2D", game.slideBarTrigger);
             }
             Physics(fishes[fishes.Length - 1], "OnCollisionEnter2D", new Collision2D { gameObject = new GameObject("FailLine") });
+            Assert.True(game.result.gameObject.activeSelf);
             Assert.Equal(Main.config.Fg_language.GetLanguageText("L_991104", fishes.Length - 1), game.result.text);
 
             clips.Run(5f);
@@ -136,6 +140,70 @@ namespace Tests
             Assert.All(caught, f => Assert.False(f.isTrash));
             Assert.Contains("CatLiftSuccessMultiple", CatAnimatorCtrl.Instance.anim.triggers);
             Assert.False(Main.model.mapModel.curMapInfo.minigameShow);
+        }
+
+        // Entered with the mini-game's guides read, the UI canvas there, and these items held.
+        private void EnterWithItems(params int[] items)
+        {
+            Register();
+            EnterGameAfterGuide();
+            Main.model.guideModel.completedGuides.AddRange(new[] { 9803, 9805 });
+            GameObject.Find("UI").AddComponent<Canvas>();
+            foreach (int id in items)
+            {
+                Main.model.backPackModel.propHold[id] = 1;
+            }
+        }
+
+        private static void MissAll(MiniGame game)
+        {
+            foreach (MiniGameFish fish in game.fishesContainer.GetComponentsInChildren<MiniGameFish>())
+            {
+                Physics(fish, "OnCollisionEnter2D", new Collision2D { gameObject = new GameObject("FailLine") });
+            }
+        }
+
+        [Fact]
+        public void With6013MoreFishWith6023AMissIsForgivenAndNoFishGivesTrash()
+        {
+            EnterWithItems(6013, 6023);
+            WaitForAidSign();
+            ClickAid();
+            MiniGame game = StartMiniGame();
+            Assert.Equal(4, game.fishesContainer.GetComponentsInChildren<MiniGameFish>().Length);
+            int basket = Main.model.backPackModel.fishBasket.Count;
+
+            MissAll(game);
+            Assert.False(game.result.gameObject.activeSelf);
+            MissAll(game);
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_991104", 0), game.result.text);
+
+            clips.Run(5f);
+            FishInfo trash = Assert.Single(Main.model.backPackModel.fishBasket.Skip(basket));
+            Assert.True(trash.isTrash);
+            Assert.Contains("CatLiftFail", CatAnimatorCtrl.Instance.anim.triggers);
+        }
+
+        [Fact]
+        public void With6025AMiniGameLeftUnplayedIsStoredAndShownAgainAfterTheNext()
+        {
+            EnterWithItems(6025);
+            MapInfo map = Main.model.mapModel.curMapInfo;
+            GameObject sign = WaitForAidSign();
+            map.minigameRemainTime = 1;
+            clips.Run(3f);
+            Assert.False(sign.activeSelf);
+            Assert.False(map.minigameShow);
+            Assert.Equal(1, map.minigameStored);
+
+            WaitForAidSign();
+            ClickAid();
+            MissAll(StartMiniGame());
+            MissAll(Scenes.Find<MiniGame>("pageLayer"));
+            clips.Run(5f);
+            Assert.Equal(0, map.minigameStored);
+            Assert.True(map.minigameShow);
+            Assert.InRange(map.minigameRemainTime, Consts.Instance().MINIGAME_DURATION - 5, Consts.Instance().MINIGAME_DURATION);
         }
     }
 }
