@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using Example;
+using Framework;
+using ProjectCode;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class CataLogTests : GameTest
+    {
+        // The catalogue as its prefab holds it: the four tab buttons, each page's title and its row template.
+        private static PageCataLog MakePageCataLog()
+        {
+            PageCataLog page = PlayerHost.Make<PageCataLog>("PageCataLog", null, false);
+            foreach (Button tab in new[] { page.btnFishCatalog, page.btnTreasureCatalog, page.btnMiracleCatalog, page.btnFriendCatalog })
+            {
+                tab.gameObject.AddComponent<Image>();
+            }
+            foreach (Transform title in new[] { page.spotTitle, page.treasureTitle, page.miracleTitle, page.friendTitle })
+            {
+                PlayerHost.Child(title.gameObject, "slideBg/slide", typeof(Image));
+                PlayerHost.Child(title.gameObject, "slideBg/percentage", typeof(Text));
+                PlayerHost.Child(title.gameObject, "slideBg/gift/gift");
+                PlayerHost.Child(title.gameObject, "slideBg/gift/collected").SetActive(false);
+            }
+            PlayerHost.Child(page.spotTitle.gameObject, "SpotNameLayout/SpotName", typeof(Text));
+            PlayerHost.Child(page.spotTitle.gameObject, "SpotNameLayout/DLCIcon");
+            GameObject fish = Row(page.spotContent, "fish_glitter", "btnReversal");
+            fish.AddComponent<Animation>();
+            PlayerHost.Child(fish, "badge", typeof(Image), typeof(Animation));
+            Row(page.treasureContent, "DLCIcon");
+            GameObject miracle = Row(page.miracleContent, "fish/FX");
+            PlayerHost.Child(miracle, "badge", typeof(Image));
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject friend = PlayerHost.Child(page.friendContent.gameObject, "friend" + i);
+                PlayerHost.Child(friend, "questionMark");
+                PlayerHost.Child(friend, "DLCIcon");
+                foreach (string text in new[] { "name", "birthday", "wish/curWish", "brief" })
+                {
+                    PlayerHost.Child(friend, "npc/" + text, typeof(Text));
+                }
+                PlayerHost.Child(friend, "npc/Image", typeof(Image));
+                for (int j = 0; j < 4; j++)
+                {
+                    PlayerHost.Child(friend, "npc/favorability/f" + j + "/fill", typeof(Image));
+                }
+                for (int j = 0; j < 3; j++)
+                {
+                    PlayerHost.Child(friend, "npc/treasureGroup/t" + j + "/QuestionMark");
+                    PlayerHost.Child(friend, "npc/treasureGroup/t" + j + "/icon", typeof(Image));
+                }
+            }
+            for (int i = 0; i < 6; i++)
+            {
+                page.Materials.Add(new Material());
+            }
+            return page;
+        }
+
+        // A row template: the button, its tip and new mark, rarity, picture and name.
+        private static GameObject Row(Transform content, params string[] extra)
+        {
+            GameObject row = PlayerHost.Child(content.gameObject, "item", typeof(Button), typeof(ItemTipsBtn), typeof(DiableNewSign));
+            PlayerHost.Child(row, "Rarity", typeof(Image));
+            PlayerHost.Child(row, "fish", typeof(Image));
+            PlayerHost.Child(row, "name", typeof(Text));
+            PlayerHost.Child(row, "New");
+            foreach (string path in extra)
+            {
+                PlayerHost.Child(row, path, typeof(Image));
+            }
+            return row;
+        }
+
+        private PageCataLog OpenCataLog()
+        {
+            Scenes.Prefab(Main.prefabPaths.PageCataLog, MakePageCataLog());
+            Main.popMgr.OpenPopup(Main.prefabPaths.PageCataLog, null);
+            PlayerHost.Step(1f / 60f, 3);
+            return Scenes.Find<PageCataLog>("pageLayer");
+        }
+
+        private static string TextOf(Transform parent, string path)
+        {
+            return parent.Find(path).GetComponent<Text>().text;
+        }
+
+        private static string Lang(string key)
+        {
+            return Main.config.Fg_language.GetLanguageText(key);
+        }
+
+        [Fact]
+        public void TheCatalogueShowsFishBySpotTreasuresMiraclesAndFriendsWithTheirRates()
+        {
+            EnterGameAfterGuide();
+            Dictionary<int, FishCataLogInfo> collection = Main.model.playerModel.collection;
+            FishCataLogInfo caught = new FishCataLogInfo(true, 0.5f) { gotNum = 2, newBadge = true };
+            caught.goalsCompleted.Add(FishGoals.GlitterUnlocked);
+            collection[10101] = caught;
+            collection[10102] = null;
+            collection[17001] = new FishCataLogInfo(false, 1f) { gotNum = 1 };
+            collection[13001] = new FishCataLogInfo(false, 10f) { gotNum = 1, isNew = false };
+            NpcInfo friend = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            friend.favorabilityLevel = 1;
+
+            PageCataLog page = OpenCataLog();
+            Assert.True(page.fishCatalogObject.activeSelf);
+            Assert.Equal("1 / 5", page.pageText.text);
+            Assert.Equal(Lang("L_2001"), TextOf(page.spotTitle, "SpotNameLayout/SpotName"));
+            Assert.Equal("8.33%", TextOf(page.spotTitle, "slideBg/percentage"));
+            Assert.Equal(2f / 24f, page.spotTitle.Find("slideBg/slide").GetComponent<Image>().fillAmount, 4);
+
+            Transform fish = page.spotContent.GetChild(1);
+            Assert.Equal(Lang("L_10101"), TextOf(fish, "name"));
+            Assert.True(fish.Find("btnReversal").gameObject.activeSelf);
+            Assert.Equal("Badge1", fish.Find("badge").GetComponent<Image>().sprite.name);
+            Assert.True(fish.Find("badge").GetComponent<Animation>().isPlaying);
+            Assert.True(page.stampAudio.isPlaying);
+            Assert.False(caught.newBadge);
+            Assert.True(fish.Find("New").gameObject.activeSelf);
+            fish.GetComponent<Button>().onClick.Invoke();
+            Assert.False(caught.isNew);
+            Assert.False(fish.Find("New").gameObject.activeSelf);
+            Assert.True(fish.GetComponent<Animation>().isPlaying);
+
+            Transform revealed = page.spotContent.GetChild(2);
+            Transform unknown = page.spotContent.GetChild(3);
+            Assert.Equal("???", TextOf(revealed, "name"));
+            Assert.Equal("fish_10102", revealed.Find("fish").GetComponent<Image>().sprite.name);
+            Assert.True(revealed.GetComponent<Button>().interactable);
+            Assert.Equal("???", TextOf(unknown, "name"));
+            Assert.Equal("fish_0", unknown.Find("fish").GetComponent<Image>().sprite.name);
+            Assert.False(unknown.GetComponent<Button>().interactable);
+            Assert.Equal(7, page.spotContent.childCount);
+
+            page.btnRightPage.onClick.Invoke();
+            Assert.Equal("2 / 5", page.pageText.text);
+            Assert.Equal("???", TextOf(page.spotTitle, "SpotNameLayout/SpotName"));
+
+            page.btnTreasureCatalog.onClick.Invoke();
+            Assert.True(page.treasureCatalogObject.activeSelf && !page.fishCatalogObject.activeSelf);
+            Assert.Equal(Lang("L_17001"), TextOf(page.treasureContent.GetChild(1), "name"));
+            Assert.Equal("???", TextOf(page.treasureContent.GetChild(2), "name"));
+            Assert.Equal((Common.Instance().GetTreasuresCompletionRate() * 100f).ToString("F2") + "%", TextOf(page.treasureTitle, "slideBg/percentage"));
+
+            page.btnMiracleCatalog.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Transform miracle = page.miracleContent.GetChild(1);
+            Assert.Equal(Lang("L_13001"), TextOf(miracle, "name"));
+            Assert.True(miracle.Find("fish/FX").gameObject.activeSelf);
+            Assert.StartsWith("iconScore0", miracle.Find("badge").GetComponent<Image>().sprite.name);
+            Assert.Equal((Common.Instance().GetMiracleCompletionRate() * 100f).ToString("F2") + "%", TextOf(page.miracleTitle, "slideBg/percentage"));
+
+            page.btnFriendCatalog.onClick.Invoke();
+            Transform known = page.friendContent.GetChild(0);
+            Assert.True(known.Find("npc").gameObject.activeSelf);
+            Assert.False(known.Find("questionMark").gameObject.activeSelf);
+            Assert.Equal(Lang("L_802"), TextOf(known, "npc/name"));
+            Assert.True(page.friendContent.GetChild(1).Find("questionMark").gameObject.activeSelf);
+            Assert.Equal("4.00%", TextOf(page.friendTitle, "slideBg/percentage"));
+        }
+
+        [Fact]
+        public void ASpotCompletedWithItsRewardTakenShowsCollectedAndPagesWrapAround()
+        {
+            EnterGameAfterGuide();
+            foreach (Fg_fish fishCfg in Main.config.Fg_fish.list)
+            {
+                if (fishCfg.spot == 2001 && fishCfg.id < 13000)
+                {
+                    FishCataLogInfo info = new FishCataLogInfo(true, fishCfg.weight[1]) { isNew = false };
+                    info.goalsCompleted.UnionWith(new[] { FishGoals.GlitterUnlocked, FishGoals.NumReached, FishGoals.WeightReached });
+                    Main.model.playerModel.collection[fishCfg.id] = info;
+                }
+            }
+            PageCataLog page = OpenCataLog();
+            Assert.Equal("100.00%", TextOf(page.spotTitle, "slideBg/percentage"));
+            Assert.True(page.spotTitle.Find("slideBg/gift/gift").gameObject.activeSelf);
+
+            Main.model.backPackModel.businessmanInfo.rewardAlreadyCheck.Add(2001);
+            page.btnLeftPage.onClick.Invoke();
+            Assert.Equal("5 / 5", page.pageText.text);
+            Assert.Equal("0.00%", TextOf(page.spotTitle, "slideBg/percentage"));
+            page.btnRightPage.onClick.Invoke();
+            Assert.Equal("1 / 5", page.pageText.text);
+            Assert.False(page.spotTitle.Find("slideBg/gift/gift").gameObject.activeSelf);
+            Assert.True(page.spotTitle.Find("slideBg/gift/collected").gameObject.activeSelf);
+        }
+    }
+}
