@@ -53,6 +53,15 @@ namespace Tests
             Scenes.Prefab(Main.prefabPaths.MiniGameZone, MakeMiniGame());
         }
 
+        // The scene's UI is a canvas, which the mini-game reads its camera from.
+        private static void UICanvas()
+        {
+            if (GameObject.Find("UI").GetComponent<Canvas>() == null)
+            {
+                GameObject.Find("UI").AddComponent<Canvas>();
+            }
+        }
+
         private static void Physics(MiniGameFish fish, string message, object arg)
         {
             typeof(MiniGameFish).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fish, new[] { arg });
@@ -108,10 +117,7 @@ namespace Tests
         {
             Register();
             EnterGameAfterGuide();
-            if (GameObject.Find("UI").GetComponent<Canvas>() == null)
-            {
-                GameObject.Find("UI").AddComponent<Canvas>();
-            }
+            UICanvas();
             GameObject sign = WaitForAidSign();
             Assert.NotNull(Scenes.Find<PageGuide>("GuideLayer"));
             ReadGuide();
@@ -148,7 +154,7 @@ namespace Tests
             Register();
             EnterGameAfterGuide();
             Main.model.guideModel.completedGuides.AddRange(new[] { 9803, 9805 });
-            GameObject.Find("UI").AddComponent<Canvas>();
+            UICanvas();
             foreach (int id in items)
             {
                 Main.model.backPackModel.propHold[id] = 1;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Example;
 using Framework;
 using ProjectCode;
@@ -54,11 +55,13 @@ namespace Tests
         {
             EnterGameAfterGuide();
             Main.model.backPackModel.AddCoin(5000, false);
+            Main.model.playerModel.strengthLevel = 40204;
             PageUpgrade page = OpenUpgrade();
 
             Assert.Equal("1", Shown(page, 0, "Text (Legacy) (1)"));
             Assert.Equal(Main.config.Fg_language.GetLanguageText("L_401"), Shown(page, 0, "Text (Legacy) (2)"));
             Assert.Equal("100", Shown(page, 0, "price/Text (Legacy) (2)"));
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_404"), Shown(page, 2, "Text (Legacy) (2)"));
             Assert.Equal("0", Shown(page, 3, "Text (Legacy) (1)"));
             Assert.Equal("3000", Shown(page, 3, "price/Text (Legacy) (2)"));
 
@@ -69,6 +72,16 @@ namespace Tests
             Assert.Equal(Color.white, page.levelUpContent.GetChild(0).Find("SecondaryLv").GetChild(1).GetComponent<Image>().color);
             Assert.NotEqual(Color.white, page.levelUpContent.GetChild(0).Find("SecondaryLv").GetChild(0).GetComponent<Image>().color);
 
+            // the fifth step of strength: the next level, its picture played
+            Transform strength = page.levelUpContent.GetChild(1);
+            strength.GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Equal(40205, Main.model.playerModel.strengthLevel);
+            Assert.Equal(3851, Main.model.backPackModel.goldCoin);
+            Assert.Equal("2", Shown(page, 1, "Text (Legacy) (1)"));
+            Assert.Equal("LevelUpanim", strength.Find("SecondaryLv").GetChild(4).GetComponent<Animation>().played.Single());
+            Assert.Equal("Upgrade_40202", strength.Find("Image").GetComponent<PageUpgradeAnimCtrl>().image.sprite.name);
+
             // the tank bought: the first tank, its picture played, the HUD told
             bool unlocked = false;
             Main.evtMgr.On(Framework.EventType.OnUnlockTank, data => unlocked = true, page);
@@ -77,7 +90,7 @@ namespace Tests
             PlayerHost.Step(1f / 60f, 3);
             Assert.True(unlocked);
             Assert.Equal(40500, Main.model.playerModel.tankLevel);
-            Assert.Equal(1900, Main.model.backPackModel.goldCoin);
+            Assert.Equal(851, Main.model.backPackModel.goldCoin);
             Assert.Equal("1", Shown(page, 3, "Text (Legacy) (1)"));
             PageUpgradeAnimCtrl anim = tankRow.Find("Image").GetComponent<PageUpgradeAnimCtrl>();
             Assert.Equal("Upgrade", anim.animator.currentState);
