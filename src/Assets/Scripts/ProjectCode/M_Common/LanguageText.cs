@@ -16,13 +16,22 @@ namespace ProjectCode
         {
             text = GetComponent<Text>();
             FontManager.Instance.texts.Add(this);
-            Main.evtMgr.On(EventType.OnLanguageChange, OnLanguageChange, this);
             ShowText();
+        }
+
+        // not in OnEnable: a text enabled by an OnLanguageChange listener would change the listeners while they are called
+        private void Start()
+        {
+            Main.evtMgr.On(EventType.OnLanguageChange, OnLanguageChange, this);
         }
 
         private void OnDisable()
         {
             FontManager.Instance.texts.Remove(this);
+        }
+
+        private void OnDestroy()
+        {
             Main.evtMgr.Off(EventType.OnLanguageChange, OnLanguageChange, this);
         }
 

@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Example;
+using Framework;
+using ProjectCode;
+using UnityEngine;
+using UnityEngine.UI;
+using Windows;
+using Xunit;
+
+namespace Tests
+{
+    public class SettingTests : GameTest
+    {
+        const string Windowed = "Assets/Prefabs/Pages/SettingConfirmWIndowed.prefab";
+        const string Wallpaper = "Assets/Prefabs/Pages/SettingConfirmWallpaper.prefab";
+        const string WallpaperAgain = "Assets/Prefabs/Pages/SettingConfirmWallpaperAgain.prefab";
+        const string SaveCopied = "Assets/Prefabs/Pages/SettingConfirmSave.prefab";
+
+        public SettingTests()
+        {
+            ResetProcess();
+            SimulatedDesktop.monitors = new List<MONITORINFO> { SimulatedDesktop.Monitor(0, 0, 1920, 1080, 40, true), SimulatedDesktop.Monitor(1920, 0, 2560, 1440, 0, false) };
+            SimulatedDesktop.windowRect = new RECT { Left = 160, Top = 90, Right = 1760, Bottom = 990 };
+            SimulatedDesktop.topmost = false;
+            SimulatedDesktop.windowParent = IntPtr.Zero;
+            RegisterPages();
+        }
+
+        // What a new process has: no model in memory, no window controller yet.
+        static void ResetProcess()
+        {
+            Main.model = new Model();
+            typeof(WindowController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        static float Db(float volume)
+        {
+            return (float)Math.Log10(volume) * 20f;
+        }
+
+        static float Mixer(string group)
+        {
+            return AudioManager.Instance.audioMixer.floats[group];
+        }
+
+        [Fact]
+        public void TitleSettingSwitchesWindowModesAndKeepsTheSettingsForTheNextStart()
+        {
+            Login login = StartTitle();
+            PlayerHost.Run(0.5f);
+            Setting setting = BuildTitleSetting(login);
+            login.btnSetting.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
+
+            setting.btnOrdinary.onClick.Invoke();
+            Assert.True(setting.windowedSettingConfirm.gameObject.activeSelf);
+            setting.windowedSettingConfirm.btnConfirm.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
+            Assert.Equal(1600, SimulatedDesktop.windowRect.Right - SimulatedDesktop.windowRect.Left);
+            Assert.Equal(setting.selectSp, setting.btnOrdinary.GetComponent<Image>().sprite);
+            setting.topToggle.isOn = true;
+            Assert.True(SimulatedDesktop.topmost);
+
+            setting.btnWallpaper.onClick.Invoke();
+            setting.wallpaperSettingConfirm.btnConfirm.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal(WindowState.Wallpaper, Main.model.settingModel.windowState);
+            Assert.Equal(SimulatedDesktop.workerW, SimulatedDesktop.windowParent);
+            Assert.Equal("Keep these settings?( 15 )", setting.wallpaperSettingConfirmAgain.confirmText.text);
+            PlayerHost.Run(15.5f);
+            Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
+            Assert.Equal(IntPtr.Zero, SimulatedDesktop.windowParent);
+            Assert.False(setting.wallpaperSettingConfirmAgain.gameObject.activeSelf);
+
+            setting.btnFullScreen.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
+            Assert.Equal(1920, SimulatedDesktop.windowRect.Right);
+
+            setting.fpsDropdown.value = 3;
+            Assert.Equal(30, Application.targetFrameRate);
+            FontManager.Instance.chineseFont = new Font();
+            setting.languageDropDown.value = 0;
+            Assert.Equal(LanguageType.Chinese, Main.model.settingModel.languageType);
+            Assert.Equal(login.sc, login.logo.sprite);
+            Assert.True(login.btnPedia.gameObject.activeSelf);
+            Assert.Equal(FontManager.Instance.chineseFont, login.btnStart.GetComponentInChildren<Text>().font);
+            setting.bgmSlider.value = 0.5f;
+            Assert.Equal(Db(0.5f), Mixer("BGM"), 3);
+            setting.btnBack.onClick.Invoke();
+            Assert.False(login.pageSetting.activeSelf);
+
+            login.btnSetting.onClick.Invoke();
+            setting.btnExit.onClick.Invoke();
+            Assert.True(File.Exists(saveFolder + Main.consts.SETTINGDATA_FILE_NAME));
+            ResetProcess();
+            StartTitle();
+            SettingModel read = Main.model.settingModel;
+            Assert.Equal(WindowState.FullScreen, read.windowState);
+            Assert.True(read.windowInfo.Top);
+            Assert.Equal(LanguageType.Chinese, read.languageType);
+            Assert.Equal(30, read.otherSetting.fps);
+            Assert.Equal(0.5f, read.bgmVolume);
+            Assert.Equal(Db(0.5f), Mixer("BGM"), 3);
+        }
+
+        [Fact]
+        public void PageSettingMovesTheWallpaperToAMonitorMutesInTheBackgroundAndStopsTips()
+        {
+            EnterGameAfterGuide();
+            PageSetting page = OpenPageSetting();
+            Assert.Equal(new[] { "D1 1920x1080[Main]", "D2 2560x1440" }, page.screenDropdown.options.ConvertAll(o => o.text));
+            page.screenDropdown.value = 1;
+            Assert.Equal(1920, SimulatedDesktop.windowRect.Left);
+            Assert.Equal(2560, SimulatedDesktop.windowRect.Right - SimulatedDesktop.windowRect.Left);
+
+            page.btnWallpaper.onClick.Invoke();
+            PlayerHost.Step();
+            Popup<SettingConfirmCustom>(Wallpaper).btnConfirm.onClick.Invoke();
+            PlayerHost.Run(0.3f, 1f / 60f);
+            Assert.Equal(WindowState.Wallpaper, Main.model.settingModel.windowState);
+            Assert.Equal(SimulatedDesktop.workerW, SimulatedDesktop.windowParent);
+            Assert.False(page.backgroundMute.transform.parent.gameObject.activeSelf);
+            page.screenDropdown.value = 0;
+            Assert.Equal(0, SimulatedDesktop.windowRect.Left);
+            Assert.Equal(1080, SimulatedDesktop.windowRect.Bottom);
+            PlayerHost.Run(15.5f);
+            Assert.Null(Popup<SettingConfirmWait>(WallpaperAgain));
+            Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
+            Assert.Equal(IntPtr.Zero, SimulatedDesktop.windowParent);
+            Assert.True(page.topToggle.transform.parent.gameObject.activeSelf);
+
+            page.overallSlider.value = 0.8f;
+            page.backgroundMute.isOn = true;
+            PlayerHost.Focus(false);
+            Assert.Equal(-80f, Mixer("Master"));
+            PlayerHost.Focus(true);
+            Assert.Equal(Db(0.8f), Mixer("Master"), 3);
+
+            page.closeTipsToggle.isOn = true;
+            FishInfo fish = new FishInfo(Main.config.Fg_fish.GetValue(10101), 1f, FishVersion.Normal);
+            Main.popMgr.OpenTip(Main.prefabPaths.FishTips, new object[] { fish });
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.False(Main.popMgr.IsTipOpen(Main.prefabPaths.FishTips));
+
+            PlayerHost.Quit();
+            ResetProcess();
+            StartTitle();
+            Assert.True(Main.model.settingModel.otherSetting.backgroundMute);
+            Assert.True(Main.model.settingModel.otherSetting.closeTips);
+            Assert.Equal(0.8f, Main.model.settingModel.overallVolume);
+            Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
+        }
+
+        [Fact]
+        public void PageSettingExitsToTheTitleResetsTheGameCopiesTheSavePathAndOpensLinks()
+        {
+            EnterGameAfterGuide();
+            Main.model.backPackModel.AddCoin(5000, false);
+            PageSetting page = OpenPageSetting();
+
+            page.btnRecover.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.Equal(Application.persistentDataPath, GUIUtility.systemCopyBuffer);
+            Popup<SettingConfirmCustom>(SaveCopied).btnConfirm.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.Null(Popup<SettingConfirmCustom>(SaveCopied));
+
+            page.Discord.onClick.Invoke();
+            page.QQ.onClick.Invoke();
+            page.bugReport.onClick.Invoke();
+            Assert.Equal(3, PlayerHost.openedUrls.Count);
+            Assert.StartsWith("https://discord.gg/", PlayerHost.openedUrls[0]);
+            Assert.EndsWith("form-en", PlayerHost.openedUrls[2]);
+
+            page.btnExit.onClick.Invoke();
+            Assert.Contains("\"goldCoin\":5000", File.ReadAllText(saveFolder + Main.consts.BACKPACKDATA_FILE_NAME));
+            StartTitle();
+            Assert.Equal(5000, Main.model.backPackModel.goldCoin);
+
+            EnterGame();
+            page = OpenPageSetting();
+            page.btnReSet.onClick.Invoke();
+            PlayerHost.Step();
+            SettingConfirm confirm = Popup<SettingConfirm>(Main.prefabPaths.SettingConfirm);
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_990402"), confirm.infoText.text);
+            confirm.btnConfirm.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal(0, Main.model.backPackModel.goldCoin);
+            Assert.True(Main.model.guideModel.isFirstOpeningGame);
+            Assert.Contains("\"goldCoin\":0", File.ReadAllText(saveFolder + Main.consts.BACKPACKDATA_FILE_NAME));
+            PlayerHost.Run(0.5f);
+            Assert.True(Scenes.login.btnGroup.activeSelf);
+        }
+
+        [Fact]
+        public void WindowModesAskFirstAndAPressedModeAlreadyOnDoesNothing()
+        {
+            EnterGameAfterGuide();
+            PageSetting page = OpenPageSetting();
+            page.btnFullScreen.onClick.Invoke();
+            page.btnOrdinary.onClick.Invoke();
+            PlayerHost.Step();
+            Popup<SettingConfirmCustom>(Windowed).transform.Find("btnClose").GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
+            Assert.Equal(0, SimulatedDesktop.windowRect.Left);
+
+            page.btnOrdinary.onClick.Invoke();
+            PlayerHost.Step();
+            Popup<SettingConfirmCustom>(Windowed).btnConfirm.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
+            page.btnOrdinary.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.Null(Popup<SettingConfirmCustom>(Windowed));
+
+            page.btnFullScreen.onClick.Invoke();
+            PlayerHost.Run(0.3f, 1f / 60f);
+            Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
+            Assert.Equal(1600, Main.model.settingModel.windowInfo.width);
+            Assert.Equal(new[] { 0, 1 }, new[] { page.screenDropdown.value, page.screenDropdown.options.Count - 1 });
+        }
+
+        // The in-game settings page as the HUD's settings button opens it.
+        PageSetting OpenPageSetting()
+        {
+            if (GameObject.Find("DestopPetContent") == null)
+            {
+                PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
+            }
+            Main.popMgr.OpenPopup(Main.prefabPaths.PageSetting);
+            PlayerHost.Step(1f / 60f, 3);
+            return Popup<PageSetting>(Main.prefabPaths.PageSetting);
+        }
+
+        static T Popup<T>(string path) where T : Component
+        {
+            foreach (T popup in GameObject.FindGameObjectWithTag("pageLayer").GetComponentsInChildren<T>())
+            {
+                if (popup.name == path)
+                {
+                    return popup;
+                }
+            }
+            return null;
+        }
+
+        static void RegisterPages()
+        {
+            PageSetting page = PlayerHost.Make<PageSetting>("PageSetting", null, false);
+            GameObject go = page.gameObject;
+            page.btnOrdinary = WindowButton(go, "btnOrdinary");
+            page.btnFullScreen = WindowButton(go, "btnFullScreen");
+            page.btnWallpaper = WindowButton(go, "btnWallpaper");
+            page.windowBtnGroup = go.transform.Find("windowBtnGroup");
+            page.topToggle = PlayerHost.Child<Toggle>(go, "top/topToggle");
+            page.screenDropdown = PlayerHost.Child<Dropdown>(go, "screen/screenDropdown");
+            page.backgroundMute = PlayerHost.Child<Toggle>(go, "mute/backgroundMute");
+            page.closeTipsToggle = PlayerHost.Child<Toggle>(go, "tips/closeTipsToggle");
+            page.fpsDropdown = Options(PlayerHost.Child<Dropdown>(go, "fps/fpsDropdown"), 4);
+            page.languageDropDown = Options(PlayerHost.Child<Dropdown>(go, "language/languageDropDown"), 11);
+            PlayerHost.Fill(page);
+            Scenes.Prefab(Main.prefabPaths.PageSetting, page);
+            Scenes.Prefab(Windowed, Confirm<SettingConfirmCustom>());
+            Scenes.Prefab(Wallpaper, Confirm<SettingConfirmCustom>());
+            Scenes.Prefab(SaveCopied, Confirm<SettingConfirmCustom>());
+            Scenes.Prefab(WallpaperAgain, Confirm<SettingConfirmWait>());
+            Scenes.Prefab(Main.prefabPaths.SettingConfirm, Confirm<SettingConfirm>());
+        }
+
+        static T Confirm<T>() where T : BaseScriptPopup
+        {
+            T confirm = PlayerHost.Make<T>(typeof(T).Name, null, false);
+            PlayerHost.Child<Button>(confirm.gameObject, "btnClose").gameObject.tag = Main.consts.TAG_BTN_CLOSE;
+            return confirm;
+        }
+
+        // The title's settings page on Login.pageSetting, with its confirmations inside.
+        static Setting BuildTitleSetting(Login login)
+        {
+            GameObject go = login.pageSetting;
+            Setting setting = go.AddComponent<Setting>();
+            setting.btnOrdinary = WindowButton(go, "btnOrdinary");
+            setting.btnFullScreen = WindowButton(go, "btnFullScreen");
+            setting.btnWallpaper = WindowButton(go, "btnWallpaper");
+            setting.windowBtnGroup = go.transform.Find("windowBtnGroup");
+            setting.fpsDropdown = Options(PlayerHost.Child<Dropdown>(go, "fps/fpsDropdown"), 4);
+            setting.languageDropDown = Options(PlayerHost.Child<Dropdown>(go, "language/languageDropDown"), 11);
+            setting.resetSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("resetSettingConfirm", go.transform, false);
+            setting.windowedSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("windowedSettingConfirm", go.transform, false);
+            setting.wallpaperSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("wallpaperSettingConfirm", go.transform, false);
+            setting.saveRecoverSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("saveRecoverSettingConfirm", go.transform, false);
+            setting.wallpaperSettingConfirmAgain = PlayerHost.Make<LoginSettingConfirmWait>("wallpaperSettingConfirmAgain", go.transform, false);
+            PlayerHost.Fill(setting);
+            return setting;
+        }
+
+        static Button WindowButton(GameObject page, string name)
+        {
+            Button button = PlayerHost.Child<Button>(page, "windowBtnGroup/" + name);
+            PlayerHost.Child(button.gameObject, "Text", typeof(Text));
+            button.gameObject.AddComponent<Image>();
+            return button;
+        }
+
+        static Dropdown Options(Dropdown dropdown, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                dropdown.options.Add(new Dropdown.OptionData(i.ToString()));
+            }
+            return dropdown;
+        }
+    }
+}
