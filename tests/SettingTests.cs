@@ -227,6 +227,68 @@ namespace Tests
             Assert.Equal(new[] { 0, 1 }, new[] { page.screenDropdown.value, page.screenDropdown.options.Count - 1 });
         }
 
+        [Fact]
+        public void CheatPanelGivesEverythingAndItsSwitchesSpeedTheGameUp()
+        {
+            EnterGameAfterGuide();
+            PageSetting page = OpenPageSetting();
+            page.cheat.SetActive(true);
+            Cheat cheat = page.cheat.GetComponent<Cheat>();
+            BackPackModel backPack = Main.model.backPackModel;
+            int[] consts = { Consts.NPC_ARRIVAL_MIN_TIME, Consts.NPC_ARRIVAL_MAX_TIME, Consts.NPC_LEAVE_MIN_TIME, Consts.NPC_LEAVE_TIME, Consts.DIALOG_ADD_FAVORABLE, Consts.MINIGAME_MIN_COOLDOWN, Consts.MINIGAME_MAX_COOLDOWN };
+            try
+            {
+                cheat.addMoney.onClick.Invoke();
+                Assert.Equal(1000000, backPack.goldCoin);
+                cheat.unlockCatalog.onClick.Invoke();
+                Assert.Equal(Main.config.Fg_fish.list.FindAll(f => f.id < 19900).Count, Main.model.playerModel.collection.Count);
+                int shopLevel = backPack.businessmanInfo.level;
+                cheat.shopUpgrade.onClick.Invoke();
+                Assert.Equal(shopLevel + 1, backPack.businessmanInfo.level);
+                cheat.addItem.onClick.Invoke();
+                Fg_item stackable = Main.config.Fg_item.list.Find(i => i.stackable == 1 && i.enter_backpack == 1);
+                Assert.Equal(999, backPack.propHold[stackable.id]);
+                cheat.addDecor.onClick.Invoke();
+                Assert.Contains(7001, backPack.catDecHold);
+                Assert.DoesNotContain(DLCManager.DLC1_UMBRELLA, backPack.catDecHold);
+                Assert.Contains(7201, backPack.tankDecHold.wallHold);
+                int basket = backPack.fishBasket.Count;
+                cheat.addFish.onClick.Invoke();
+                Assert.Contains(backPack.fishBasket, f => f.fishVersion == FishVersion.Glitter);
+                Assert.True(backPack.fishBasket.Count > basket);
+                cheat.unlockNpc.onClick.Invoke();
+                Assert.Equal(2, Main.model.mapModel.curMapInfo.unlockNpc.Count);
+
+                cheat.npcRefresh.isOn = true;
+                cheat.npcFastUprade.isOn = true;
+                cheat.npcFastCommit.isOn = true;
+                cheat.minigameFast.isOn = true;
+                Assert.Equal(new[] { 5, 5, 5, 30, 4, 0, 0 }, new[] { Consts.NPC_ARRIVAL_MIN_TIME, Consts.NPC_ARRIVAL_MAX_TIME, Consts.NPC_LEAVE_MIN_TIME, Consts.NPC_LEAVE_TIME, Consts.DIALOG_ADD_FAVORABLE, Consts.MINIGAME_MIN_COOLDOWN, Consts.MINIGAME_MAX_COOLDOWN });
+                Assert.True(Cheat.fastRefresh && Cheat.fastUpgrade && Cheat.fastCommit && Cheat.fastMinigame);
+                cheat.close.onClick.Invoke();
+                Assert.False(page.cheat.activeSelf);
+                page.cheat.SetActive(true);
+                Assert.True(cheat.minigameFast.isOn);
+                cheat.npcRefresh.isOn = false;
+                cheat.npcFastUprade.isOn = false;
+                cheat.npcFastCommit.isOn = false;
+                cheat.minigameFast.isOn = false;
+                Assert.Equal(new[] { 600, 900, 300, 1200, 1, 600, 1200 }, new[] { Consts.NPC_ARRIVAL_MIN_TIME, Consts.NPC_ARRIVAL_MAX_TIME, Consts.NPC_LEAVE_MIN_TIME, Consts.NPC_LEAVE_TIME, Consts.DIALOG_ADD_FAVORABLE, Consts.MINIGAME_MIN_COOLDOWN, Consts.MINIGAME_MAX_COOLDOWN });
+                Assert.False(Cheat.fastRefresh || Cheat.fastUpgrade || Cheat.fastCommit || Cheat.fastMinigame);
+            }
+            finally
+            {
+                Cheat.fastRefresh = Cheat.fastUpgrade = Cheat.fastCommit = Cheat.fastMinigame = false;
+                Consts.NPC_ARRIVAL_MIN_TIME = consts[0];
+                Consts.NPC_ARRIVAL_MAX_TIME = consts[1];
+                Consts.NPC_LEAVE_MIN_TIME = consts[2];
+                Consts.NPC_LEAVE_TIME = consts[3];
+                Consts.DIALOG_ADD_FAVORABLE = consts[4];
+                Consts.MINIGAME_MIN_COOLDOWN = consts[5];
+                Consts.MINIGAME_MAX_COOLDOWN = consts[6];
+            }
+        }
+
         // The in-game settings page as the HUD's settings button opens it.
         PageSetting OpenPageSetting()
         {
@@ -266,6 +328,8 @@ namespace Tests
             page.fpsDropdown = Options(PlayerHost.Child<Dropdown>(go, "fps/fpsDropdown"), 4);
             page.languageDropDown = Options(PlayerHost.Child<Dropdown>(go, "language/languageDropDown"), 11);
             PlayerHost.Fill(page);
+            page.cheat.SetActive(false);
+            PlayerHost.Fill(page.cheat.AddComponent<Cheat>());
             Scenes.Prefab(Main.prefabPaths.PageSetting, page);
             Scenes.Prefab(Windowed, Confirm<SettingConfirmCustom>());
             Scenes.Prefab(Wallpaper, Confirm<SettingConfirmCustom>());
