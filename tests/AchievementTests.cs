@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Example;
 using Framework;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class AchievementTests : GameTest
+    public class AchievementTests : GameTest, IDisposable
     {
         public AchievementTests()
         {
@@ -18,6 +19,13 @@ namespace Tests
             SteamUserStats.intStats.Clear();
             SteamUserStats.floatStats.Clear();
             Scenes.Prefab(Main.prefabPaths.PageUpgrade, BuildPageUpgrade());
+        }
+
+        public new void Dispose()
+        {
+            Main.model = new Model();
+            SteamUserStats.achievements.Clear();
+            base.Dispose();
         }
 
         static bool Achieved(string id)

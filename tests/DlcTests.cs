@@ -24,6 +24,7 @@ namespace Tests
         {
             SteamApps.ownedDlc.Clear();
             DLCManager.Instance().LoadDLCCatalog();
+            Main.model = new Model();
             base.Dispose();
         }
 

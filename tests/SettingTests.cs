@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class SettingTests : GameTest
+    public class SettingTests : GameTest, IDisposable
     {
         const string Windowed = "Assets/Prefabs/Pages/SettingConfirmWIndowed.prefab";
         const string Wallpaper = "Assets/Prefabs/Pages/SettingConfirmWallpaper.prefab";
@@ -27,6 +27,13 @@ namespace Tests
             SimulatedDesktop.topmost = false;
             SimulatedDesktop.windowParent = IntPtr.Zero;
             RegisterPages();
+        }
+
+        public new void Dispose()
+        {
+            ResetProcess();
+            SimulatedDesktop.monitors = new List<MONITORINFO> { SimulatedDesktop.Monitor(0, 0, 1920, 1080, 40, true) };
+            base.Dispose();
         }
 
         // What a new process has: no model in memory, no window controller yet.
@@ -287,6 +294,24 @@ namespace Tests
                 Consts.MINIGAME_MIN_COOLDOWN = consts[5];
                 Consts.MINIGAME_MAX_COOLDOWN = consts[6];
             }
+        }
+
+        [Fact]
+        public void LosingFocusMutesOnlyWhenAskedAndNeverAsWallpaper()
+        {
+            StartTitle();
+            SettingModel setting = Main.model.settingModel;
+            Common.Instance().SetVolume("Master", 1f);
+            setting.windowState = WindowState.Normal;
+            PlayerHost.Focus(false);
+            Assert.Equal(0f, Mixer("Master"));
+            setting.otherSetting.backgroundMute = true;
+            setting.windowState = WindowState.Wallpaper;
+            PlayerHost.Focus(false);
+            Assert.Equal(0f, Mixer("Master"));
+            setting.windowState = WindowState.FullScreen;
+            PlayerHost.Focus(false);
+            Assert.Equal(-80f, Mixer("Master"));
         }
 
         // The in-game settings page as the HUD's settings button opens it.
