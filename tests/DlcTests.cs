@@ -42,6 +42,20 @@ namespace Tests
             return names;
         }
 
+        // The names on the shown items of the tank decorations' scroll list.
+        static List<string> Shown(ScrollViewList list)
+        {
+            List<string> names = new List<string>();
+            foreach (Text name in list.GetComponent<ScrollRect>().content.GetComponentsInChildren<Text>())
+            {
+                if (name.name == "name" && name.transform.parent.gameObject.activeSelf)
+                {
+                    names.Add(name.text);
+                }
+            }
+            return names;
+        }
+
         static T Reopen<T>(string path) where T : BaseScriptPopup
         {
             Main.popMgr.ClosePopup(path);
@@ -68,6 +82,11 @@ namespace Tests
             toolBox.btnDec.onClick.Invoke();
             Transform backs = toolBox.decContent.Find("mask/Content/Layout1");
             Assert.DoesNotContain(umbrella, Shown(backs, "Text (Legacy) (1)"));
+            backPack.incomeTank.tankDecItems.Add(new TankDecItem(75002, 0f, 0f));
+            PageTankDecoration ornaments = BuildTankDecoration();
+            ornaments.gameObject.SetActive(true);
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.DoesNotContain("Moon Gate", Shown(ornaments.svl));
             Main.model.playerModel.collection[17006] = new FishCataLogInfo(true, 1f);
             Assert.Equal(0f, Common.Instance().GetTreasuresCompletionRate());
 
@@ -85,6 +104,12 @@ namespace Tests
             Assert.Contains(umbrella, Shown(backs, "Text (Legacy) (1)"));
             backs.GetChild(1).GetComponent<Button>().onClick.Invoke();
             Assert.Equal(DLCManager.DLC1_UMBRELLA, backPack.curCatDec.catDecBack);
+            ornaments.gameObject.SetActive(false);
+            ornaments.gameObject.SetActive(true);
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.Contains("Moon Gate", Shown(ornaments.svl));
+            Assert.Contains("Star Lantern", Shown(ornaments.svl));
+            Assert.DoesNotContain("Paper Crane", Shown(ornaments.svl));
         }
 
         // A row as the shop, the toolbox and their lists clone it.
@@ -118,6 +143,31 @@ namespace Tests
                 Row(list);
             }
             return shop;
+        }
+
+        // The decorating panel of the tank page, which the tank shows in its decorating mode.
+        static PageTankDecoration BuildTankDecoration()
+        {
+            PageTankDecoration page = PlayerHost.Make<PageTankDecoration>("PageTankDecoration", null, false);
+            GameObject go = page.gameObject;
+            page.btnItems = Tab(go, "btnItems");
+            page.btnLight = Tab(go, "btnLight");
+            page.btnFrame = Tab(go, "btnFrame");
+            page.btnSand = Tab(go, "btnSand");
+            page.btnWall = Tab(go, "btnWall");
+            page.svl = PlayerHost.Child<ScrollViewList>(go, "svl");
+            ScrollRect scroll = page.svl.gameObject.AddComponent<ScrollRect>();
+            page.svl.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 400);
+            scroll.content = PlayerHost.Child(page.svl.gameObject, "Content", typeof(GridLayoutGroup)).GetComponent<RectTransform>();
+            scroll.content.sizeDelta = new Vector2(600, 0);
+            page.svl.Item = PlayerHost.Child(page.svl.gameObject, "Item", typeof(Animator), typeof(Button));
+            PlayerHost.Child(page.svl.Item, "number", typeof(Text));
+            PlayerHost.Child(page.svl.Item, "name", typeof(Text));
+            PlayerHost.Child(page.svl.Item, "fish", typeof(Image));
+            PlayerHost.Child(page.svl.Item, "Rarity", typeof(Image));
+            PlayerHost.Child(page.svl.Item, "earnings");
+            PlayerHost.Fill(page);
+            return page;
         }
 
         static PageToolBox BuildPageToolBox()
