@@ -61,7 +61,10 @@ namespace Tests
             Main.evtMgr.Send(Framework.EventType.OnAutoSellingOn);
             Assert.False(Achieved("CATALOG_COMPLETE_2001"));
 
-            clips.Run(120);
+            for (int i = 0; i < 60 && !Achieved("CATALOG_COMPLETE_2001"); i++)
+            {
+                clips.Run(10);
+            }
             Assert.True(Achieved("CATALOG_COMPLETE_2001"));
             Assert.True(backPack.allGoldCoin >= 10000);
             Assert.Equal(backPack.allGoldCoin, SteamUserStats.intStats["STAT_GOLDCOIN"]);

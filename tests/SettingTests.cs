@@ -22,18 +22,26 @@ namespace Tests
         public SettingTests()
         {
             ResetProcess();
-            SimulatedDesktop.monitors = new List<MONITORINFO> { SimulatedDesktop.Monitor(0, 0, 1920, 1080, 40, true), SimulatedDesktop.Monitor(1920, 0, 2560, 1440, 0, false) };
-            SimulatedDesktop.windowRect = new RECT { Left = 160, Top = 90, Right = 1760, Bottom = 990 };
-            SimulatedDesktop.topmost = false;
-            SimulatedDesktop.windowParent = IntPtr.Zero;
+            ResetDesktop(SimulatedDesktop.Monitor(1920, 0, 2560, 1440, 0, false));
             RegisterPages();
         }
 
         public new void Dispose()
         {
             ResetProcess();
-            SimulatedDesktop.monitors = new List<MONITORINFO> { SimulatedDesktop.Monitor(0, 0, 1920, 1080, 40, true) };
+            ResetDesktop();
             base.Dispose();
+        }
+
+        // The stand-in desktop as it starts: the main monitor and these, the window not yet moved.
+        static void ResetDesktop(params MONITORINFO[] more)
+        {
+            SimulatedDesktop.monitors = new List<MONITORINFO> { SimulatedDesktop.Monitor(0, 0, 1920, 1080, 40, true) };
+            SimulatedDesktop.monitors.AddRange(more);
+            SimulatedDesktop.windowRect = new RECT { Left = 160, Top = 90, Right = 1760, Bottom = 990 };
+            SimulatedDesktop.windowStyle = 0;
+            SimulatedDesktop.topmost = false;
+            SimulatedDesktop.windowParent = IntPtr.Zero;
         }
 
         // What a new process has: no model in memory, no window controller yet.
@@ -150,6 +158,7 @@ namespace Tests
             Assert.Equal(Db(0.8f), Mixer("Master"), 3);
 
             page.closeTipsToggle.isOn = true;
+            Main.popMgr.CloseAll();
             FishInfo fish = new FishInfo(Main.config.Fg_fish.GetValue(10101), 1f, FishVersion.Normal);
             Main.popMgr.OpenTip(Main.prefabPaths.FishTips, new object[] { fish });
             PlayerHost.Step(1f / 60f, 2);
