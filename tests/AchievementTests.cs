@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Example;
 using Framework;
@@ -10,22 +9,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class AchievementTests : GameTest, IDisposable
+    public class AchievementTests : GameTest
     {
         public AchievementTests()
         {
-            Main.model = new Model();
-            SteamUserStats.achievements.Clear();
             SteamUserStats.intStats.Clear();
             SteamUserStats.floatStats.Clear();
             Scenes.Prefab(Main.prefabPaths.PageUpgrade, BuildPageUpgrade());
-        }
-
-        public new void Dispose()
-        {
-            Main.model = new Model();
-            SteamUserStats.achievements.Clear();
-            base.Dispose();
         }
 
         static bool Achieved(string id)

@@ -14,8 +14,6 @@ namespace Tests
     {
         public DlcTests()
         {
-            Main.model = new Model();
-            SteamApps.ownedDlc.Clear();
             Scenes.Prefab(Main.prefabPaths.PageShop, BuildPageShop());
             Scenes.Prefab(Main.prefabPaths.PageToolBox, BuildPageToolBox());
         }
@@ -24,7 +22,6 @@ namespace Tests
         {
             SteamApps.ownedDlc.Clear();
             DLCManager.Instance().LoadDLCCatalog();
-            Main.model = new Model();
             base.Dispose();
         }
 
