@@ -10,19 +10,12 @@ using Xunit;
 
 namespace Tests
 {
-    public class DlcTests : GameTest, IDisposable
+    public class DlcTests : GameTest
     {
         public DlcTests()
         {
             Scenes.Prefab(Main.prefabPaths.PageShop, BuildPageShop());
             Scenes.Prefab(Main.prefabPaths.PageToolBox, BuildPageToolBox());
-        }
-
-        public new void Dispose()
-        {
-            SteamApps.ownedDlc.Clear();
-            DLCManager.Instance().LoadDLCCatalog();
-            base.Dispose();
         }
 
         // The texts of the shown rows under a list (its first child is the row template).

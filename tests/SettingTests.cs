@@ -44,10 +44,9 @@ namespace Tests
             SimulatedDesktop.windowParent = IntPtr.Zero;
         }
 
-        // What a new process has: no model in memory, no window controller yet.
+        // What a new process has: no window controller yet.
         static void ResetProcess()
         {
-            Main.model = new Model();
             typeof(WindowController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
