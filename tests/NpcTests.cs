@@ -14,6 +14,8 @@ namespace Tests
         public NpcTests()
         {
             Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithNpcs());
+            Scenes.Prefab(Main.prefabPaths.DialogBox, MakeDialogBox());
+            Scenes.Prefab(Main.prefabPaths.AwardAni, PlayerHost.Make<AwardAni>("AwardAni", null, false));
         }
 
         [Fact]
@@ -47,6 +49,56 @@ namespace Tests
             Assert.True(Npc("804").activeSelf);
         }
 
+        [Fact]
+        public void ClickingAnNpcTypesItsDialogPageByPageAndGivesTheGift()
+        {
+            EnterGameAfterGuide();
+            PlayerHost.Run(121f, 1f);
+            NpcInfo otto = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            otto.gift = 6031;
+
+            Click(new Vector3(10, 0, 0));
+            DialogBox box = Tip<DialogBox>();
+            string first = Main.config.Fg_language.GetLanguageText("L_8020000_1");
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_802"), box.targetName.text);
+            Assert.True(box.text.text.Length < first.Length && first.StartsWith(box.text.text));
+            PlayerHost.Run(3f, 0.02f);
+            Assert.Equal(first, box.text.text);
+            Assert.True(box.sign.activeSelf);
+
+            Button next = box.GetComponent<Button>();
+            next.onClick.Invoke();
+            PlayerHost.Step(0.02f);
+            next.onClick.Invoke();
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_8020000_2"), box.text.text);
+            next.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+
+            Assert.Equal(1, Main.model.backPackModel.propHold[6031]);
+            Assert.Equal(0, otto.gift);
+            Assert.Equal(1, otto.favorabilityLevel);
+            Assert.False(box.gameObject.activeSelf);
+            AwardAni award = Tip<AwardAni>();
+            Assert.Equal("", award.number.text);
+            PlayerHost.Run(4.5f, 0.5f);
+            Assert.False(award.gameObject.activeSelf);
+        }
+
+        private static void Click(Vector3 position)
+        {
+            PlayerHost.SetMouse(position);
+            PlayerHost.Step();
+            PlayerHost.MouseDown(0);
+            PlayerHost.Step();
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step(1f / 60f, 3);
+        }
+
+        private static T Tip<T>() where T : Component
+        {
+            return Scenes.Find<T>("lowTipLayer");
+        }
+
         private static GameObject Npc(string id)
         {
             return Scenes.game.spotContent.GetChild(0).Find("Npcs/" + id).gameObject;
@@ -70,6 +122,16 @@ namespace Tests
                 spot.clickItems.Add(npc.GetComponent<PolygonCollider2D>());
             }
             return spot;
+        }
+
+        private static DialogBox MakeDialogBox()
+        {
+            DialogBox box = Scenes.With(PlayerHost.Make<DialogBox>("DialogBox", null, false), typeof(Button));
+            for (int i = 0; i < 4; i++)
+            {
+                PlayerHost.Child(box.favorabilityContent.gameObject, "schedule" + i + "/fill", typeof(Image));
+            }
+            return box;
         }
     }
 }
