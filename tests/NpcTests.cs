@@ -15,6 +15,8 @@ namespace Tests
         {
             Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithNpcs());
             Scenes.Prefab(Main.prefabPaths.DialogBox, MakeDialogBox());
+            Scenes.Prefab(Main.prefabPaths.DialogBoxChoice, MakeDialogBoxChoice());
+            Scenes.Prefab(Main.prefabPaths.PageCommit, MakePageCommit());
             Scenes.Prefab(Main.prefabPaths.AwardAni, PlayerHost.Make<AwardAni>("AwardAni", null, false));
         }
 
@@ -84,6 +86,93 @@ namespace Tests
             Assert.False(award.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void ADailyTaskIsAcceptedThenHandedInWithTheFishThatFit()
+        {
+            EnterGameAfterGuide();
+            PlayerHost.Run(121f, 1f);
+            NpcInfo otto = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            otto.canDialog = false;
+            otto.canShowTask = true;
+
+            Click(new Vector3(10, 0, 0));
+            DialogBoxChoice choice = Tip<DialogBoxChoice>();
+            PlayerHost.Run(2f, 0.02f);
+            choice.btnNext.onClick.Invoke();
+            PlayerHost.Run(2f, 0.02f);
+            string offer = choice.dialogText.text;
+            Assert.Equal(Text("L_991001"), choice.btnSubmit.GetComponent<Text>().text);
+            choice.btnSubmit.onClick.Invoke();
+            Fg_task task = Main.config.Fg_task.GetValue(otto.curDailyTask);
+            string wanted = Main.config.Fg_language.GetLanguageText(task.inquiry_text, new[] { Text(task.inquiry_text_param[0]) });
+            Assert.Equal(wanted, offer);
+            PlayerHost.Run(2f, 0.02f);
+            Assert.Equal(Text("L_8000022_1"), choice.dialogText.text);
+            choice.btnNext.onClick.Invoke();
+            PlayerHost.Step();
+            Assert.False(choice.gameObject.activeSelf);
+            Assert.True(otto.canShowTask);
+
+            List<FishInfo> basket = Main.model.backPackModel.fishBasket;
+            basket.Clear();
+            basket.Add(new FishInfo(Main.config.Fg_fish.GetValue(10102), 1f, FishVersion.Normal));
+            Fg_fish fit = Main.config.Fg_fish.GetValue(task.requirements[0]);
+            int price = 0;
+            for (int i = 0; i < task.require_number; i++)
+            {
+                basket.Add(new FishInfo(fit, fit.weight[1], FishVersion.Normal));
+                price += basket[basket.Count - 1].price;
+            }
+            long coins = Main.model.backPackModel.goldCoin;
+            Click(new Vector3(10, 0, 0));
+            PlayerHost.Run(3f, 0.02f);
+            Assert.Equal(Text("L_991002"), choice.btnSubmit.GetComponent<Text>().text);
+            choice.btnSubmit.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+
+            PageCommit page = Scenes.Find<PageCommit>("pageLayer");
+            Assert.Equal(wanted, page.tips.text);
+            Assert.False(page.btnSubmit.interactable);
+            List<Transform> rows = Rows(page.svl);
+            Assert.Equal(task.require_number + 1, rows.Count);
+            for (int i = 0; i < task.require_number; i++)
+            {
+                Assert.True(rows[i].Find("task").gameObject.activeSelf);
+                rows[i].GetComponent<Button>().onClick.Invoke();
+            }
+            Assert.False(rows[task.require_number].Find("task").gameObject.activeSelf);
+            Assert.True(page.btnSubmit.interactable);
+            page.btnSubmit.onClick.Invoke();
+            PlayerHost.Run(2f, 0.02f);
+
+            Assert.Equal(0, otto.curDailyTask);
+            Assert.Equal(task.favorability, otto.favorabilityLevel);
+            Assert.Equal(task.items[0][1], Main.model.backPackModel.propHold[task.items[0][0]]);
+            Assert.Single(basket);
+            Assert.Equal(coins + price, Main.model.backPackModel.goldCoin);
+            Assert.Equal(Text("L_8000025_1"), choice.dialogText.text);
+            Assert.NotNull(Tip<AwardAni>());
+            Assert.Null(Scenes.Find<PageCommit>("pageLayer"));
+        }
+
+        private static string Text(string key)
+        {
+            return Main.config.Fg_language.GetLanguageText(key);
+        }
+
+        private static List<Transform> Rows(ScrollViewList list)
+        {
+            List<Transform> rows = new List<Transform>();
+            foreach (Transform row in list.GetComponent<ScrollRect>().content)
+            {
+                if (row.gameObject.activeSelf)
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
         private static void Click(Vector3 position)
         {
             PlayerHost.SetMouse(position);
@@ -124,13 +213,47 @@ namespace Tests
             return spot;
         }
 
+        private static DialogBoxChoice MakeDialogBoxChoice()
+        {
+            DialogBoxChoice choice = PlayerHost.Make<DialogBoxChoice>("DialogBoxChoice", null, false);
+            choice.btnSubmit.gameObject.AddComponent<Text>();
+            choice.btnNotSubmit.gameObject.AddComponent<Text>();
+            Bars(choice.favorabilityContent);
+            return choice;
+        }
+
+        private static PageCommit MakePageCommit()
+        {
+            PageCommit page = PlayerHost.Make<PageCommit>("PageCommit", null, false);
+            ((RectTransform)page.svl.transform).sizeDelta = new Vector2(100, 1200);
+            page.svl.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "content", typeof(GridLayoutGroup)).transform;
+            GameObject item = page.svl.Item = PlayerHost.Child(page.svl.gameObject, "item", typeof(Button));
+            foreach (string image in new[] { "Rarity", "fish", "score", "task" })
+            {
+                PlayerHost.Child(item, image, typeof(Image));
+            }
+            foreach (string text in new[] { "price/price", "name", "weight" })
+            {
+                PlayerHost.Child(item, text, typeof(Text));
+            }
+            PlayerHost.Child(item, "fish/glitter");
+            PlayerHost.Child(item, "fish/rainbowGlitter");
+            PlayerHost.Child(item, "select");
+            return page;
+        }
+
+        private static void Bars(Transform content)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                PlayerHost.Child(content.gameObject, "schedule" + i + "/fill", typeof(Image));
+            }
+        }
+
         private static DialogBox MakeDialogBox()
         {
             DialogBox box = Scenes.With(PlayerHost.Make<DialogBox>("DialogBox", null, false), typeof(Button));
-            for (int i = 0; i < 4; i++)
-            {
-                PlayerHost.Child(box.favorabilityContent.gameObject, "schedule" + i + "/fill", typeof(Image));
-            }
+            Bars(box.favorabilityContent);
             return box;
         }
     }
