@@ -11,8 +11,15 @@ namespace Tests
     // NPCs and the merchant: visits, dialogs, tasks and rewards.
     public class NpcTests : GameTest
     {
+        private static readonly Vector3 merchantAt = new Vector3(-50, 0, 0);
+
         public NpcTests()
         {
+            PlayerHost.RegisterScene(Scenes.Main, () =>
+            {
+                Scenes.BuildMain();
+                AddCampsite(Scenes.game.campsite);
+            });
             Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithNpcs());
             Scenes.Prefab(Main.prefabPaths.DialogBox, MakeDialogBox());
             Scenes.Prefab(Main.prefabPaths.DialogBoxChoice, MakeDialogBoxChoice());
@@ -155,6 +162,126 @@ namespace Tests
             Assert.Null(Scenes.Find<PageCommit>("pageLayer"));
         }
 
+        [Fact]
+        public void TheMerchantTellsHisStoryAndLevelsUpFromCoinsOnceTheCatalogueAllows()
+        {
+            Campsite campsite = EnterCampsite();
+            BusinessmanInfo merchant = Main.model.backPackModel.businessmanInfo;
+            Assert.True(campsite.chatSign.activeSelf);
+
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Assert.False(campsite.chatSign.activeSelf);
+            Read(Tip<DialogBox>(), "L_8010090_1", "L_8010090_2", "L_8010090_3");
+            Assert.True(merchant.specialDialogFinished);
+            Assert.Equal(0, merchant.specialDialog);
+
+            Main.model.backPackModel.AddCoin(600);
+            Assert.Equal(600, merchant.favorabilityLevel);
+            Assert.Equal(0, merchant.level);
+            Assert.Equal(3, Main.model.backPackModel.GetCurrentRandomDecor().Count);
+
+            CompleteSpot(2001);
+            Main.model.backPackModel.AddCoin(10);
+            Assert.Equal(1, merchant.level);
+            Assert.Equal(110, merchant.favorabilityLevel);
+            Assert.Equal(8010001, merchant.specialDialog);
+            Assert.True(campsite.levelUpFx.activeSelf);
+            Assert.True(campsite.chatSign.activeSelf);
+            Assert.Equal(4, Main.model.backPackModel.GetCurrentRandomDecor().Count);
+
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Read(Tip<DialogBox>(), "L_8010001_1", "L_8010001_2");
+            Assert.True(merchant.specialDialogFinished);
+        }
+
+        [Fact]
+        public void TheMerchantsRewardsAndSideStoryAreToldAtTheCampsiteWithTheirGifts()
+        {
+            EnterCampsite();
+            BusinessmanInfo merchant = Main.model.backPackModel.businessmanInfo;
+            merchant.specialDialog = 0;
+
+            merchant.CheckReward(2000);
+            merchant.CheckReward(1000);
+            Assert.Equal(0, merchant.rewardToBeCollected);
+            CompleteSpot(2001);
+            merchant.CheckReward(2001);
+            Assert.Equal(2001, merchant.rewardToBeCollected);
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Assert.Equal(0, merchant.rewardToBeCollected);
+            Read(Tip<DialogBox>(), Main.config.Fg_language.GetLanguageText("L_8010082_1", Text("L_2001")));
+            Assert.Contains(7808, Main.model.backPackModel.tankDecHold.sandHold);
+            Assert.Equal(0, merchant.gift);
+            Assert.NotNull(Tip<AwardAni>());
+            merchant.CheckReward(2001);
+            Assert.Equal(0, merchant.rewardToBeCollected);
+
+            merchant.CheckSideStoryDialog(2006);
+            Assert.Equal(8011191, merchant.sideStoryDialog);
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Read(Tip<DialogBox>(), "L_8011191_1", "L_8011191_2");
+            merchant.CheckSideStoryDialog(2006);
+            Assert.Equal(0, merchant.sideStoryDialog);
+        }
+
+        [Fact]
+        public void TheMerchantChattersByHimselfEveryThirtySecondsAfterHisFirstStory()
+        {
+            Campsite campsite = EnterCampsite();
+            PlayerHost.Run(40f, 0.5f);
+            Assert.Null(Tip<DialogBox>());
+
+            Main.model.backPackModel.businessmanInfo.specialDialog = 0;
+            PlayerHost.Run(30f, 0.05f);
+            DialogBox box = Tip<DialogBox>();
+            Assert.False(box.GetComponent<Button>().enabled);
+            Assert.Contains(box.text.text, new[] { Text("L_8010050_1"), Text("L_8010051_1"), Text("L_8010052_1") });
+            PlayerHost.Run(10f, 0.5f);
+            Assert.False(box.gameObject.activeSelf);
+        }
+
+        // Every fish of the spot caught with its three goals met.
+        private static void CompleteSpot(int spot)
+        {
+            foreach (Fg_fish fish in Main.config.Fg_fish.list)
+            {
+                if (fish.spot == spot && fish.id < 13000)
+                {
+                    FishCataLogInfo info = new FishCataLogInfo(false, fish.weight[1]);
+                    info.goalsCompleted.UnionWith(new[] { FishGoals.GlitterUnlocked, FishGoals.NumReached, FishGoals.WeightReached });
+                    Main.model.playerModel.collection[fish.id] = info;
+                }
+            }
+        }
+
+        // Types each page out, checks it and clicks on; the last click closes the box.
+        private static void Read(DialogBox box, params string[] pages)
+        {
+            foreach (string page in pages)
+            {
+                PlayerHost.Run(3f, 0.05f);
+                Assert.Equal(page.StartsWith("L_") ? Text(page) : page, box.text.text);
+                box.GetComponent<Button>().onClick.Invoke();
+            }
+            PlayerHost.Step(1f / 60f, 3);
+            Assert.False(box.gameObject.activeSelf);
+        }
+
+        // The campsite entered as the HUD's campsite button does, its guide already read.
+        private Campsite EnterCampsite()
+        {
+            EnterGameAfterGuide();
+            Main.model.guideModel.completedGuides.Add(9802);
+            HUD.isInCampsite = true;
+            Main.evtMgr.Send(Framework.EventType.OnShowCampsite);
+            PlayerHost.Step(1f / 60f, 2);
+            return Scenes.game.campsite.GetComponent<Campsite>();
+        }
+
         private static string Text(string key)
         {
             return Main.config.Fg_language.GetLanguageText(key);
@@ -211,6 +338,25 @@ namespace Tests
                 spot.clickItems.Add(npc.GetComponent<PolygonCollider2D>());
             }
             return spot;
+        }
+
+        private static void AddCampsite(GameObject go)
+        {
+            go.AddComponent<Animator>();
+            Campsite campsite = PlayerHost.Fill(go.AddComponent<Campsite>());
+            foreach (string name in new[] { "merchant", "tank" })
+            {
+                GameObject item = PlayerHost.Child(campsite.clickItemContent.gameObject, name, typeof(PolygonCollider2D));
+                item.transform.localPosition = name == "merchant" ? merchantAt : new Vector3(-80, 0, 0);
+                PlayerHost.Child(item, "outline");
+            }
+            campsite.decorations.Add(PlayerHost.Child(go, "decoration0"));
+            for (int i = 0; i < 6; i++)
+            {
+                campsite.silverMedals.Add(PlayerHost.Child(go, "silver" + i));
+                campsite.goldMedals.Add(PlayerHost.Child(go, "gold" + i));
+            }
+            campsite.levelUpFx.SetActive(false);
         }
 
         private static DialogBoxChoice MakeDialogBoxChoice()
