@@ -47,6 +47,7 @@ namespace Tests
             Assert.False(first.isShowing);
             Assert.InRange(first.remainRefreshTime, 1, Consts.NPC_ARRIVAL_MAX_TIME * 1000);
 
+            Main.model.guideModel.completedGuides.Add(9803);
             map.totalFishesCaught = Consts.Instance().UNLOCK_NPC_FISH_NUMBER - 1;
             Assert.False(map.unlockNpc.ContainsKey(804));
             for (int i = 0; i < 600 && map.totalFishesCaught < Consts.Instance().UNLOCK_NPC_FISH_NUMBER; i++)
@@ -163,6 +164,131 @@ namespace Tests
         }
 
         [Fact]
+        public void DialogGiftsAreItemsCatOrTankDecorationsOrByChanceADailyGiftAndFavourUnlocksTheSpecialTask()
+        {
+            EnterGameAfterGuide();
+            MapInfo map = Main.model.mapModel.curMapInfo;
+            NpcInfo otto = map.unlockNpc[802];
+            int lucky = FirstSeed(v => v < 0.24 + 0.06 * otto.level);
+            int unlucky = FirstSeed(v => v >= 0.24 + 0.06 * otto.level);
+
+            Talk(otto, 7150, 0);
+            Assert.Contains(7150, Main.model.backPackModel.catDecHold);
+            Talk(otto, 7209, 0);
+            Assert.Contains(7209, Main.model.backPackModel.tankDecHold.wallHold);
+            Assert.Equal(2, otto.favorabilityLevel);
+            Assert.Equal(0, otto.specialTask);
+
+            Talk(otto, 0, lucky);
+            Fg_friends row = Main.config.Fg_friends.GetValue(8021);
+            Assert.Contains(row.daily_gift, id => Main.model.backPackModel.propHold.ContainsKey(id));
+            Assert.Equal(row.special_task, otto.specialTask);
+            Assert.Equal(Main.config.Fg_task.GetValue(row.special_task).proposed_dialog, otto.specialDialog);
+            Assert.Equal(Main.config.Fg_task.GetValue(row.special_task).requirements, map.taskFishs);
+
+            int props = Main.model.backPackModel.propHold.Count;
+            Talk(otto, 0, unlucky);
+            Assert.Equal(props, Main.model.backPackModel.propHold.Count);
+            Assert.Equal(3, otto.favorabilityLevel);
+            Assert.Equal(1, otto.level);
+        }
+
+        [Fact]
+        public void ASpecialTasksItemJoinsTheSpotsPoolAndItsCatchMarksTheTaskDoneThenHandingItInLevelsUp()
+        {
+            EnterGameAfterGuide();
+            MapInfo map = Main.model.mapModel.curMapInfo;
+            NpcInfo otto = map.unlockNpc[802];
+            otto.Upgrade();
+            otto.favorabilityLevel = otto.condition;
+            otto.UnlockUpgradeTask();
+            Fg_task task = Main.config.Fg_task.GetValue(otto.specialTask);
+            int item = task.requirements[0];
+            Assert.Contains(item, map.taskFishs);
+            PlayerHost.Run(121f, 1f);
+            otto.specialDialog = 0;
+            otto.canDialog = false;
+            Transform sign = Npc("802").transform.Find("ChatSign");
+            List<FishInfo> basket = Main.model.backPackModel.fishBasket;
+            basket.Clear();
+            map.CheckNpcTask();
+            Assert.False(sign.gameObject.activeSelf);
+            Main.model.backPackModel.AddBait(3002, 500);
+            Main.model.playerModel.baitId = 3002;
+            Main.model.settingModel.otherSetting.closeTips = true;
+            Main.model.guideModel.completedGuides.Add(9803);
+
+            for (int i = 0; i < 3000 && map.taskFishs.Contains(item); i++)
+            {
+                basket.RemoveAll(f => f.fishCfgId != item);
+                clips.Run(1f);
+            }
+            Assert.DoesNotContain(item, map.taskFishs);
+            Assert.True(sign.gameObject.activeSelf);
+
+            basket.Add(new FishInfo(Main.config.Fg_fish.GetValue(10101), 1f, FishVersion.Normal));
+            Click(new Vector3(10, 0, 0));
+            DialogBoxChoice choice = Tip<DialogBoxChoice>();
+            PlayerHost.Run(3f, 0.02f);
+            Assert.Equal(Text("L_8000034_1"), choice.dialogText.text);
+            choice.btnSubmit.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            PageCommit page = Scenes.Find<PageCommit>("pageLayer");
+            List<Transform> rows = Rows(page.svl);
+            Assert.Single(rows);
+            rows[0].GetComponent<Button>().onClick.Invoke();
+            page.btnSubmit.onClick.Invoke();
+            PlayerHost.Run(2f, 0.02f);
+
+            Assert.Equal(3, otto.level);
+            Assert.Equal(0, otto.specialTask);
+            Assert.Equal(0, otto.favorabilityLevel);
+            Assert.Equal(Main.config.Fg_friends.GetValue(8023).special_dialog, otto.specialDialog);
+            Assert.DoesNotContain(basket, f => f.fishCfgId == item);
+            Assert.Single(basket);
+            Assert.Equal(Text("L_8000035_1"), choice.dialogText.text);
+        }
+
+        [Fact]
+        public void OnlyFishOfTheAskedQualityFitAndHandingInOthersGivesOneOfTheRewardAndAPoint()
+        {
+            EnterGameAfterGuide();
+            PlayerHost.Run(121f, 1f);
+            NpcInfo otto = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            otto.ReceivingDailyTask(802102);
+            Fg_task task = Main.config.Fg_task.GetValue(802102);
+            Fg_fish catfish = Main.config.Fg_fish.GetValue(task.requirements[0]);
+            List<FishInfo> basket = Main.model.backPackModel.fishBasket;
+            basket.Clear();
+            basket.Add(new FishInfo(catfish, catfish.weight[0], FishVersion.Normal));
+            Assert.True((int)Common.Instance().GetFishScore(basket[0]) > task.require_quality);
+            Assert.False(otto.IsMeetTheTaskConditions(task));
+            basket.Add(new FishInfo(catfish, catfish.weight[1], FishVersion.Normal));
+            Assert.True(otto.IsMeetTheTaskConditions(task));
+            basket.RemoveAt(1);
+
+            otto.canDialog = false;
+            otto.canShowTask = true;
+            Click(new Vector3(10, 0, 0));
+            DialogBoxChoice choice = Tip<DialogBoxChoice>();
+            PlayerHost.Run(3f, 0.02f);
+            choice.btnSubmit.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            PageCommit page = Scenes.Find<PageCommit>("pageLayer");
+            List<Transform> rows = Rows(page.svl);
+            Assert.False(rows[0].Find("task").gameObject.activeSelf);
+            rows[0].GetComponent<Button>().onClick.Invoke();
+            page.btnSubmit.onClick.Invoke();
+            PlayerHost.Run(2f, 0.02f);
+
+            Assert.Equal(1, otto.favorabilityLevel);
+            Assert.Equal(1, Main.model.backPackModel.propHold[task.items[0][0]]);
+            Assert.Empty(basket);
+            Assert.Equal(0, otto.curDailyTask);
+            Assert.Equal(Text("L_8000027_1"), choice.dialogText.text);
+        }
+
+        [Fact]
         public void TheMerchantTellsHisStoryAndLevelsUpFromCoinsOnceTheCatalogueAllows()
         {
             Campsite campsite = EnterCampsite();
@@ -242,6 +368,31 @@ namespace Tests
             Assert.Contains(box.text.text, new[] { Text("L_8010050_1"), Text("L_8010051_1"), Text("L_8010052_1") });
             PlayerHost.Run(10f, 0.5f);
             Assert.False(box.gameObject.activeSelf);
+        }
+
+        // A dialog opened as a click in the spot opens it, read to its last page under that random seed.
+        private static void Talk(NpcInfo npc, int gift, int seed)
+        {
+            npc.gift = gift;
+            Main.popMgr.OpenTip(Main.prefabPaths.DialogBox, npc, Vector2.zero);
+            PlayerHost.Step(1f / 60f, 2);
+            DialogBox box = Tip<DialogBox>();
+            while (box.gameObject.activeSelf)
+            {
+                PlayerHost.Run(3f, 0.05f);
+                Random.InitState(seed);
+                box.GetComponent<Button>().onClick.Invoke();
+            }
+        }
+
+        private static int FirstSeed(System.Func<double, bool> fits)
+        {
+            int seed = 0;
+            while (!fits(new System.Random(seed).NextDouble()))
+            {
+                seed++;
+            }
+            return seed;
         }
 
         // Every fish of the spot caught with its three goals met.
