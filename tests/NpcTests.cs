@@ -345,6 +345,23 @@ namespace Tests
             merchant.CheckReward(2001);
             Assert.Equal(0, merchant.rewardToBeCollected);
 
+            foreach (Fg_fish fish in Main.config.Fg_fish.list)
+            {
+                if (fish.id >= 13000 && fish.id < 17000)
+                {
+                    Main.model.playerModel.collection[fish.id] = new FishCataLogInfo(false, fish.weight[1]);
+                }
+            }
+            merchant.CheckReward(1000);
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Read(Tip<DialogBox>(), "L_8010085_1");
+            Assert.Contains(7040, Main.model.backPackModel.catDecHold);
+
+            Click(merchantAt);
+            PlayerHost.Run(1f);
+            Read(Tip<DialogBox>(), "L_8010070_1", "Willow Pond completion: 100.00% of 25.00%. All spots: 20.71% of 5.00%.", "Trade so far: 0 of 500 coins.");
+
             merchant.CheckSideStoryDialog(2006);
             Assert.Equal(8011191, merchant.sideStoryDialog);
             Click(merchantAt);
@@ -414,7 +431,7 @@ namespace Tests
         {
             foreach (string page in pages)
             {
-                PlayerHost.Run(3f, 0.05f);
+                PlayerHost.Run(4f, 0.02f);
                 Assert.Equal(page.StartsWith("L_") ? Text(page) : page, box.text.text);
                 box.GetComponent<Button>().onClick.Invoke();
             }
