@@ -24,6 +24,8 @@ namespace Example
 
         public static Login login;
         public static Game game;
+        public static HUD hud;
+        public static Campsite campsite;
         public static MainSceneOpeningAnim mainOpening;
 
         // The first component of that type under the object with that tag, or null.
@@ -86,8 +88,64 @@ namespace Example
 
             game = PlayerHost.Make<Game>("Game", null, false);
             game.campsite.SetActive(false);
+            campsite = MakeCampsite(game.campsite);
             game.gameObject.SetActive(true);
+            hud = MakeHud(ui.transform);
             mainOpening = PlayerHost.Make<MainSceneOpeningAnim>("MainSceneOpeningAnim", ui.transform);
+        }
+
+        // The HUD: its buttons, texts and the animated parts its code finds by path.
+        public static HUD MakeHud(Transform parent)
+        {
+            HUD hud = PlayerHost.Make<HUD>("HUD", parent, false);
+            PlayerHost.Child(hud.gameObject, "ani", typeof(Animation));
+            PlayerHost.Child(hud.gameObject, "ani/LowerRight1/offset1");
+            PlayerHost.Child(hud.gameObject, "ani/LowerRight2/offset2");
+            PlayerHost.Child(hud.btnDesktopPet.gameObject, "selected");
+            PlayerHost.Child(hud.btnHide.gameObject, "icon");
+            PlayerHost.Child(hud.transitionCar.gameObject, "car", typeof(Animation));
+            hud.fishCountText.gameObject.AddComponent<Animation>();
+            hud.clockAnim.gameObject.AddComponent<Animator>();
+            hud.showHideBtnArea.SetActive(false);
+            hud.btnCloseCampsite.gameObject.SetActive(false);
+            hud.sprinkleBaitInfo.gameObject.SetActive(false);
+            hud.gameObject.SetActive(true);
+            return hud;
+        }
+
+        // The campsite on the Game's campsite object: its click items (each with an outline), the campfire,
+        // the decorations (0 the tank, then props 6501-6503) and the six medals of each kind.
+        public static Campsite MakeCampsite(GameObject go)
+        {
+            go.AddComponent<Animator>();
+            Campsite camp = go.AddComponent<Campsite>();
+            PlayerHost.Fill(camp);
+            string[] items = { "tank", "shop", "map", "upgrade", "merchant", "campfire", "newspaper" };
+            for (int i = 0; i < items.Length; i++)
+            {
+                GameObject item = PlayerHost.Child(camp.clickItemContent.gameObject, items[i], typeof(PolygonCollider2D));
+                item.transform.localPosition = new Vector3(10 * (i + 1), -100, 0);
+                PlayerHost.Child(item, "outline").SetActive(false);
+            }
+            PlayerHost.Child(camp.clickItemContent.gameObject, "campfire/fire");
+            camp.chatSign.SetActive(false);
+            camp.levelUpFx.SetActive(false);
+            for (int i = 0; i < 4; i++)
+            {
+                camp.decorations.Add(Off(PlayerHost.Child(go, "decorations/dec" + i)));
+            }
+            for (int i = 0; i < 6; i++)
+            {
+                camp.silverMedals.Add(Off(PlayerHost.Child(go, "medals/silver" + i)));
+                camp.goldMedals.Add(Off(PlayerHost.Child(go, "medals/gold" + i)));
+            }
+            return camp;
+        }
+
+        static GameObject Off(GameObject go)
+        {
+            go.SetActive(false);
+            return go;
         }
 
         public static void RegisterPrefabs()
