@@ -196,6 +196,8 @@ namespace Example
             GameObject catGo = new GameObject("Cat");
             catGo.SetActive(false);
             catGo.transform.SetParent(spot.transform, false);
+            catGo.transform.localPosition = new Vector3(-3, 0, 0);
+            spot.clickItems.Add(catGo.AddComponent<PolygonCollider2D>());
             catGo.AddComponent<SpriteRenderer>();
             PlayerHost.Child(catGo, "CatTransition", typeof(SpriteRenderer));
             CatAnimatorCtrl cat = catGo.AddComponent<CatAnimatorCtrl>();

@@ -121,6 +121,137 @@ namespace Tests
             Assert.True(IsOpen(Main.prefabPaths.Tank));
         }
 
+        [Fact]
+        public void CampsiteOpensFromTheHudAndItsItemsOpenTheirPages()
+        {
+            Game game = EnterGameAfterGuide();
+            HUD hud = Scenes.hud;
+            Campsite camp = Scenes.campsite;
+            string[] items = { "shop", "map", "upgrade", "newspaper" };
+            string[] pages = { Main.prefabPaths.PageShop, Main.prefabPaths.PageMap, Main.prefabPaths.PageUpgrade, Main.prefabPaths.PageWishlist };
+            foreach (string path in pages)
+            {
+                Page(path);
+            }
+            Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
+            Main.model.backPackModel.AddItem(6502, 1);
+            PlayerHost.Step();
+
+            hud.btnCampsite.onClick.Invoke();
+            Assert.True(HUD.isInCampsite);
+            PlayerHost.Run(0.5f);
+            Assert.True(game.campsite.activeSelf);
+            Assert.False(hud.btnCampsite.gameObject.activeSelf);
+            Assert.True(camp.decorations[2].activeSelf);
+            Assert.False(camp.decorations[1].activeSelf);
+            Assert.False(camp.decorations[0].activeSelf);
+            // guide 9802 the first time
+            for (PageGuide guide; (guide = Scenes.Find<PageGuide>("GuideLayer")) != null; PlayerHost.Step())
+            {
+                guide.btnNext.onClick.Invoke();
+            }
+            Assert.True(Main.model.guideModel.IsCompletedGuid(9802));
+
+            for (int i = 0; i < items.Length; i++)
+            {
+                Click(camp.clickItemContent.Find(items[i]));
+                Assert.True(IsOpen(pages[i]));
+                Main.popMgr.ClosePopup(pages[i]);
+                PlayerHost.Step();
+            }
+            GameObject fire = camp.clickItemContent.Find("campfire/fire").gameObject;
+            bool burning = fire.activeSelf;
+            Click(camp.clickItemContent.Find("campfire"));
+            Assert.NotEqual(burning, fire.activeSelf);
+            // the merchant tells his story
+            Click(camp.clickItemContent.Find("merchant"));
+            Assert.True(PopManager.isInMainStroyDialog);
+            PlayerHost.Run(1f);
+            Assert.True(Main.popMgr.IsTipOpen(Main.prefabPaths.DialogBox));
+
+            hud.btnCloseCampsite.onClick.Invoke();
+            PlayerHost.Run(0.3f);
+            Assert.False(game.campsite.activeSelf);
+            Assert.False(HUD.isInCampsite);
+            Assert.True(hud.btnCampsite.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ChummingTheWaterUsesChargesAndTheyComeBack()
+        {
+            EnterGameAfterGuide();
+            HUD hud = Scenes.hud;
+            Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
+            FollowMouse follow = MakeFollowMouse();
+            PlayerModel player = Main.model.playerModel;
+            MapInfo map = Main.model.mapModel.curMapInfo;
+            PlayerHost.Step();
+            Assert.Equal("5", hud.remainSpinkle.text);
+
+            // a click uses a player charge and adds time
+            Click(spot.poly.transform);
+            Assert.Equal(4, player.curRemainSprinkleBateNum);
+            Assert.Equal(20f, map.sprinkleBaitRemainTime, 0);
+            Assert.True(spot.sprinkleFX.activeSelf);
+            Assert.Equal("4", hud.remainSpinkle.text);
+            PlayerHost.Run(1f);
+            Assert.Matches("00:1[89]", hud.spinkleTime.text);
+
+            // a hold goes on chumming while the charges last
+            PlayerHost.SetMouse(spot.poly.transform.position);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Run(3f);
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step();
+            Assert.True(player.curRemainSprinkleBateNum < 4);
+            Assert.True(map.sprinkleBaitRemainTime > 30f);
+
+            // the cat bites at once while the water is chummed
+            int caught = Main.model.backPackModel.fishBasket.Count;
+            clips.Run(8f);
+            Assert.True(Main.model.backPackModel.fishBasket.Count > caught);
+
+            // a charge comes back each BAIT_RESTORE_TIME, FollowMouse shows how far the next one is
+            int charges = player.curRemainSprinkleBateNum;
+            player.baitRestoreRemainTime = 300;
+            PlayerHost.Run(1.1f);
+            Assert.Equal(0.5f, follow.percent.localScale.y, 2);
+            player.baitRestoreRemainTime = 1;
+            PlayerHost.Run(2.1f);
+            Assert.Equal(charges + 1, player.curRemainSprinkleBateNum);
+            Assert.InRange(player.baitRestoreRemainTime, Main.consts.BAIT_RESTORE_TIME - 2, Main.consts.BAIT_RESTORE_TIME);
+            Assert.Equal((charges + 1).ToString(), hud.remainSpinkle.text);
+
+            // the chum runs out
+            clips.Run(map.sprinkleBaitRemainTime + 2f);
+            Assert.Equal(0f, map.sprinkleBaitRemainTime);
+            Assert.False(spot.sprinkleFX.activeSelf);
+            Assert.False(hud.spinkleTime.gameObject.activeSelf);
+        }
+
+        // The bait cursor's restore gauge under the UI.
+        private static FollowMouse MakeFollowMouse()
+        {
+            GameObject go = new GameObject("FollowMouse");
+            go.SetActive(false);
+            go.transform.SetParent(GameObject.Find("UI").transform, false);
+            FollowMouse follow = go.AddComponent<FollowMouse>();
+            follow.percent = (RectTransform)PlayerHost.Child(go, "percent").transform;
+            follow.canvas = PlayerHost.Make<Canvas>("Canvas", go.transform);
+            go.SetActive(true);
+            return follow;
+        }
+
+        // A click on an object of the scene: pressed and released over it.
+        private static void Click(Transform target)
+        {
+            PlayerHost.SetMouse(target.position);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Step();
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step(1f / 60f, 2);
+        }
+
         // A page's stand-in prefab at its address: a popup with nothing on it.
         private static void Page(string path)
         {
