@@ -10,11 +10,18 @@ namespace Tests
 {
     // The fishing spot and the camp: the HUD, the campsite, chumming, time and weather, the cat's moods,
     // auto-sell, the hourly restock and the tank income.
-    public class FishingSpotTests : GameTest
+    public class FishingSpotTests : GameTest, System.IDisposable
     {
-        // the models as a new process has them (the base keeps the last test's)
+        // the models as a new process has them (the base keeps the last test's), before and after
         public FishingSpotTests()
         {
+            Main.model = new Model();
+            AudioManager.curAmbSound = null;
+        }
+
+        void System.IDisposable.Dispose()
+        {
+            Dispose();
             Main.model = new Model();
             AudioManager.curAmbSound = null;
         }
