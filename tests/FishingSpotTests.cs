@@ -236,6 +236,89 @@ namespace Tests
             Assert.False(hud.spinkleTime.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void DayAndWeatherDriveTheSpotTheMusicAndTheClockTip()
+        {
+            Game game = EnterGameAfterGuide();
+            HUD hud = Scenes.hud;
+            GameTime time = GameTime.Instance();
+            AudioSource music = AudioManager.Instance.musicSource;
+            int weather = time.GetCurWeather(Main.model.mapModel.curMapInfo.mapCfg);
+            string[] names = { "Sunny", "Cloudy", "Rainy", "Snowy", "Aurora", "Glowing" };
+            float volume = music.volume;
+            int hour = time.gameHour;
+            for (int i = 0; i < 90 && music.volume >= volume; i++)
+            {
+                hour = time.gameHour;
+                PlayerHost.Step();
+            }
+            PlayerHost.Run(9f);
+            // the music of the hour the game started at, the spot's ambience, the HUD's weather
+            string[] periods = { "night", "night", "night", null, "morning", "morning", "morning", "morning", "morning", null, "noon", "noon",
+                "noon", "noon", "noon", "noon", null, "dusk", "dusk", "dusk", "dusk", null, "night", "night" };
+            Assert.Equal(periods[hour] == null ? "start" : "1_" + periods[hour], music.clip.name);
+            Assert.Equal(weather == 3 ? "amb_rainy" : "amb_sunny", AudioManager.curAmbSound);
+            Assert.True(AudioManager.Instance.transform.Find(AudioManager.curAmbSound).GetComponent<AudioSource>().isPlaying);
+            Assert.Equal("Weather_" + names[weather - 1], hud.weatherImage.sprite.name);
+
+            // the clock reaches 4:00: a new day for the spot, the clock and the campsite
+            game.campsite.SetActive(true);
+            SetClock(time, 4, 0);
+            Tick(hud, "SetTimeShow");
+            Animator spotAnim = game.spotContent.GetChild(0).GetComponent<Animator>();
+            Assert.Equal(names[weather - 1], spotAnim.triggers.Last());
+            Assert.Equal(weather > 4 ? "Sunny" : names[weather - 1], game.campsiteAnim.triggers.Last());
+            Assert.Equal("ClockTime", game.timeAnim.currentState);
+            Tick(hud, "SetTimeShow");
+            Assert.Single(spotAnim.triggers, names[weather - 1]);
+
+            // the music follows the hour: dusk at 17:00
+            SetClock(time, 17, 0);
+            Tick(time, "SetMusic");
+            PlayerHost.Run(9f);
+            Assert.Equal("1_dusk", music.clip.name);
+
+            // the clock tip tells the time of day and the weather, with the forecast once item 6010 is held
+            ClockTips tips = MakeClockTips(hud);
+            Main.model.backPackModel.AddItem(6010, 1);
+            SetClock(time, 20, 0);
+            ((UnityEngine.EventSystems.IPointerEnterHandler)tips).OnPointerEnter(null);
+            PlayerHost.Step(1f / 60f, 2);
+            Text tip = tips.showTips.GetComponent<ItemTips>().nameText;
+            Assert.Equal("Dusk, " + Main.config.Fg_language.GetLanguageText(new[] { "L_990111", "L_990112", "L_990113", "L_990123", "L_990124", "L_990125" }[weather - 1]), tip.text);
+            Transform row = tips.showTips.transform.Find("weatherForecast").GetChild(0);
+            Assert.Equal("Willow Pond", row.GetChild(0).GetComponent<Text>().text);
+            Assert.StartsWith("Weather_", row.GetChild(1).Find("weather3").GetComponent<Image>().sprite.name);
+        }
+
+        // The wall clock at that game time (GameTime reads it from the system clock each second).
+        private static void SetClock(GameTime time, int hour, int minute)
+        {
+            typeof(GameTime).GetProperty("gameHour").SetValue(time, hour);
+            typeof(GameTime).GetProperty("gameMinute").SetValue(time, minute);
+        }
+
+        // One tick of a component's one-second timer, as its coroutine makes it.
+        private static void Tick(object target, string method)
+        {
+            target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+        }
+
+        // The clock's tip on the HUD's clock: the tip box and the forecast row template.
+        private static ClockTips MakeClockTips(HUD hud)
+        {
+            ClockTips tips = PlayerHost.Make<ClockTips>("ClockTips", hud.clockAnim.transform);
+            ItemTips box = PlayerHost.Make<ItemTips>("showTips", hud.transform, false);
+            box.gameObject.AddComponent<UnityEngine.UI.ContentSizeFitter>();
+            PlayerHost.Child(box.gameObject, "weatherForecast/row/name", typeof(Text));
+            for (int i = 0; i < 4; i++)
+            {
+                PlayerHost.Child(box.gameObject, "weatherForecast/row/weathers/weather" + i, typeof(Image));
+            }
+            tips.showTips = box.gameObject;
+            return tips;
+        }
+
         // The bait cursor's restore gauge under the UI.
         private static FollowMouse MakeFollowMouse()
         {
