@@ -291,6 +291,43 @@ namespace Tests
             Assert.StartsWith("Weather_", row.GetChild(1).Find("weather3").GetComponent<Image>().sprite.name);
         }
 
+        [Fact]
+        public void TheCatSlacksOffIsStartledAndPetted()
+        {
+            EnterGameAfterGuide();
+            Main.model.guideModel.completedGuides.Add(9803);
+            Main.model.playerModel.basketCapacity = 100000;
+            Main.model.settingModel.otherSetting.closeTips = true;
+            CatAnimatorCtrl cat = CatAnimatorCtrl.Instance;
+            bool slacking = false;
+            Main.evtMgr.On(Framework.EventType.OnStartSlackingOff, data => slacking = true, this);
+            clips.Run(590f, 0.5f);
+            Assert.False(slacking);
+            // random yawns and winks while it waits
+            Assert.Contains("Yawn", cat.anim.triggers);
+            Assert.Contains("Wink", cat.anim.triggers);
+            for (int i = 0; i < 130 && !slacking; i++)
+            {
+                clips.Run(10f, 0.5f);
+            }
+            Assert.True(slacking);
+            Assert.Equal(FishingState.SlackingOff, Game.curFishingState);
+
+            // a click startles it back to work
+            int seen = cat.anim.triggers.Count;
+            Click(cat.transform);
+            Assert.Contains("Startle", cat.anim.triggers.Skip(seen));
+            Assert.False(Game.startled);
+
+            // it can be petted while it waits for a bite
+            for (int i = 0; i < 300 && !Game.pettable; i++)
+            {
+                clips.Run(0.1f);
+            }
+            Click(cat.transform);
+            Assert.Contains(cat.anim.triggers.Last(), new[] { "Pet", "PatHead" });
+        }
+
         // The wall clock at that game time (GameTime reads it from the system clock each second).
         private static void SetClock(GameTime time, int hour, int minute)
         {
