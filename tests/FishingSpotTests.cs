@@ -328,6 +328,106 @@ namespace Tests
             Assert.Contains(cat.anim.triggers.Last(), new[] { "Pet", "PatHead" });
         }
 
+        [Fact]
+        public void AutoSellSellsTheBasketOnItsTimerKeepingWhatIsRetained()
+        {
+            EnterGameAfterGuide();
+            BackPackModel backPack = Main.model.backPackModel;
+            Framework.AutoSellingSetting setting = backPack.autoSellingSetting;
+            FishInfo common = Fish(10101, 0.5f, FishVersion.Normal);
+            FishInfo locked = Fish(10102, 0.2f, FishVersion.Normal);
+            locked.isLocked = true;
+            FishInfo rare = Fish(10105, 5f, FishVersion.Normal);
+            FishInfo treasure = new FishInfo(Main.config.Fg_fish.GetValue(17001), 1f, FishVersion.Normal);
+            FishInfo trash = new FishInfo(true, 19901);
+            backPack.fishBasket.AddRange(new[] { common, locked, rare, treasure, trash });
+            setting.retainedRarities.Add(4);
+            setting.isOn = true;
+            setting.sellingInterval = 300;
+            setting.remainSeconds = 3;
+            Main.evtMgr.Send(Framework.EventType.OnAutoSellingOn);
+
+            PlayerHost.Run(2.5f);
+            Assert.Equal(5, backPack.fishBasket.Count);
+            PlayerHost.Run(1f);
+            Assert.Equal(new[] { locked, rare, treasure }, backPack.fishBasket);
+            Assert.Equal(common.price + trash.price, backPack.goldCoin);
+            Assert.Equal(backPack.goldCoin.ToString(), Scenes.hud.moneyText.text);
+            Assert.Equal("3/10", Scenes.hud.fishCountText.text);
+            Assert.InRange(setting.remainSeconds, 299, 300);
+
+            // switched off, the timer stops
+            Main.evtMgr.Send(Framework.EventType.OnAutoSellingOff);
+            int remain = setting.remainSeconds;
+            PlayerHost.Run(3f);
+            Assert.Equal(remain, setting.remainSeconds);
+        }
+
+        [Fact]
+        public void ShopRestocksHourlyAndAutoPurchasesWithinTheCoins()
+        {
+            EnterGameAfterGuide();
+            BackPackModel backPack = Main.model.backPackModel;
+            PlayerHost.Step();
+            long hour = backPack.lastShopRefreshTime;
+            Assert.Equal(0, hour % 3600000);
+            int refreshed = 0;
+            Main.evtMgr.On(Framework.EventType.OnRefreshPageShop, data => refreshed++, this);
+            // within the hour nothing comes back
+            backPack.propShopStock[5001] = 5;
+            PlayerHost.Run(2f);
+            Assert.Equal(5, backPack.propShopStock[5001]);
+            Assert.Equal(0, refreshed);
+
+            // an hour later the stock comes back and auto-purchase buys bait with the coins there are
+            backPack.lastShopRefreshTime = hour - 3600000;
+            backPack.autoPurchasingSetting.isOn = true;
+            backPack.autoPurchasingSetting.autoPurchaseBait = true;
+            backPack.AddCoin(500, false);
+            int bait = backPack.baitHold[3002];
+            PlayerHost.Run(1f);
+            Assert.Equal(hour, backPack.lastShopRefreshTime);
+            Assert.True(refreshed > 0);
+            Assert.Equal(bait + 200, backPack.baitHold[3002]);
+            Assert.Equal(0, backPack.propShopStock[5001]);
+            Assert.Equal(25, backPack.baitHold[3003]);
+            Assert.Equal(175, backPack.propShopStock[5002]);
+            Assert.Equal(0, backPack.goldCoin);
+        }
+
+        [Fact]
+        public void TankFishEarnCoinsWithTheTankBonus()
+        {
+            EnterGameAfterGuide();
+            BackPackModel backPack = Main.model.backPackModel;
+            for (int i = 0; i < 10; i++)
+            {
+                backPack.incomeTank.fishInfos.Add(Fish(13001, 0f, FishVersion.Glitter));
+            }
+            float perTick = backPack.incomeTank.fishInfos.Sum(f => f.tankIncome) * 6.4f / 288000;
+            Assert.Equal(0, Common.Instance().GetFishAdd());
+            PlayerHost.Run(8f);
+            Assert.InRange(backPack.goldCoin, (int)(perTick * 78) - 1, (int)(perTick * 80) + 1);
+            Assert.Equal(backPack.goldCoin.ToString(), Scenes.hud.moneyText.text);
+
+            // each treasure in the tank adds 2%
+            for (int i = 0; i < 25; i++)
+            {
+                backPack.incomeTank.tankDecItems.Add(new TankDecItem(17001, 0, 0));
+            }
+            Assert.Equal(50, Common.Instance().GetFishAdd());
+            long coins = backPack.goldCoin;
+            PlayerHost.Run(8f);
+            Assert.InRange(backPack.goldCoin - coins, (int)(perTick * 1.5f * 78) - 1, (int)(perTick * 1.5f * 80) + 1);
+        }
+
+        // A fish of that kind and weight as the cat would catch it.
+        private static FishInfo Fish(int id, float weight, FishVersion version)
+        {
+            Fg_fish cfg = Main.config.Fg_fish.GetValue(id);
+            return new FishInfo(cfg, weight > 0 ? weight : cfg.weight[1], version);
+        }
+
         // The wall clock at that game time (GameTime reads it from the system clock each second).
         private static void SetClock(GameTime time, int hour, int minute)
         {

@@ -189,7 +189,7 @@ namespace Framework
                 {
                     if (!Main.model.backPackModel.baitHold.TryGetValue(commodityCfg.item_id, out int baitNum) || baitNum <= 1000)
                     {
-                        int buyableNum = Mathf.FloorToInt(Main.model.backPackModel.goldCoin / commodityCfg.price);
+                        int buyableNum = Mathf.FloorToInt((Main.model.backPackModel.goldCoin - totalAddCoin) / commodityCfg.price);
                         if (!Main.model.backPackModel.propShopStock.TryGetValue(commodityCfg.id, out int stock))
                         {
                             stock = commodityCfg.stock;
@@ -227,7 +227,7 @@ namespace Framework
                 Fg_commodity commodityCfg = decorList[i];
                 if (!Main.model.backPackModel.tankDecHold.itemHold.TryGetValue(commodityCfg.item_id, out int decoNum) || decoNum <= 20)
                 {
-                    int buyableNum = Mathf.FloorToInt(Main.model.backPackModel.goldCoin / commodityCfg.price);
+                    int buyableNum = Mathf.FloorToInt((Main.model.backPackModel.goldCoin - totalAddCoin) / commodityCfg.price);
                     if (!Main.model.backPackModel.propShopStock.TryGetValue(commodityCfg.id, out int stock))
                     {
                         stock = commodityCfg.stock;
