@@ -364,6 +364,31 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoSellRetainsByGlitterGradeVersionAndTaskAndSellsTreasuresWhenAllowed()
+        {
+            EnterGameAfterGuide();
+            BackPackModel backPack = Main.model.backPackModel;
+            Framework.AutoSellingSetting setting = backPack.autoSellingSetting;
+            FishInfo rainbow = Fish(10101, 0f, FishVersion.Glitter);
+            FishInfo gold = Fish(10102, 0.225f, FishVersion.Normal);
+            FishInfo plain = Fish(10103, 1f, FishVersion.Normal);
+            FishInfo task = new FishInfo(Main.config.Fg_fish.GetValue(18001), 1f, FishVersion.Normal);
+            FishInfo treasure = new FishInfo(Main.config.Fg_fish.GetValue(17001), 1f, FishVersion.Normal);
+            backPack.fishBasket.AddRange(new[] { rainbow, gold, plain, task, treasure });
+            setting.retainedQualities.Add((int)FishScore.Gold);
+            setting.retainedTreasures = false;
+            backPack.AutoSell();
+            Assert.Equal(new[] { rainbow, gold, task }, backPack.fishBasket);
+            Assert.Equal(plain.price + treasure.price, backPack.goldCoin);
+
+            setting.retainedRainbowGlitter = false;
+            setting.retainedVersions.Add(FishVersion.Glitter);
+            setting.retainedQualities.Clear();
+            backPack.AutoSell();
+            Assert.Equal(new[] { rainbow, task }, backPack.fishBasket);
+        }
+
+        [Fact]
         public void ShopRestocksHourlyAndAutoPurchasesWithinTheCoins()
         {
             EnterGameAfterGuide();
@@ -456,6 +481,41 @@ namespace Tests
             return tips;
         }
 
+        [Fact]
+        public void ChummingTakesTheRegionalChargeFirstAndNothingWithoutCharges()
+        {
+            EnterGameAfterGuide();
+            HUD hud = Scenes.hud;
+            Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
+            PlayerModel player = Main.model.playerModel;
+            MapInfo map = Main.model.mapModel.curMapInfo;
+            Main.model.backPackModel.AddItem(6041, 1);
+            Main.model.backPackModel.UseItem(6041, 1);
+            PlayerHost.Step();
+            Assert.Equal("6", hud.remainSpinkle.text);
+            Assert.Equal(new Color(1, 0.8f, 0, 1), hud.remainSpinkle.color);
+
+            Click(spot.poly.transform);
+            Assert.Equal(0, map.regionalSprinkleBait);
+            Assert.Equal(5, player.curRemainSprinkleBateNum);
+            PlayerHost.Run(1.2f);
+            Click(spot.poly.transform);
+            Assert.Equal(4, player.curRemainSprinkleBateNum);
+            Assert.Equal(Color.white, hud.remainSpinkle.color);
+
+            // no charge left: a click and a hold add nothing
+            player.curRemainSprinkleBateNum = 0;
+            PlayerHost.Run(1.2f);
+            float remain = map.sprinkleBaitRemainTime;
+            Click(spot.poly.transform);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Run(2f);
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step();
+            Assert.True(map.sprinkleBaitRemainTime <= remain);
+            Assert.Equal(0, player.curRemainSprinkleBateNum);
+        }
+
         // The bait cursor's restore gauge under the UI.
         private static FollowMouse MakeFollowMouse()
         {
@@ -467,6 +527,43 @@ namespace Tests
             follow.canvas = PlayerHost.Make<Canvas>("Canvas", go.transform);
             go.SetActive(true);
             return follow;
+        }
+
+        [Fact]
+        public void CampsiteShowsUnlocksAndMedalsAndTheMerchantChatsByHimself()
+        {
+            EnterGameAfterGuide();
+            Campsite camp = Scenes.campsite;
+            Main.model.guideModel.completedGuides.Add(9802);
+            Page(Main.prefabPaths.Tank);
+            Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
+            var collection = Main.model.playerModel.collection;
+            foreach (Fg_fish fish in Main.config.Fg_fish.list.Where(f => f.spot == 2001 && f.id <= 13000 || f.id >= 17000 && f.id <= 19000 && f.hidden != 1))
+            {
+                collection[fish.id] = new FishCataLogInfo(false, fish.weight[0]);
+            }
+            Main.model.backPackModel.businessmanInfo.GetCurDialog(DialogType.Manual, out bool unique, out int reward);
+            Scenes.hud.btnCampsite.onClick.Invoke();
+            PlayerHost.Run(0.5f);
+            // silver for a spot all caught, gold for every treasure
+            Assert.True(camp.silverMedals[0].activeSelf);
+            Assert.False(camp.goldMedals[0].activeSelf);
+            Assert.True(camp.goldMedals[5].activeSelf);
+            Assert.False(camp.silverMedals[1].activeSelf);
+
+            // a decoration and the first tank show at once
+            Main.model.backPackModel.AddItem(6501, 1);
+            Assert.True(camp.decorations[1].activeSelf);
+            Assert.False(camp.clickItemContent.Find("tank").gameObject.activeSelf);
+            Main.evtMgr.Send(Framework.EventType.OnUnlockTank, null);
+            Assert.True(camp.decorations[0].activeSelf);
+            Click(camp.clickItemContent.Find("tank"));
+            Assert.True(IsOpen(Main.prefabPaths.Tank));
+
+            // the merchant chats by himself every 30 s
+            Assert.False(Main.popMgr.IsTipOpen(Main.prefabPaths.DialogBox));
+            PlayerHost.Run(4f);
+            Assert.True(Main.popMgr.IsTipOpen(Main.prefabPaths.DialogBox));
         }
 
         // A click on an object of the scene: pressed and released over it.
