@@ -54,6 +54,7 @@ namespace Tests
             }
             Main.evtMgr.Send(Framework.EventType.OnFishCountChange);
             Assert.Equal("10/10", hud.fishCountText.text);
+            Assert.Equal(new Color(0.9056604f, 0.3008782f, 0.2597365f, 1), hud.fishCountText.color);
             Assert.True(hud.fishCountText.GetComponent<Animation>().enabled);
 
             Button[] buttons = { hud.btnCollection, hud.btnFishBasket, hud.btnToolbox, hud.btnSetting };
