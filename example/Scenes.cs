@@ -78,8 +78,9 @@ namespace Example
 
         public static void BuildMain()
         {
-            GameObject ui = new GameObject("UI");
+            GameObject ui = new GameObject("UI", typeof(Canvas));
             PlayerHost.Make<Camera>("UICamera");
+            PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
             PlayerHost.Child(ui, "pageLayer").tag = "pageLayer";
             GameObject lowTipLayer = PlayerHost.Child(ui, "lowTipLayer", typeof(Image));
             lowTipLayer.tag = "lowTipLayer";
@@ -158,6 +159,7 @@ namespace Example
             PageGuide guide = PlayerHost.Make<PageGuide>("PageGuide", null, false);
             guide.BaseText.gameObject.AddComponent<Text>();
             Prefab(paths.PageGuide, guide);
+            Prefab(paths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
             Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
             Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
         }
@@ -201,6 +203,7 @@ namespace Example
             catGo.AddComponent<SpriteRenderer>();
             PlayerHost.Child(catGo, "CatTransition", typeof(SpriteRenderer));
             CatAnimatorCtrl cat = catGo.AddComponent<CatAnimatorCtrl>();
+            cat.fishImage = PlayerHost.Child<SpriteRenderer>(catGo, "fishes/fishImage");
             PlayerHost.Fill(cat);
             for (int i = 0; i < 10; i++)
             {

@@ -10,28 +10,13 @@ namespace Tests
 {
     // The fishing spot and the camp: the HUD, the campsite, chumming, time and weather, the cat's moods,
     // auto-sell, the hourly restock and the tank income.
-    public class FishingSpotTests : GameTest, System.IDisposable
+    public class FishingSpotTests : GameTest
     {
-        // the models as a new process has them (the base keeps the last test's), before and after
-        public FishingSpotTests()
-        {
-            Main.model = new Model();
-            AudioManager.curAmbSound = null;
-        }
-
-        void System.IDisposable.Dispose()
-        {
-            Dispose();
-            Main.model = new Model();
-            AudioManager.curAmbSound = null;
-        }
-
         [Fact]
         public void HudFollowsMoneyAndFishAndOpensItsPages()
         {
             EnterGameAfterGuide();
             HUD hud = Scenes.hud;
-            Scenes.Prefab(Main.prefabPaths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
             string[] pages = { Main.prefabPaths.PageCataLog, Main.prefabPaths.PageFishBasket, Main.prefabPaths.PageToolBox, Main.prefabPaths.PageSetting };
             foreach (string path in pages)
             {

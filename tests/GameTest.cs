@@ -39,6 +39,7 @@ namespace Tests
             HUD.isInCampsite = false;
             PageFishBasket.curSelectedOrder = 1;
             Tank.DecorModeEnabled = false;
+            AudioManager.curAmbSound = null;
             Steamworks.SteamApps.ownedDlc.Clear();
             Steamworks.SteamUserStats.achievements.Clear();
             Scenes.Register();

@@ -69,9 +69,9 @@ namespace Tests
             BackPackModel backPack = Main.model.backPackModel;
             backPack.UseItem(Main.config.Fg_item.GetValue(6002), 1);
             backPack.UseItem(Main.config.Fg_item.GetValue(6004), 1);
-            backPack.baitHold.Remove(3002);
             backPack.AddBait(3003, 5);
             Main.model.playerModel.baitId = 3003;
+            backPack.baitHold.Remove(3002);
 
             OpenMap().spotContent.Find("Spot_2002").GetComponent<Button>().onClick.Invoke();
             PlayerHost.Run(2f);

@@ -24,7 +24,6 @@ namespace Tests
             spot.clickItems.Add(btnAid.GetComponent<PolygonCollider2D>());
             CatAnimatorCtrl cat = spot.GetComponentInChildren<CatAnimatorCtrl>(true);
             cat.exclamation = btnAid;
-            cat.fishImage.transform.SetParent(PlayerHost.Child(cat.gameObject, "fishes").transform, false);
             return spot;
         }
 
@@ -51,15 +50,6 @@ namespace Tests
         {
             Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithAid());
             Scenes.Prefab(Main.prefabPaths.MiniGameZone, MakeMiniGame());
-        }
-
-        // The scene's UI is a canvas, which the mini-game reads its camera from.
-        private static void UICanvas()
-        {
-            if (GameObject.Find("UI").GetComponent<Canvas>() == null)
-            {
-                GameObject.Find("UI").AddComponent<Canvas>();
-            }
         }
 
         private static void Physics(MiniGameFish fish, string message, object arg)
@@ -117,7 +107,6 @@ namespace Tests
         {
             Register();
             EnterGameAfterGuide();
-            UICanvas();
             GameObject sign = WaitForAidSign();
             Assert.NotNull(Scenes.Find<PageGuide>("GuideLayer"));
             ReadGuide();
@@ -154,7 +143,6 @@ namespace Tests
             Register();
             EnterGameAfterGuide();
             Main.model.guideModel.completedGuides.AddRange(new[] { 9803, 9805 });
-            UICanvas();
             foreach (int id in items)
             {
                 Main.model.backPackModel.propHold[id] = 1;

@@ -11,15 +11,10 @@ namespace Tests
     // NPCs and the merchant: visits, dialogs, tasks and rewards.
     public class NpcTests : GameTest
     {
-        private static readonly Vector3 merchantAt = new Vector3(-50, 0, 0);
+        private static readonly Vector3 merchantAt = new Vector3(50, -100, 0);    // the example campsite's merchant
 
         public NpcTests()
         {
-            PlayerHost.RegisterScene(Scenes.Main, () =>
-            {
-                Scenes.BuildMain();
-                AddCampsite(Scenes.game.campsite);
-            });
             Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithNpcs());
             Scenes.Prefab(Main.prefabPaths.DialogBox, MakeDialogBox());
             Scenes.Prefab(Main.prefabPaths.DialogBoxChoice, MakeDialogBoxChoice());
@@ -506,25 +501,6 @@ namespace Tests
                 spot.clickItems.Add(npc.GetComponent<PolygonCollider2D>());
             }
             return spot;
-        }
-
-        private static void AddCampsite(GameObject go)
-        {
-            go.AddComponent<Animator>();
-            Campsite campsite = PlayerHost.Fill(go.AddComponent<Campsite>());
-            foreach (string name in new[] { "merchant", "tank" })
-            {
-                GameObject item = PlayerHost.Child(campsite.clickItemContent.gameObject, name, typeof(PolygonCollider2D));
-                item.transform.localPosition = name == "merchant" ? merchantAt : new Vector3(-80, 0, 0);
-                PlayerHost.Child(item, "outline");
-            }
-            campsite.decorations.Add(PlayerHost.Child(go, "decoration0"));
-            for (int i = 0; i < 6; i++)
-            {
-                campsite.silverMedals.Add(PlayerHost.Child(go, "silver" + i));
-                campsite.goldMedals.Add(PlayerHost.Child(go, "gold" + i));
-            }
-            campsite.levelUpFx.SetActive(false);
         }
 
         private static DialogBoxChoice MakeDialogBoxChoice()

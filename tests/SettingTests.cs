@@ -325,10 +325,6 @@ namespace Tests
         // The in-game settings page as the HUD's settings button opens it.
         PageSetting OpenPageSetting()
         {
-            if (GameObject.Find("DestopPetContent") == null)
-            {
-                PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
-            }
             Main.popMgr.OpenPopup(Main.prefabPaths.PageSetting);
             PlayerHost.Step(1f / 60f, 3);
             return Popup<PageSetting>(Main.prefabPaths.PageSetting);

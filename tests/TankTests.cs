@@ -22,7 +22,7 @@ namespace Tests
             bag.incomeTank.fishInfos.Add(NewFish(10103, 3f));
             bag.UseItem(6009, 1);
             bag.appreciateTanks[0].fishInfos.Add(NewFish(10102, 0.2f));
-            HUD hud = MakeHud();
+            HUD hud = Scenes.hud;
             RegisterTank();
             PlayerHost.Step();
 
@@ -334,20 +334,6 @@ namespace Tests
         private static FishInfo NewFish(int id, float weight)
         {
             return new FishInfo(Main.config.Fg_fish.GetValue(id), weight, FishVersion.Normal);
-        }
-
-        // The HUD under the UI root, where the tank finds "UI/HUD/ani".
-        private static HUD MakeHud()
-        {
-            HUD hud = PlayerHost.Make<HUD>("HUD", GameObject.Find("UI").transform, false);
-            PlayerHost.Child(hud.gameObject, "ani", typeof(Animation));
-            PlayerHost.Child(hud.gameObject, "ani/LowerRight1/offset1");
-            PlayerHost.Child(hud.gameObject, "ani/LowerRight2/offset2");
-            PlayerHost.Child(hud.btnDesktopPet.gameObject, "on");
-            hud.fishCountText.gameObject.AddComponent<Animation>();
-            Scenes.Prefab(Main.prefabPaths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
-            hud.gameObject.SetActive(true);
-            return hud;
         }
 
         private static Tank RegisterTank()
