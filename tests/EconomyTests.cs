@@ -63,6 +63,14 @@ namespace Tests
             Assert.True(Common.Instance().GetTreasuresCompletionRate() > 0f);
             Assert.Equal(0f, Common.Instance().GetMiracleCompletionRate());
             Assert.InRange(Common.Instance().GetAllCompletionRate(), 0.001f, spot);
+
+            // a DLC2 treasure counts only when DLC2 is owned
+            collection.Remove(17001);
+            collection[17006] = new FishCataLogInfo(true, 1f);
+            Assert.Equal(0f, Common.Instance().GetTreasuresCompletionRate());
+            Steamworks.SteamApps.ownedDlc.Add(DLCManager.DLC2_APP_ID);
+            DLCManager.Instance().LoadDLCCatalog();
+            Assert.True(Common.Instance().GetTreasuresCompletionRate() > 0f);
         }
 
         [Fact]

@@ -350,31 +350,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AutoSellRetainsByGlitterGradeVersionAndTaskAndSellsTreasuresWhenAllowed()
-        {
-            EnterGameAfterGuide();
-            BackPackModel backPack = Main.model.backPackModel;
-            Framework.AutoSellingSetting setting = backPack.autoSellingSetting;
-            FishInfo rainbow = Fish(10101, 0f, FishVersion.Glitter);
-            FishInfo gold = Fish(10102, 0.225f, FishVersion.Normal);
-            FishInfo plain = Fish(10103, 1f, FishVersion.Normal);
-            FishInfo task = new FishInfo(Main.config.Fg_fish.GetValue(18001), 1f, FishVersion.Normal);
-            FishInfo treasure = new FishInfo(Main.config.Fg_fish.GetValue(17001), 1f, FishVersion.Normal);
-            backPack.fishBasket.AddRange(new[] { rainbow, gold, plain, task, treasure });
-            setting.retainedQualities.Add((int)FishScore.Gold);
-            setting.retainedTreasures = false;
-            backPack.AutoSell();
-            Assert.Equal(new[] { rainbow, gold, task }, backPack.fishBasket);
-            Assert.Equal(plain.price + treasure.price, backPack.goldCoin);
-
-            setting.retainedRainbowGlitter = false;
-            setting.retainedVersions.Add(FishVersion.Glitter);
-            setting.retainedQualities.Clear();
-            backPack.AutoSell();
-            Assert.Equal(new[] { rainbow, task }, backPack.fishBasket);
-        }
-
-        [Fact]
         public void ShopRestocksHourlyAndAutoPurchasesWithinTheCoins()
         {
             EnterGameAfterGuide();

@@ -42,6 +42,8 @@ namespace Tests
             AudioManager.curAmbSound = null;
             Steamworks.SteamApps.ownedDlc.Clear();
             Steamworks.SteamUserStats.achievements.Clear();
+            Steamworks.SteamUserStats.intStats.Clear();
+            Steamworks.SteamUserStats.floatStats.Clear();
             Scenes.Register();
         }
 

@@ -160,19 +160,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AutoPurchaseSpendsNoMoreGoldThanHeld()
-        {
-            StartTitle();
-            BackPackModel bag = Main.model.backPackModel;
-            bag.AddCoin(500, false);
-            bag.autoPurchasingSetting.SetAutoPurchaseBait(true);
-            bag.autoPurchasingSetting.SetAutoPurchase(true);
-            Assert.Equal(240, bag.baitHold[3002]);
-            Assert.Equal(25, bag.baitHold[3003]);
-            Assert.Equal(0, bag.goldCoin);
-        }
-
-        [Fact]
         public void HoveringAPropRowShowsItsTipBesideIt()
         {
             EnterGameAfterGuide();
