@@ -238,7 +238,7 @@ namespace Tests
                 hour = time.gameHour;
                 PlayerHost.Step();
             }
-            PlayerHost.Run(9f);
+            PlayerHost.Run(10f);    // the fade out (4 s) and the pause (4 s) before the new music, with room
             // the music of the hour the game started at, the spot's ambience, the HUD's weather
             string[] periods = { "night", "night", "night", null, "morning", "morning", "morning", "morning", "morning", null, "noon", "noon",
                 "noon", "noon", "noon", "noon", null, "dusk", "dusk", "dusk", "dusk", null, "night", "night" };
@@ -261,7 +261,7 @@ namespace Tests
             // the music follows the hour: dusk at 17:00
             SetClock(time, 17, 0);
             Tick(time, "SetMusic");
-            PlayerHost.Run(9f);
+            PlayerHost.Run(10f);
             Assert.Equal("1_dusk", music.clip.name);
 
             // the clock tip tells the time of day and the weather, with the forecast once item 6010 is held
