@@ -158,11 +158,8 @@ namespace Tests
 
         PageFishBasket OpenBasket()
         {
-            Scenes.Prefab(Main.prefabPaths.PageFishBasket, MakeBasket());
             Scenes.Prefab(Main.prefabPaths.AutoSellingSetting, MakeAutoSelling());
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageFishBasket);
-            PlayerHost.Step(0.05f, 5);
-            return Scenes.Find<PageFishBasket>("pageLayer");
+            return OpenPage(Main.prefabPaths.PageFishBasket, MakeBasket());
         }
 
         // The fish shown, top to bottom (one column); each fish of the test is of another kind.

@@ -77,10 +77,7 @@ namespace Tests
 
         private PageCataLog OpenCataLog()
         {
-            Scenes.Prefab(Main.prefabPaths.PageCataLog, MakePageCataLog());
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageCataLog, null);
-            PlayerHost.Step(1f / 60f, 3);
-            return Scenes.Find<PageCataLog>("pageLayer");
+            return OpenPage(Main.prefabPaths.PageCataLog, MakePageCataLog());
         }
 
         private static string TextOf(Transform parent, string path)

@@ -81,6 +81,18 @@ namespace Tests
             return Scenes.game;
         }
 
+        // A page with its stand-in prefab registered at its address, opened as the game opens it.
+        protected static T OpenPage<T>(string path, T prefab = null) where T : Component
+        {
+            if (prefab != null)
+            {
+                Scenes.Prefab(path, prefab);
+            }
+            Main.popMgr.OpenPopup(path, null);
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<T>("pageLayer");
+        }
+
         // The game entered with the first guide read, as a returning player has it.
         protected Game EnterGameAfterGuide()
         {

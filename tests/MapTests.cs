@@ -23,10 +23,7 @@ namespace Tests
 
         private PageMap OpenMap()
         {
-            Scenes.Prefab(Main.prefabPaths.PageMap, MakePageMap());
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageMap, null);
-            PlayerHost.Step(1f / 60f, 3);
-            return Scenes.Find<PageMap>("pageLayer");
+            return OpenPage(Main.prefabPaths.PageMap, MakePageMap());
         }
 
         [Fact]

@@ -211,9 +211,7 @@ namespace Tests
 
         private static PageShop OpenShop()
         {
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageShop, null);
-            PlayerHost.Step(1f / 60f, 2);
-            return Page<PageShop>();
+            return OpenPage<PageShop>(Main.prefabPaths.PageShop);
         }
 
         private static T Page<T>() where T : Component

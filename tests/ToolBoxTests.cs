@@ -216,11 +216,8 @@ namespace Tests
 
         PageToolBox OpenToolBox()
         {
-            Scenes.Prefab(Main.prefabPaths.PageToolBox, MakeToolBox());
             Scenes.Prefab(Main.prefabPaths.PageUseItem, PlayerHost.Make<PageUseItem>("PageUseItem", null, false));
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageToolBox, null);
-            PlayerHost.Step(0.05f, 3);
-            return Scenes.Find<PageToolBox>("pageLayer");
+            return OpenPage(Main.prefabPaths.PageToolBox, MakeToolBox());
         }
 
         static PageToolBox MakeToolBox()

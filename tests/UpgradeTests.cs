@@ -39,10 +39,7 @@ namespace Tests
 
         private PageUpgrade OpenUpgrade()
         {
-            Scenes.Prefab(Main.prefabPaths.PageUpgrade, MakePageUpgrade());
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageUpgrade, null);
-            PlayerHost.Step(1f / 60f, 3);
-            return Scenes.Find<PageUpgrade>("pageLayer");
+            return OpenPage(Main.prefabPaths.PageUpgrade, MakePageUpgrade());
         }
 
         private static string Shown(PageUpgrade page, int row, string path)
