@@ -211,15 +211,7 @@ namespace Tests
             scroll.content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "Content", typeof(GridLayoutGroup)).transform;
             page.content = scroll.content;
             GameObject item = PlayerHost.Child(scroll.content.gameObject, "Item", typeof(Button), typeof(Animator), typeof(DiableNewSign));
-            PlayerHost.Child(item, "Rarity", typeof(Image));
-            PlayerHost.Child(item, "fish", typeof(Image));
-            PlayerHost.Child(item, "fish/glitter");
-            PlayerHost.Child(item, "fish/rainbowGlitter");
-            PlayerHost.Child(item, "fish/FX", typeof(Image));
-            PlayerHost.Child(item, "weight", typeof(Text));
-            PlayerHost.Child(item, "price/price", typeof(Text));
-            PlayerHost.Child(item, "name", typeof(Text));
-            PlayerHost.Child(item, "score", typeof(Image));
+            FishRow(item);
             PlayerHost.Child(item, "Lock", typeof(Button));
             PlayerHost.Child(item, "Unlock", typeof(Button));
             PlayerHost.Child(item, "put/btnPut", typeof(Button));

@@ -318,15 +318,7 @@ namespace Tests
             foreach (ScrollViewList list in new[] { page.basketSvl, page.tankSvl })
             {
                 GameObject item = List(list);
-                PlayerHost.Child(item, "Rarity", typeof(Image));
-                PlayerHost.Child(item, "fish", typeof(Image));
-                PlayerHost.Child(item, "fish/glitter");
-                PlayerHost.Child(item, "fish/rainbowGlitter");
-                PlayerHost.Child(item, "fish/FX", typeof(Image));
-                PlayerHost.Child(item, "name", typeof(Text));
-                PlayerHost.Child(item, "weight", typeof(Text));
-                PlayerHost.Child(item, "price/price", typeof(Text));
-                PlayerHost.Child(item, "score", typeof(Image));
+                FishRow(item);
             }
             Scenes.Prefab(Main.prefabPaths.PagefishTank, page);
         }
