@@ -211,7 +211,7 @@ namespace Tests
             scroll.content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "Content", typeof(GridLayoutGroup)).transform;
             page.content = scroll.content;
             GameObject item = PlayerHost.Child(scroll.content.gameObject, "Item", typeof(Button), typeof(Animator), typeof(DiableNewSign));
-            FishRow(item);
+            Scenes.FishRow(item);
             PlayerHost.Child(item, "Lock", typeof(Button));
             PlayerHost.Child(item, "Unlock", typeof(Button));
             PlayerHost.Child(item, "put/btnPut", typeof(Button));

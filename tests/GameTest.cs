@@ -81,20 +81,6 @@ namespace Tests
             return Scenes.game;
         }
 
-        // What a fish row of the basket's and the tanks' lists shows: rarity, picture, glitters, name, weight, price, grade.
-        protected static void FishRow(GameObject item)
-        {
-            PlayerHost.Child(item, "Rarity", typeof(UnityEngine.UI.Image));
-            PlayerHost.Child(item, "fish", typeof(UnityEngine.UI.Image));
-            PlayerHost.Child(item, "fish/glitter");
-            PlayerHost.Child(item, "fish/rainbowGlitter");
-            PlayerHost.Child(item, "fish/FX", typeof(UnityEngine.UI.Image));
-            PlayerHost.Child(item, "name", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "weight", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "price/price", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "score", typeof(UnityEngine.UI.Image));
-        }
-
         // A page with its stand-in prefab registered at its address, opened as the game opens it.
         protected static T OpenPage<T>(string path, T prefab = null) where T : Component
         {

@@ -318,7 +318,7 @@ namespace Tests
             foreach (ScrollViewList list in new[] { page.basketSvl, page.tankSvl })
             {
                 GameObject item = List(list);
-                FishRow(item);
+                Scenes.FishRow(item);
             }
             Scenes.Prefab(Main.prefabPaths.PagefishTank, page);
         }
