@@ -176,6 +176,7 @@ namespace Example
             Prefab(paths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
             Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
             Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
+            NpcPrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()
@@ -231,6 +232,7 @@ namespace Example
             cat.decBack.gameObject.AddComponent<Animator>();
             cat.decFront.gameObject.AddComponent<Animator>();
             catGo.SetActive(true);
+            NpcPrefabs.AddNpcsAndAid(spot, id);
             return spot;
         }
 

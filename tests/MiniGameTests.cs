@@ -5,53 +5,12 @@ using Example;
 using Framework;
 using ProjectCode;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
     public class MiniGameTests : GameTest
     {
-        private static readonly Vector3 aidPosition = new Vector3(300, 300, 0);
-
-        // Spot 2001 with the aid sign the cat shows (a click item named btnAid) and the cat's fish in a container of their own.
-        private static Spot MakeSpotWithAid()
-        {
-            Spot spot = Scenes.MakeSpot(2001);
-            GameObject btnAid = PlayerHost.Child(spot.gameObject, "btnAid", typeof(PolygonCollider2D));
-            btnAid.transform.localPosition = aidPosition;
-            btnAid.SetActive(false);
-            spot.clickItems.Add(btnAid.GetComponent<PolygonCollider2D>());
-            CatAnimatorCtrl cat = spot.GetComponentInChildren<CatAnimatorCtrl>(true);
-            cat.exclamation = btnAid;
-            return spot;
-        }
-
-        // The mini-game zone: the slide bar and its trigger, the fish (inactive until the game starts).
-        private static MiniGame MakeMiniGame()
-        {
-            MiniGame game = PlayerHost.Make<MiniGame>("MiniGameZone", null, false);
-            game.result.gameObject.SetActive(false);
-            game.slideBar.gameObject.AddComponent<BoxCollider2D>();
-            game.slideBar.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
-            game.slideBarTrigger = PlayerHost.Child<BoxCollider2D>(game.gameObject, "SlideBarTrigger");
-            GameObject fish = PlayerHost.Child(game.fishesContainer.gameObject, "Fish", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Animation), typeof(MiniGameFish));
-            PlayerHost.Child(fish, "GameObject/Image", typeof(Image));
-            fish.SetActive(false);
-            game.fish = fish.GetComponent<Rigidbody2D>();
-            for (int i = 0; i < 6; i++)
-            {
-                game.colors.Add(Color.white);
-            }
-            return game;
-        }
-
-        private void Register()
-        {
-            Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithAid());
-            Scenes.Prefab(Main.prefabPaths.MiniGameZone, MakeMiniGame());
-        }
-
         private static void Physics(MiniGameFish fish, string message, object arg)
         {
             typeof(MiniGameFish).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fish, new[] { arg });
@@ -70,7 +29,7 @@ namespace Tests
         // The aid sign clicked; the draw of the number of fish seeded: 3 fish, or 4 with item 6013.
         private void ClickAid()
         {
-            PlayerHost.SetMouse(aidPosition);
+            PlayerHost.SetMouse(CatAnimatorCtrl.Instance.exclamation.transform.position);
             PlayerHost.MouseDown(0);
             PlayerHost.Step();
             UnityEngine.Random.InitState(43);
@@ -105,7 +64,6 @@ namespace Tests
         [Fact]
         public void TheAidSignOpensTheMiniGameAndTheFishOnTheBarGoIntoTheBasket()
         {
-            Register();
             EnterGameAfterGuide();
             GameObject sign = WaitForAidSign();
             Assert.NotNull(Scenes.Find<PageGuide>("GuideLayer"));
@@ -140,7 +98,6 @@ namespace Tests
         // Entered with the mini-game's guides read, the UI canvas there, and these items held.
         private void EnterWithItems(params int[] items)
         {
-            Register();
             EnterGameAfterGuide();
             Main.model.guideModel.completedGuides.AddRange(new[] { 9803, 9805 });
             foreach (int id in items)

@@ -13,15 +13,6 @@ namespace Tests
     {
         private static readonly Vector3 merchantAt = new Vector3(50, -100, 0);    // the example campsite's merchant
 
-        public NpcTests()
-        {
-            Scenes.Prefab("Assets/Prefabs/Spot/Spot_2001.prefab", MakeSpotWithNpcs());
-            Scenes.Prefab(Main.prefabPaths.DialogBox, MakeDialogBox());
-            Scenes.Prefab(Main.prefabPaths.DialogBoxChoice, MakeDialogBoxChoice());
-            Scenes.Prefab(Main.prefabPaths.PageCommit, MakePageCommit());
-            Scenes.Prefab(Main.prefabPaths.AwardAni, PlayerHost.Make<AwardAni>("AwardAni", null, false));
-        }
-
         [Fact]
         public void NpcsArriveLeaveAndTheSecondUnlocksAfterEnoughFish()
         {
@@ -481,70 +472,6 @@ namespace Tests
         private static GameObject Npc(string id)
         {
             return Scenes.game.spotContent.GetChild(0).Find("Npcs/" + id).gameObject;
-        }
-
-        // Spot 2001 as its prefab holds it: the NPCs' objects under NpcControl, clickable in the spot.
-        private static Spot MakeSpotWithNpcs()
-        {
-            Spot spot = Scenes.MakeSpot(2001);
-            NpcControl control = PlayerHost.Child<NpcControl>(spot.gameObject, "Npcs");
-            control.npcs = new List<GameObject>();
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject npc = PlayerHost.Child(control.gameObject, (802 + 2 * i).ToString(), typeof(Animator), typeof(PolygonCollider2D));
-                npc.transform.localPosition = new Vector3(10 + 10 * i, 0, 0);
-                PlayerHost.Child(npc, "ChatSign");
-                PlayerHost.Child(npc, "outline", typeof(SpriteRenderer));
-                PlayerHost.Child(npc, "img", typeof(SpriteRenderer));
-                PlayerHost.Child(npc, "img1").SetActive(false);
-                control.npcs.Add(npc);
-                spot.clickItems.Add(npc.GetComponent<PolygonCollider2D>());
-            }
-            return spot;
-        }
-
-        private static DialogBoxChoice MakeDialogBoxChoice()
-        {
-            DialogBoxChoice choice = PlayerHost.Make<DialogBoxChoice>("DialogBoxChoice", null, false);
-            choice.btnSubmit.gameObject.AddComponent<Text>();
-            choice.btnNotSubmit.gameObject.AddComponent<Text>();
-            Bars(choice.favorabilityContent);
-            return choice;
-        }
-
-        private static PageCommit MakePageCommit()
-        {
-            PageCommit page = PlayerHost.Make<PageCommit>("PageCommit", null, false);
-            ((RectTransform)page.svl.transform).sizeDelta = new Vector2(100, 1200);
-            page.svl.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "content", typeof(GridLayoutGroup)).transform;
-            GameObject item = page.svl.Item = PlayerHost.Child(page.svl.gameObject, "item", typeof(Button));
-            foreach (string image in new[] { "Rarity", "fish", "score", "task" })
-            {
-                PlayerHost.Child(item, image, typeof(Image));
-            }
-            foreach (string text in new[] { "price/price", "name", "weight" })
-            {
-                PlayerHost.Child(item, text, typeof(Text));
-            }
-            PlayerHost.Child(item, "fish/glitter");
-            PlayerHost.Child(item, "fish/rainbowGlitter");
-            PlayerHost.Child(item, "select");
-            return page;
-        }
-
-        private static void Bars(Transform content)
-        {
-            for (int i = 0; i < 4; i++)
-            {
-                PlayerHost.Child(content.gameObject, "schedule" + i + "/fill", typeof(Image));
-            }
-        }
-
-        private static DialogBox MakeDialogBox()
-        {
-            DialogBox box = Scenes.With(PlayerHost.Make<DialogBox>("DialogBox", null, false), typeof(Button));
-            Bars(box.favorabilityContent);
-            return box;
         }
     }
 }
