@@ -10,74 +10,11 @@ namespace Tests
 {
     public class CataLogTests : GameTest
     {
-        // The catalogue as its prefab holds it: the four tab buttons, each page's title and its row template.
-        private static PageCataLog MakePageCataLog()
-        {
-            PageCataLog page = PlayerHost.Make<PageCataLog>("PageCataLog", null, false);
-            foreach (Button tab in new[] { page.btnFishCatalog, page.btnTreasureCatalog, page.btnMiracleCatalog, page.btnFriendCatalog })
-            {
-                tab.gameObject.AddComponent<Image>();
-            }
-            foreach (Transform title in new[] { page.spotTitle, page.treasureTitle, page.miracleTitle, page.friendTitle })
-            {
-                PlayerHost.Child(title.gameObject, "slideBg/slide", typeof(Image));
-                PlayerHost.Child(title.gameObject, "slideBg/percentage", typeof(Text));
-                PlayerHost.Child(title.gameObject, "slideBg/gift/gift");
-                PlayerHost.Child(title.gameObject, "slideBg/gift/collected").SetActive(false);
-            }
-            PlayerHost.Child(page.spotTitle.gameObject, "SpotNameLayout/SpotName", typeof(Text));
-            PlayerHost.Child(page.spotTitle.gameObject, "SpotNameLayout/DLCIcon");
-            GameObject fish = Row(page.spotContent, "fish_glitter", "btnReversal");
-            fish.AddComponent<Animation>();
-            PlayerHost.Child(fish, "badge", typeof(Image), typeof(Animation));
-            Row(page.treasureContent, "DLCIcon");
-            GameObject miracle = Row(page.miracleContent, "fish/FX");
-            PlayerHost.Child(miracle, "badge", typeof(Image));
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject friend = PlayerHost.Child(page.friendContent.gameObject, "friend" + i);
-                PlayerHost.Child(friend, "questionMark");
-                PlayerHost.Child(friend, "DLCIcon");
-                foreach (string text in new[] { "name", "birthday", "wish/curWish", "brief" })
-                {
-                    PlayerHost.Child(friend, "npc/" + text, typeof(Text));
-                }
-                PlayerHost.Child(friend, "npc/Image", typeof(Image));
-                for (int j = 0; j < 4; j++)
-                {
-                    PlayerHost.Child(friend, "npc/favorability/f" + j + "/fill", typeof(Image));
-                }
-                for (int j = 0; j < 3; j++)
-                {
-                    PlayerHost.Child(friend, "npc/treasureGroup/t" + j + "/QuestionMark");
-                    PlayerHost.Child(friend, "npc/treasureGroup/t" + j + "/icon", typeof(Image));
-                }
-            }
-            for (int i = 0; i < 6; i++)
-            {
-                page.Materials.Add(new Material());
-            }
-            return page;
-        }
-
-        // A row template: the button, its tip and new mark, rarity, picture and name.
-        private static GameObject Row(Transform content, params string[] extra)
-        {
-            GameObject row = PlayerHost.Child(content.gameObject, "item", typeof(Button), typeof(ItemTipsBtn), typeof(DiableNewSign));
-            PlayerHost.Child(row, "Rarity", typeof(Image));
-            PlayerHost.Child(row, "fish", typeof(Image));
-            PlayerHost.Child(row, "name", typeof(Text));
-            PlayerHost.Child(row, "New");
-            foreach (string path in extra)
-            {
-                PlayerHost.Child(row, path, typeof(Image));
-            }
-            return row;
-        }
-
         private PageCataLog OpenCataLog()
         {
-            return OpenPage(Main.prefabPaths.PageCataLog, MakePageCataLog());
+            Scenes.hud.btnCollection.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<PageCataLog>("pageLayer");
         }
 
         private static string TextOf(Transform parent, string path)

@@ -9,21 +9,9 @@ namespace Tests
 {
     public class MapTests : GameTest
     {
-        // The map page as its prefab holds it: a button per spot, named Spot_<id>, and the car.
-        private static PageMap MakePageMap()
-        {
-            PageMap page = PlayerHost.Make<PageMap>("PageMap", null, false);
-            for (int id = 2001; id <= 2006; id++)
-            {
-                PlayerHost.Child(page.spotContent.gameObject, "Spot_" + id, typeof(Button), typeof(ItemTipsBtn));
-            }
-            page.car.gameObject.AddComponent<Animation>();
-            return page;
-        }
-
         private PageMap OpenMap()
         {
-            return OpenPage(Main.prefabPaths.PageMap, MakePageMap());
+            return OpenPage<PageMap>(Main.prefabPaths.PageMap);
         }
 
         [Fact]

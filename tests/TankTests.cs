@@ -3,7 +3,6 @@ using Framework;
 using ProjectCode;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -23,7 +22,6 @@ namespace Tests
             bag.UseItem(6009, 1);
             bag.appreciateTanks[0].fishInfos.Add(NewFish(10102, 0.2f));
             HUD hud = Scenes.hud;
-            RegisterTank();
             PlayerHost.Step();
 
             hud.btnFishTank.onClick.Invoke();
@@ -146,9 +144,7 @@ namespace Tests
                 bag.ChangeTankDecorHold(id);
             }
             bag.ChangeTankDecorHold(17001, 2);
-            RegisterTank();
-            RegisterDecor(17001);
-            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            Scenes.hud.btnFishTank.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             Tank tank = Tank.Instance;
             PageTankDecoration page = tank.pageTankDecoration;
@@ -196,7 +192,7 @@ namespace Tests
 
             tank.OnClickClose();
             PlayerHost.Step();
-            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            Scenes.hud.btnFishTank.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             decor = Decor(17001);
             Assert.Equal(new Vector2(placed.posX, placed.posY), decor.GetComponent<RectTransform>().anchoredPosition);
@@ -218,12 +214,7 @@ namespace Tests
             Main.model.playerModel.tankLevel = 40500;
             bag.incomeTank.tankDecItems.Add(new TankDecItem(75001, 0, -450));
             bag.ChangeTankDecorHold(17001, 1);
-            RegisterTank();
-            foreach (int id in new[] { 17001, 75001, 75002, 75003 })
-            {
-                RegisterDecor(id);
-            }
-            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            Scenes.hud.btnFishTank.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             Assert.Null(Decor(75001));
             Assert.Null(Row(Tank.Instance.pageTankDecoration.svl, "L_75002"));
@@ -234,7 +225,7 @@ namespace Tests
                 DLCManager.Instance().LoadDLCCatalog();
                 Tank.Instance.OnClickClose();
                 PlayerHost.Step();
-                Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+                Scenes.hud.btnFishTank.onClick.Invoke();
                 PlayerHost.Step(1f / 60f, 3);
                 ScrollViewList list = Tank.Instance.pageTankDecoration.svl;
                 Assert.NotNull(Decor(75001));
@@ -274,20 +265,9 @@ namespace Tests
             return null;
         }
 
-        private static void RegisterDecor(int id)
-        {
-            DecorItem decor = PlayerHost.Make<DecorItem>("TankDec_" + id, null, false);
-            decor.decorImage = PlayerHost.Child<Image>(decor.gameObject, "Image");
-            decor.gameObject.AddComponent<CanvasGroup>();
-            decor.moveButton.gameObject.AddComponent<Image>();
-            Scenes.Prefab("Assets/Prefabs/TankDec/TankDec_" + id + ".prefab", decor);
-        }
-
         private static PageFishTank OpenPageFishTank()
         {
-            RegisterTank();
-            RegisterPageFishTank();
-            Main.popMgr.OpenPopup(Main.prefabPaths.Tank);
+            Scenes.hud.btnFishTank.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             Tank.Instance.btnFishTank.onClick.Invoke();
             PlayerHost.Run(0.5f);
@@ -308,67 +288,9 @@ namespace Tests
             return null;
         }
 
-        private static void RegisterPageFishTank()
-        {
-            PageFishTank page = PlayerHost.Make<PageFishTank>("PagefishTank", null, false);
-            page.basketNum.gameObject.AddComponent<Animation>();
-            page.tankNum.gameObject.AddComponent<Animation>();
-            Scenes.With(page.btnPrice, typeof(ItemTipsBtn), typeof(Image));
-            Scenes.With(page.btnRare, typeof(ItemTipsBtn), typeof(Image));
-            foreach (ScrollViewList list in new[] { page.basketSvl, page.tankSvl })
-            {
-                GameObject item = List(list);
-                Scenes.FishRow(item);
-            }
-            Scenes.Prefab(Main.prefabPaths.PagefishTank, page);
-        }
-
         private static FishInfo NewFish(int id, float weight)
         {
             return new FishInfo(Main.config.Fg_fish.GetValue(id), weight, FishVersion.Normal);
-        }
-
-        private static Tank RegisterTank()
-        {
-            PrefabPaths paths = Main.prefabPaths;
-            Tank tank = PlayerHost.Make<Tank>("Tank", null, false);
-            tank.gameObject.AddComponent<Animator>();
-            tank.FishReference = new AssetReference(paths.Fish);
-            tank.BaitReference = new AssetReference(paths.Bait);
-            tank.GiftReference = new AssetReference(paths.FishGift);
-            PlayerHost.Child(tank.tankName.gameObject, "name", typeof(Text));
-            PlayerHost.Child(tank.tankName.gameObject, "income/Text", typeof(Text));
-            PlayerHost.Child(tank.gameObject, "btnClose", typeof(Button)).tag = Main.consts.TAG_BTN_CLOSE;
-            PageTankDecoration page = PlayerHost.Fill(tank.pageTankDecoration);
-            foreach (Button button in new[] { page.btnItems, page.btnLight, page.btnFrame, page.btnSand, page.btnWall })
-            {
-                button.gameObject.AddComponent<Image>();
-            }
-            GameObject item = List(page.svl, typeof(Animator));
-            PlayerHost.Child(item, "number", typeof(Text));
-            PlayerHost.Child(item, "fish", typeof(Image));
-            PlayerHost.Child(item, "name", typeof(Text));
-            PlayerHost.Child(item, "Rarity", typeof(Image));
-            PlayerHost.Child(item, "earnings");
-            Scenes.Prefab(paths.Tank, tank);
-            for (int id = 7547; id <= 7560; id++)
-            {
-                RegisterDecor(id);
-            }
-            Scenes.Prefab(paths.Fish, PlayerHost.Make<Fish>("Fish", null, false));
-            Scenes.Prefab(paths.Bait, PlayerHost.Make<Image>("Bait", null, false));
-            Scenes.Prefab(paths.FishGift, PlayerHost.Make<FishGift>("FishGift", null, false));
-            return tank;
-        }
-
-        // A scroll list with room for a dozen rows; returns its row template.
-        private static GameObject List(ScrollViewList list, params System.Type[] components)
-        {
-            ((RectTransform)list.transform).sizeDelta = new Vector2(100, 1200);
-            list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(list.gameObject, "content", typeof(GridLayoutGroup)).transform;
-            list.Item = PlayerHost.Child(list.gameObject, "item", components);
-            list.Item.AddComponent<Button>();
-            return list.Item;
         }
     }
 }

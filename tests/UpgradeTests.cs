@@ -11,35 +11,11 @@ namespace Tests
 {
     public class UpgradeTests : GameTest
     {
-        // The upgrade page as its prefab holds it: four rows (distance, strength, size, tank).
-        private static PageUpgrade MakePageUpgrade()
-        {
-            PageUpgrade page = PlayerHost.Make<PageUpgrade>("PageUpgrade", null, false);
-            for (int i = 0; i < 4; i++)
-            {
-                GameObject item = PlayerHost.Child(page.levelUpContent.gameObject, "item" + i, typeof(Button), typeof(ItemTipsBtn));
-                for (int j = 0; j < 5; j++)
-                {
-                    PlayerHost.Child(item, "SecondaryLv/lv" + j, typeof(Image), typeof(Animation));
-                }
-                PlayerHost.Child(item, "extra", typeof(Text), typeof(Animation)).SetActive(false);
-                PlayerHost.Child(item, "Text (Legacy) (1)", typeof(Text), typeof(Animation));
-                PlayerHost.Child(item, "Text (Legacy) (2)", typeof(Text));
-                PlayerHost.Child(item, "price/Text (Legacy) (2)", typeof(Text));
-                PlayerHost.Child(item, "price/icon");
-                PlayerHost.Child(item, "FXlevelUp/font").SetActive(false);
-                PlayerHost.Child(item, "FXlevelUp", typeof(ParticleSystem));
-                GameObject image = PlayerHost.Child(item, "Image", typeof(Image), typeof(Animator));
-                PageUpgradeAnimCtrl anim = image.AddComponent<PageUpgradeAnimCtrl>();
-                anim.image = image.GetComponent<Image>();
-                anim.animator = image.GetComponent<Animator>();
-            }
-            return page;
-        }
-
         private PageUpgrade OpenUpgrade()
         {
-            return OpenPage(Main.prefabPaths.PageUpgrade, MakePageUpgrade());
+            Scenes.hud.btnUpgrade.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<PageUpgrade>("pageLayer");
         }
 
         private static string Shown(PageUpgrade page, int row, string path)
@@ -118,6 +94,7 @@ namespace Tests
             Assert.False(SteamUserStats.achievements.ContainsKey("ACH_LEVEL_MAX_UPGRADE_ALL"));
 
             Main.model.backPackModel.AddCoin(11019, false);
+            Assert.NotEqual(Consts.Instance().RED_TEXT_COLOR, page.levelUpContent.GetChild(0).Find("price/Text (Legacy) (2)").GetComponent<Text>().color);
             distance.onClick.Invoke();
             Assert.Equal(40109, player.distanceLevel);
             Assert.Equal("MAX", Shown(page, 0, "price/Text (Legacy) (2)"));

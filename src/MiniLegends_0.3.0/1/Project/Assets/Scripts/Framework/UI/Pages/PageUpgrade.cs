@@ -20,12 +20,13 @@ namespace ProjectCode
         protected override void OnEnable()
         {
             base.OnEnable();
-
+            Main.evtMgr.On(Framework.EventType.OnMoneyChange, OnRecvMoneyChange, this);
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
+            Main.evtMgr.Off(Framework.EventType.OnMoneyChange, OnRecvMoneyChange, this);
         }
 
         void OnRecvMoneyChange(object[] data)
