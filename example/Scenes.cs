@@ -177,6 +177,8 @@ namespace Example
             Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
             Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
             NpcPrefabs.Register();
+            TankPrefabs.Register();
+            PagePrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()
