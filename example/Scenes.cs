@@ -176,6 +176,7 @@ namespace Example
             Prefab(paths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
             Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
             Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
+            ShopPrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()

@@ -79,6 +79,15 @@ namespace Tests
             Row(page, mid).Find("Unlock").GetComponent<Button>().onClick.Invoke();
             Assert.False(mid.isLocked);
             Assert.True(Row(page, mid).Find("Lock").gameObject.activeSelf);
+
+            // more fish than rows: hovering a row reused for an old fish leaves the new fish it showed marked
+            List<FishInfo> more = Enumerable.Range(0, 13).Select(i => Catch(10101, 1f + i * 0.1f)).ToList();
+            page.btnOrder.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            page.btnWeight.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            Row(page, mid).GetComponent<DiableNewSign>().OnPointerEnter(null);
+            Assert.All(more, fish => Assert.True(fish.isNew));
         }
 
         [Fact]
@@ -158,8 +167,9 @@ namespace Tests
 
         PageFishBasket OpenBasket()
         {
-            Scenes.Prefab(Main.prefabPaths.AutoSellingSetting, MakeAutoSelling());
-            return OpenPage(Main.prefabPaths.PageFishBasket, MakeBasket());
+            Scenes.hud.btnFishBasket.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<PageFishBasket>("pageLayer");
         }
 
         // The fish shown, top to bottom (one column); each fish of the test is of another kind.
@@ -193,47 +203,6 @@ namespace Tests
             Transform row = RowOf(page, fish);
             Assert.NotNull(row);
             return row;
-        }
-
-        static PageFishBasket MakeBasket()
-        {
-            PageFishBasket page = PlayerHost.Make<PageFishBasket>("PageFishBasket", null, false);
-            GameObject go = page.gameObject;
-            page.priceSumText = PlayerHost.Child<Text>(go, "sum/priceSumText");
-            foreach (Button b in new[] { page.btnWeight, page.btnPrice, page.btnRare, page.btnOrder })
-            {
-                b.gameObject.AddComponent<Image>();
-                b.gameObject.AddComponent<ItemTipsBtn>();
-            }
-            PlayerHost.Child(page.btnAllSelect.gameObject, "Text", typeof(Text));
-            ((RectTransform)page.svl.transform).sizeDelta = new Vector2(100f, 1000f);
-            ScrollRect scroll = page.svl.gameObject.AddComponent<ScrollRect>();
-            scroll.content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "Content", typeof(GridLayoutGroup)).transform;
-            page.content = scroll.content;
-            GameObject item = PlayerHost.Child(scroll.content.gameObject, "Item", typeof(Button), typeof(Animator), typeof(DiableNewSign));
-            Scenes.FishRow(item);
-            PlayerHost.Child(item, "Lock", typeof(Button));
-            PlayerHost.Child(item, "Unlock", typeof(Button));
-            PlayerHost.Child(item, "put/btnPut", typeof(Button));
-            foreach (string name in new[] { "select", "New", "task" })
-            {
-                PlayerHost.Child(item, name);
-            }
-            page.svl.Item = item;
-            return page;
-        }
-
-        static ProjectCode.AutoSellingSetting MakeAutoSelling()
-        {
-            ProjectCode.AutoSellingSetting popup = PlayerHost.Make<ProjectCode.AutoSellingSetting>("AutoSellingSetting", null, false);
-            for (int i = 0; i < 9; i++)
-            {
-                List<Toggle> list = i < 3 ? popup.rarityList : i < 7 ? popup.qualityList : popup.versionList;
-                list.Add(PlayerHost.Child<Toggle>(popup.gameObject, "toggle" + i));
-            }
-            popup.btnTurnOn.gameObject.AddComponent<Animation>();
-            popup.btnTurnOff.gameObject.AddComponent<Animation>();
-            return popup;
         }
     }
 }

@@ -15,7 +15,6 @@ namespace Tests
         public void ShopSellsBaitPropsAndDecorationsForGold()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             BackPackModel bag = Main.model.backPackModel;
             bag.AddCoin(10000, false);
             int capacity = Main.model.playerModel.basketCapacity;
@@ -61,7 +60,6 @@ namespace Tests
         public void ShopHidesRowsUntilTheirPrerequisiteIsBoughtOrTheirDlcOwned()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             BackPackModel bag = Main.model.backPackModel;
             bag.businessmanInfo.level = 2;
             bag.AddCoin(5000, false);
@@ -71,6 +69,8 @@ namespace Tests
             Assert.True(bag.propHold.ContainsKey(6002));
             Assert.NotNull(Row(shop.propContent, "L_6042"));
             Assert.True(Row(shop.propContent, "L_6002").Find("SoldOut").gameObject.activeSelf);
+            Buy(Row(shop.propContent, "L_6028"), null);
+            Assert.False(Row(shop.propContent, "L_6011").Find("SoldOut").gameObject.activeSelf);
             Main.popMgr.ClosePopup(Main.prefabPaths.PageShop);
 
             bag.businessmanInfo.level = 8;
@@ -94,7 +94,6 @@ namespace Tests
         public void ShopRefusesWhatTheGoldCannotPayAndRestocksOnTheHour()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             BackPackModel bag = Main.model.backPackModel;
             bag.AddCoin(700, false);
             PageShop shop = OpenShop();
@@ -123,7 +122,6 @@ namespace Tests
         public void AutoPurchaseBuysBaitAndDecorationsWhileOn()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             BackPackModel bag = Main.model.backPackModel;
             bag.businessmanInfo.level = 4;
             bag.AddCoin(40000, false);
@@ -163,7 +161,6 @@ namespace Tests
         public void HoveringAPropRowShowsItsTipBesideIt()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             ItemTipsBtn row = Row(OpenShop().propContent, "L_6001").GetComponent<ItemTipsBtn>();
             ItemTips tips = row.showTips.GetComponent<ItemTips>();
             row.OnPointerEnter(new PointerEventData(null));
@@ -179,7 +176,6 @@ namespace Tests
         public void ItemTipsKeepInsideThePageOrStayPutAndShowUpToThreeTexts()
         {
             EnterGameAfterGuide();
-            RegisterPages();
             ItemTipsBtn row = Row(OpenShop().propContent, "L_6041").GetComponent<ItemTipsBtn>();
             row.transform.localPosition = new Vector3(0, -200, 0);
             row.OnPointerEnter(new PointerEventData(null));
@@ -209,6 +205,7 @@ namespace Tests
             PlayerHost.Step();
         }
 
+        // The shop opened as the campsite's shop item opens it.
         private static PageShop OpenShop()
         {
             return OpenPage<PageShop>(Main.prefabPaths.PageShop);
@@ -246,34 +243,6 @@ namespace Tests
                 shown += content.GetChild(i).gameObject.activeSelf ? 1 : 0;
             }
             return shown;
-        }
-
-        private static void RegisterPages()
-        {
-            PageShop shop = PlayerHost.Make<PageShop>("PageShop", null, false);
-            shop.btnItem.gameObject.AddComponent<Image>();
-            shop.btnDec.gameObject.AddComponent<Image>();
-            GameObject tips = PlayerHost.Child(shop.gameObject, "ItemTips", typeof(ContentSizeFitter));
-            PlayerHost.Fill(tips.AddComponent<ItemTips>());
-            tips.SetActive(false);
-            foreach (Transform content in new[] { shop.baitContent, shop.propContent, shop.catDecContent, shop.tankDecContent })
-            {
-                GameObject row = PlayerHost.Child(content.gameObject, "item", typeof(Button), typeof(Animator), typeof(ItemTipsBtn));
-                PlayerHost.Child(row, "Text (Legacy) (4)", typeof(Text));
-                PlayerHost.Child(row, "Text (Legacy) (3)", typeof(Text));
-                PlayerHost.Child(row, "price/Text (Legacy) (2)", typeof(Text));
-                PlayerHost.Child(row, "price/icon");
-                PlayerHost.Child(row, "fish", typeof(Image));
-                PlayerHost.Child(row, "SoldOut");
-                row.GetComponent<ItemTipsBtn>().showTips = tips;
-                row.SetActive(false);
-            }
-            Scenes.Prefab(Main.prefabPaths.PageShop, shop);
-            Scenes.Prefab(Main.prefabPaths.PageBuy, PlayerHost.Make<PageBuy>("PageBuy", null, false));
-            ProjectCode.AutoPurchasingSetting auto = PlayerHost.Make<ProjectCode.AutoPurchasingSetting>("AutoPurchasingSetting", null, false);
-            auto.btnTurnOn.gameObject.AddComponent<Animation>();
-            auto.btnTurnOff.gameObject.AddComponent<Animation>();
-            Scenes.Prefab(Main.prefabPaths.AutoPurchasingSetting, auto);
         }
     }
 }

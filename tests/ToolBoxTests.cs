@@ -32,6 +32,8 @@ namespace Tests
             Assert.Equal(3003, Main.model.playerModel.baitId);
             Assert.True(baits.GetChild(3).Find("earnings").gameObject.activeSelf);
             Assert.False(baits.GetChild(2).Find("earnings").gameObject.activeSelf);
+            backPack.AddBait(3008, 10);
+            Assert.True(baits.GetChild(4).GetComponent<Button>().interactable);
 
             // the chum row: its count, and a click opens PageUseItem for it
             Transform chums = page.gearContent.Find("mask/Content/Layout2");
@@ -216,45 +218,9 @@ namespace Tests
 
         PageToolBox OpenToolBox()
         {
-            Scenes.Prefab(Main.prefabPaths.PageUseItem, PlayerHost.Make<PageUseItem>("PageUseItem", null, false));
-            return OpenPage(Main.prefabPaths.PageToolBox, MakeToolBox());
-        }
-
-        static PageToolBox MakeToolBox()
-        {
-            PageToolBox page = PlayerHost.Make<PageToolBox>("PageToolBox", null, false);
-            GameObject go = page.gameObject;
-            foreach (Button b in new[] { page.btnBait, page.btnProp, page.btnDec })
-            {
-                b.gameObject.AddComponent<Image>();
-            }
-            Row(PlayerHost.Child(page.gearContent.gameObject, "mask/Content/Layout1"), true);
-            Row(PlayerHost.Child(page.gearContent.gameObject, "mask/Content/Layout2"), true).AddComponent<ItemTipsBtn>();
-            page.propSvl.transform.SetParent(PlayerHost.Child(go, "props").transform, false);
-            ScrollRect scroll = page.propSvl.gameObject.AddComponent<ScrollRect>();
-            scroll.content = (RectTransform)PlayerHost.Child(page.propSvl.gameObject, "Content", typeof(GridLayoutGroup)).transform;
-            page.propSvl.Item = Row(scroll.content.gameObject, true);
-            page.propSvl.Item.AddComponent<ItemTipsBtn>();
-            for (int i = 1; i <= 5; i++)
-            {
-                PlayerHost.Child(page.decContent.gameObject, "mask/Content/title" + i, typeof(Text));
-                Row(PlayerHost.Child(page.decContent.gameObject, "mask/Content/Layout" + i), false);
-            }
-            return page;
-        }
-
-        // A row template: a button with a name, a count, a picture and a "current" mark.
-        static GameObject Row(GameObject parent, bool count)
-        {
-            GameObject row = PlayerHost.Child(parent, "Item", typeof(Button), typeof(Image));
-            PlayerHost.Child(row, "Text (Legacy) (1)", typeof(Text));
-            PlayerHost.Child(row, "fish", typeof(Image));
-            PlayerHost.Child(row, "earnings");
-            if (count)
-            {
-                PlayerHost.Child(row, "Text (Legacy) (2)", typeof(Text));
-            }
-            return row;
+            Scenes.hud.btnToolbox.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<PageToolBox>("pageLayer");
         }
     }
 }

@@ -423,10 +423,7 @@ namespace ProjectCode
             itemBtn.onClick.RemoveAllListeners();
             itemBtn.onClick.AddListener(() => { OnClickBaitItem(baitCfg); });
             GameObject btnState = item.Find("earnings").gameObject;
-            if ( !IsBaitUsable(baitCfg))
-            {
-                itemBtn.interactable = false;
-            }
+            itemBtn.interactable = IsBaitUsable(baitCfg);
             if (Main.model.playerModel.baitCfg.id == baitCfg.id)
             {
                 btnState.gameObject.SetActive(true);

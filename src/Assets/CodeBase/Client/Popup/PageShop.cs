@@ -496,6 +496,11 @@ namespace ProjectCode
                         soldOutImage.SetActive(true);
                         btn.interactable = false;
                     }
+                    else
+                    {
+                        soldOutImage.SetActive(false);
+                        btn.interactable = true;
+                    }
                 }
             }
 

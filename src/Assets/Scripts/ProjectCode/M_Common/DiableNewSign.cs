@@ -33,7 +33,7 @@ namespace ProjectCode
 
         private void ClearNewSign()
         {
-            if (data == null)
+            if (data == null || !transform.Find("New").gameObject.activeSelf)
             {
                 return;
             }
