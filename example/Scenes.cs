@@ -179,6 +179,7 @@ namespace Example
             NpcPrefabs.Register();
             TankPrefabs.Register();
             PagePrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()
