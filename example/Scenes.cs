@@ -80,7 +80,7 @@ namespace Example
         {
             GameObject ui = new GameObject("UI", typeof(Canvas));
             PlayerHost.Make<Camera>("UICamera");
-            PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
+            GameObject pet = PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
             PlayerHost.Child(ui, "pageLayer").tag = "pageLayer";
             GameObject lowTipLayer = PlayerHost.Child(ui, "lowTipLayer", typeof(Image));
             lowTipLayer.tag = "lowTipLayer";
@@ -90,8 +90,14 @@ namespace Example
             game = PlayerHost.Make<Game>("Game", null, false);
             game.campsite.SetActive(false);
             campsite = MakeCampsite(game.campsite);
+            Object.Destroy(game.campsiteAnim.gameObject);
+            game.campsiteAnim = game.campsite.GetComponent<Animator>();
             game.gameObject.SetActive(true);
             hud = MakeHud(ui.transform);
+            Object.Destroy(hud.desktopPetObject);
+            hud.desktopPetObject = pet;
+            MakeClockTips(hud);
+            MakeFollowMouse(ui);
             mainOpening = PlayerHost.Make<MainSceneOpeningAnim>("MainSceneOpeningAnim", ui.transform);
         }
 
@@ -141,6 +147,34 @@ namespace Example
                 camp.goldMedals.Add(Off(PlayerHost.Child(go, "medals/gold" + i)));
             }
             return camp;
+        }
+
+        // The clock's tip on the HUD's clock: the tip box and the forecast row template.
+        public static ClockTips MakeClockTips(HUD hud)
+        {
+            ClockTips tips = PlayerHost.Make<ClockTips>("ClockTips", hud.clockAnim.transform);
+            ItemTips box = PlayerHost.Make<ItemTips>("showTips", hud.transform, false);
+            box.gameObject.AddComponent<ContentSizeFitter>();
+            PlayerHost.Child(box.gameObject, "weatherForecast/row/name", typeof(Text));
+            for (int i = 0; i < 4; i++)
+            {
+                PlayerHost.Child(box.gameObject, "weatherForecast/row/weathers/weather" + i, typeof(Image));
+            }
+            tips.showTips = box.gameObject;
+            return tips;
+        }
+
+        // The bait cursor's restore gauge under the UI.
+        public static FollowMouse MakeFollowMouse(GameObject ui)
+        {
+            GameObject go = new GameObject("FollowMouse");
+            go.SetActive(false);
+            go.transform.SetParent(ui.transform, false);
+            FollowMouse follow = go.AddComponent<FollowMouse>();
+            follow.percent = (RectTransform)PlayerHost.Child(go, "percent").transform;
+            follow.canvas = PlayerHost.Make<Canvas>("Canvas", go.transform);
+            go.SetActive(true);
+            return follow;
         }
 
         // What a fish row of the basket's and the tanks' lists shows: rarity, picture, glitters, name, weight, price, grade.

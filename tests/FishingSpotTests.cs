@@ -18,10 +18,6 @@ namespace Tests
             EnterGameAfterGuide();
             HUD hud = Scenes.hud;
             string[] pages = { Main.prefabPaths.PageCataLog, Main.prefabPaths.PageFishBasket, Main.prefabPaths.PageToolBox, Main.prefabPaths.PageSetting };
-            foreach (string path in pages)
-            {
-                Page(path);
-            }
             PlayerHost.Step();
             Assert.Equal("0", hud.moneyText.text);
             Assert.Equal("0/10", hud.fishCountText.text);
@@ -62,7 +58,6 @@ namespace Tests
         {
             EnterGameAfterGuide();
             HUD hud = Scenes.hud;
-            Page(Main.prefabPaths.PageUpgrade);
             PlayerHost.Step();
             Assert.False(hud.btnUpgrade.gameObject.activeSelf);
             Assert.False(hud.clockAnim.gameObject.activeSelf);
@@ -107,7 +102,6 @@ namespace Tests
             Assert.True(hud.btnChat.gameObject.activeSelf);
 
             // the tank button comes with the first tank
-            Page(Main.prefabPaths.Tank);
             Main.evtMgr.Send(Framework.EventType.OnUnlockTank, null);
             hud.btnFishTank.onClick.Invoke();
             PlayerHost.Step();
@@ -122,10 +116,6 @@ namespace Tests
             Campsite camp = Scenes.campsite;
             string[] items = { "shop", "map", "upgrade", "newspaper" };
             string[] pages = { Main.prefabPaths.PageShop, Main.prefabPaths.PageMap, Main.prefabPaths.PageUpgrade, Main.prefabPaths.PageWishlist };
-            foreach (string path in pages)
-            {
-                Page(path);
-            }
             Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
             Main.model.backPackModel.AddItem(6502, 1);
             PlayerHost.Step();
@@ -175,7 +165,7 @@ namespace Tests
             EnterGameAfterGuide();
             HUD hud = Scenes.hud;
             Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
-            FollowMouse follow = MakeFollowMouse();
+            FollowMouse follow = hud.transform.parent.GetComponentInChildren<FollowMouse>();
             PlayerModel player = Main.model.playerModel;
             MapInfo map = Main.model.mapModel.curMapInfo;
             PlayerHost.Step();
@@ -258,15 +248,18 @@ namespace Tests
             Tick(hud, "SetTimeShow");
             Assert.Single(spotAnim.triggers, names[weather - 1]);
 
-            // the music follows the hour: dusk at 17:00
-            SetClock(time, 17, 0);
+            // the music follows the hour: dusk at 17:02, where the clock's 216 s steps show it after 16:58
+            SetClock(time, 17, 2);
+            volume = music.volume;
             Tick(time, "SetMusic");
+            PlayerHost.Step();
+            Assert.True(music.volume < volume);     // what played fades out for the dusk music
             PlayerHost.Run(10f);
             Assert.Equal("1_dusk", music.clip.name);
 
             // the clock tip tells the time of day and the weather, with the forecast once item 6010 is held
-            ClockTips tips = MakeClockTips(hud);
             Main.model.backPackModel.AddItem(6010, 1);
+            ClockTips tips = hud.clockAnim.GetComponentInChildren<ClockTips>(true);
             SetClock(time, 20, 0);
             ((UnityEngine.EventSystems.IPointerEnterHandler)tips).OnPointerEnter(null);
             PlayerHost.Step(1f / 60f, 2);
@@ -427,21 +420,6 @@ namespace Tests
             target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
         }
 
-        // The clock's tip on the HUD's clock: the tip box and the forecast row template.
-        private static ClockTips MakeClockTips(HUD hud)
-        {
-            ClockTips tips = PlayerHost.Make<ClockTips>("ClockTips", hud.clockAnim.transform);
-            ItemTips box = PlayerHost.Make<ItemTips>("showTips", hud.transform, false);
-            box.gameObject.AddComponent<UnityEngine.UI.ContentSizeFitter>();
-            PlayerHost.Child(box.gameObject, "weatherForecast/row/name", typeof(Text));
-            for (int i = 0; i < 4; i++)
-            {
-                PlayerHost.Child(box.gameObject, "weatherForecast/row/weathers/weather" + i, typeof(Image));
-            }
-            tips.showTips = box.gameObject;
-            return tips;
-        }
-
         [Fact]
         public void ChummingTakesTheRegionalChargeFirstAndNothingWithoutCharges()
         {
@@ -477,26 +455,12 @@ namespace Tests
             Assert.Equal(0, player.curRemainSprinkleBateNum);
         }
 
-        // The bait cursor's restore gauge under the UI.
-        private static FollowMouse MakeFollowMouse()
-        {
-            GameObject go = new GameObject("FollowMouse");
-            go.SetActive(false);
-            go.transform.SetParent(GameObject.Find("UI").transform, false);
-            FollowMouse follow = go.AddComponent<FollowMouse>();
-            follow.percent = (RectTransform)PlayerHost.Child(go, "percent").transform;
-            follow.canvas = PlayerHost.Make<Canvas>("Canvas", go.transform);
-            go.SetActive(true);
-            return follow;
-        }
-
         [Fact]
         public void CampsiteShowsUnlocksAndMedalsAndTheMerchantChatsByHimself()
         {
             EnterGameAfterGuide();
             Campsite camp = Scenes.campsite;
             Main.model.guideModel.completedGuides.Add(9802);
-            Page(Main.prefabPaths.Tank);
             Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
             var collection = Main.model.playerModel.collection;
             foreach (Fg_fish fish in Main.config.Fg_fish.list.Where(f => f.spot == 2001 && f.id <= 13000 || f.id >= 17000 && f.id <= 19000 && f.hidden != 1))
@@ -516,6 +480,8 @@ namespace Tests
             Main.model.backPackModel.AddItem(6501, 1);
             Assert.True(camp.decorations[1].activeSelf);
             Assert.False(camp.clickItemContent.Find("tank").gameObject.activeSelf);
+            Click(camp.clickItemContent.Find("tank"));
+            Assert.False(IsOpen(Main.prefabPaths.Tank));
             Main.evtMgr.Send(Framework.EventType.OnUnlockTank, null);
             Assert.True(camp.decorations[0].activeSelf);
             Click(camp.clickItemContent.Find("tank"));
@@ -535,12 +501,6 @@ namespace Tests
             PlayerHost.Step();
             PlayerHost.MouseUp(0);
             PlayerHost.Step(1f / 60f, 2);
-        }
-
-        // A page's stand-in prefab at its address: a popup with nothing on it.
-        private static void Page(string path)
-        {
-            Scenes.Prefab(path, PlayerHost.Make<BaseScriptPopup>(path.Split('/').Last(), null, false));
         }
 
         private static bool IsOpen(string path)

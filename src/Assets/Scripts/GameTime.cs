@@ -371,7 +371,7 @@ namespace ProjectCode
             }
             if (gameHour == 17)
             {
-                if (gameMinute == 0 || gameMinute == 1)
+                if (gameMinute == 0 || gameMinute == 1 || gameMinute == 2)
                 {
                     //先不需要分组
                     int group = AudioManager.Instance.GetMusicGroup(false);

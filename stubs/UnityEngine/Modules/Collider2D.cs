@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider2D (Unity engine): a box at the transform's position (unit size unless a BoxCollider2D); OverlapPoint uses it.
+// Stand-in for UnityEngine.Collider2D (Unity engine): a box at the transform's position (unit size unless a BoxCollider2D); OverlapPoint uses it, and misses on an inactive object or a disabled collider.
 namespace UnityEngine
 {
     public class Collider2D : Behaviour
@@ -16,7 +16,7 @@ namespace UnityEngine
         public bool OverlapPoint(Vector2 point)
         {
             Bounds b = bounds;
-            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
+            return isActiveAndEnabled && point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
     }
 }
