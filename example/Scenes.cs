@@ -220,6 +220,7 @@ namespace Example
         {
             UnlockFishTips tips = With(PlayerHost.Make<UnlockFishTips>("UnlockFishTips", null, false), typeof(Animation));
             tips.fishImage.gameObject.AddComponent<ItemTipsBtn>();
+            PlayerHost.Child(tips.gameObject, "btnClose", typeof(Button)).tag = global::Framework.Main.consts.TAG_BTN_CLOSE;
             return tips;
         }
 

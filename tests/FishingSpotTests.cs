@@ -116,7 +116,6 @@ namespace Tests
             Campsite camp = Scenes.campsite;
             string[] items = { "shop", "map", "upgrade", "newspaper" };
             string[] pages = { Main.prefabPaths.PageShop, Main.prefabPaths.PageMap, Main.prefabPaths.PageUpgrade, Main.prefabPaths.PageWishlist };
-            Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
             Main.model.backPackModel.AddItem(6502, 1);
             PlayerHost.Step();
 
@@ -461,7 +460,6 @@ namespace Tests
             EnterGameAfterGuide();
             Campsite camp = Scenes.campsite;
             Main.model.guideModel.completedGuides.Add(9802);
-            Scenes.Prefab(Main.prefabPaths.DialogBox, PlayerHost.Make<BaseScriptPopup>("DialogBox", null, false));
             var collection = Main.model.playerModel.collection;
             foreach (Fg_fish fish in Main.config.Fg_fish.list.Where(f => f.spot == 2001 && f.id <= 13000 || f.id >= 17000 && f.id <= 19000 && f.hidden != 1))
             {

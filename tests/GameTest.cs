@@ -81,13 +81,9 @@ namespace Tests
             return Scenes.game;
         }
 
-        // A page with its stand-in prefab registered at its address, opened as the game opens it.
-        protected static T OpenPage<T>(string path, T prefab = null) where T : Component
+        // A page opened as the game opens it, its stand-in the one the example registers.
+        protected static T OpenPage<T>(string path) where T : Component
         {
-            if (prefab != null)
-            {
-                Scenes.Prefab(path, prefab);
-            }
             Main.popMgr.OpenPopup(path, null);
             PlayerHost.Step(0.05f, 5);
             return Scenes.Find<T>("pageLayer");
