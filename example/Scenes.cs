@@ -72,6 +72,7 @@ namespace Example
             PlayerHost.Fill(login);
             login.logo.gameObject.SetActive(false);
             login.pageSetting.SetActive(false);
+            SettingPrefabs.BuildTitleSetting(login);
             login.pageCredits.SetActive(false);
             loginGo.SetActive(true);
         }
@@ -176,6 +177,7 @@ namespace Example
             Prefab(paths.MoneyAdded, PlayerHost.Make<Text>("MoneyAdded", null, false));
             Prefab(paths.FishTips, With(PlayerHost.Make<FishTips>("FishTips", null, false), typeof(Animation)));
             Prefab(paths.UnlockFishTips, MakeUnlockFishTips());
+            SettingPrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()

@@ -14,16 +14,10 @@ namespace Tests
 {
     public class SettingTests : GameTest, IDisposable
     {
-        const string Windowed = "Assets/Prefabs/Pages/SettingConfirmWIndowed.prefab";
-        const string Wallpaper = "Assets/Prefabs/Pages/SettingConfirmWallpaper.prefab";
-        const string WallpaperAgain = "Assets/Prefabs/Pages/SettingConfirmWallpaperAgain.prefab";
-        const string SaveCopied = "Assets/Prefabs/Pages/SettingConfirmSave.prefab";
-
         public SettingTests()
         {
             ResetProcess();
             ResetDesktop(SimulatedDesktop.Monitor(1920, 0, 2560, 1440, 0, false));
-            RegisterPages();
         }
 
         public new void Dispose()
@@ -65,9 +59,11 @@ namespace Tests
         {
             Login login = StartTitle();
             PlayerHost.Run(0.5f);
-            Setting setting = BuildTitleSetting(login);
+            Setting setting = login.pageSetting.GetComponent<Setting>();
             login.btnSetting.onClick.Invoke();
             PlayerHost.Step();
+            setting.Wishlist.onClick.Invoke();
+            Assert.StartsWith("steam://openurl/", Assert.Single(PlayerHost.openedUrls));
             Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
 
             setting.btnOrdinary.onClick.Invoke();
@@ -99,8 +95,11 @@ namespace Tests
             setting.fpsDropdown.value = 3;
             Assert.Equal(30, Application.targetFrameRate);
             FontManager.Instance.chineseFont = new Font();
+            setting.languageDropDown.value = (int)LanguageType.Japanese - 1;
+            Assert.False(setting.btnQuestionnaire.gameObject.activeSelf);
             setting.languageDropDown.value = 0;
             Assert.Equal(LanguageType.Chinese, Main.model.settingModel.languageType);
+            Assert.True(setting.btnQuestionnaire.gameObject.activeSelf);
             Assert.Equal(login.sc, login.logo.sprite);
             Assert.True(login.btnPedia.gameObject.activeSelf);
             Assert.Equal(FontManager.Instance.chineseFont, login.btnStart.GetComponentInChildren<Text>().font);
@@ -135,7 +134,7 @@ namespace Tests
 
             page.btnWallpaper.onClick.Invoke();
             PlayerHost.Step();
-            Popup<SettingConfirmCustom>(Wallpaper).btnConfirm.onClick.Invoke();
+            Popup<SettingConfirmCustom>(SettingPrefabs.Wallpaper).btnConfirm.onClick.Invoke();
             PlayerHost.Run(0.3f, 1f / 60f);
             Assert.Equal(WindowState.Wallpaper, Main.model.settingModel.windowState);
             Assert.Equal(SimulatedDesktop.workerW, SimulatedDesktop.windowParent);
@@ -144,7 +143,7 @@ namespace Tests
             Assert.Equal(0, SimulatedDesktop.windowRect.Left);
             Assert.Equal(1080, SimulatedDesktop.windowRect.Bottom);
             PlayerHost.Run(15.5f);
-            Assert.Null(Popup<SettingConfirmWait>(WallpaperAgain));
+            Assert.Null(Popup<SettingConfirmWait>(SettingPrefabs.WallpaperAgain));
             Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
             Assert.Equal(IntPtr.Zero, SimulatedDesktop.windowParent);
             Assert.True(page.topToggle.transform.parent.gameObject.activeSelf);
@@ -177,14 +176,17 @@ namespace Tests
         {
             EnterGameAfterGuide();
             Main.model.backPackModel.AddCoin(5000, false);
+            Main.model.guideModel.completedGuides.Add(9802);
+            Scenes.hud.btnCampsite.onClick.Invoke();
+            PlayerHost.Run(0.3f);
             PageSetting page = OpenPageSetting();
 
             page.btnRecover.onClick.Invoke();
             PlayerHost.Step();
             Assert.Equal(Application.persistentDataPath, GUIUtility.systemCopyBuffer);
-            Popup<SettingConfirmCustom>(SaveCopied).btnConfirm.onClick.Invoke();
+            Popup<SettingConfirmCustom>(SettingPrefabs.SaveCopied).btnConfirm.onClick.Invoke();
             PlayerHost.Step();
-            Assert.Null(Popup<SettingConfirmCustom>(SaveCopied));
+            Assert.Null(Popup<SettingConfirmCustom>(SettingPrefabs.SaveCopied));
 
             page.Discord.onClick.Invoke();
             page.QQ.onClick.Invoke();
@@ -192,14 +194,28 @@ namespace Tests
             Assert.Equal(3, PlayerHost.openedUrls.Count);
             Assert.StartsWith("https://discord.gg/", PlayerHost.openedUrls[0]);
             Assert.EndsWith("form-en", PlayerHost.openedUrls[2]);
+            page.btnQuestionnaire.onClick.Invoke();
+            Assert.EndsWith("form-en", PlayerHost.openedUrls[3]);
+            page.languageDropDown.value = (int)LanguageType.Japanese - 1;
+            Assert.False(page.btnQuestionnaire.gameObject.activeSelf);
 
             page.btnExit.onClick.Invoke();
             Assert.Contains("\"goldCoin\":5000", File.ReadAllText(saveFolder + Main.consts.BACKPACKDATA_FILE_NAME));
-            StartTitle();
+            StartTitle().btnSetting.onClick.Invoke();
             Assert.Equal(5000, Main.model.backPackModel.goldCoin);
+            Assert.False(Scenes.login.pageSetting.GetComponent<Setting>().btnQuestionnaire.gameObject.activeSelf);
 
             EnterGame();
+            // left from the campsite: a click on the water chums
+            Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
+            PlayerHost.SetMouse(spot.poly.transform.position);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Step();
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step(1f / 60f, 2);
+            Assert.Equal(4, Main.model.playerModel.curRemainSprinkleBateNum);
             page = OpenPageSetting();
+            Assert.False(page.btnQuestionnaire.gameObject.activeSelf);
             page.btnReSet.onClick.Invoke();
             PlayerHost.Step();
             SettingConfirm confirm = Popup<SettingConfirm>(Main.prefabPaths.SettingConfirm);
@@ -221,19 +237,19 @@ namespace Tests
             page.btnFullScreen.onClick.Invoke();
             page.btnOrdinary.onClick.Invoke();
             PlayerHost.Step();
-            Popup<SettingConfirmCustom>(Windowed).transform.Find("btnClose").GetComponent<Button>().onClick.Invoke();
+            Popup<SettingConfirmCustom>(SettingPrefabs.Windowed).transform.Find("btnClose").GetComponent<Button>().onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
             Assert.Equal(0, SimulatedDesktop.windowRect.Left);
 
             page.btnOrdinary.onClick.Invoke();
             PlayerHost.Step();
-            Popup<SettingConfirmCustom>(Windowed).btnConfirm.onClick.Invoke();
+            Popup<SettingConfirmCustom>(SettingPrefabs.Windowed).btnConfirm.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 2);
             Assert.Equal(WindowState.Normal, Main.model.settingModel.windowState);
             page.btnOrdinary.onClick.Invoke();
             PlayerHost.Step();
-            Assert.Null(Popup<SettingConfirmCustom>(Windowed));
+            Assert.Null(Popup<SettingConfirmCustom>(SettingPrefabs.Windowed));
 
             page.btnFullScreen.onClick.Invoke();
             PlayerHost.Run(0.3f, 1f / 60f);
@@ -325,7 +341,7 @@ namespace Tests
         // The in-game settings page as the HUD's settings button opens it.
         PageSetting OpenPageSetting()
         {
-            Main.popMgr.OpenPopup(Main.prefabPaths.PageSetting);
+            Scenes.hud.btnSetting.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             return Popup<PageSetting>(Main.prefabPaths.PageSetting);
         }
@@ -340,75 +356,6 @@ namespace Tests
                 }
             }
             return null;
-        }
-
-        static void RegisterPages()
-        {
-            PageSetting page = PlayerHost.Make<PageSetting>("PageSetting", null, false);
-            GameObject go = page.gameObject;
-            page.btnOrdinary = WindowButton(go, "btnOrdinary");
-            page.btnFullScreen = WindowButton(go, "btnFullScreen");
-            page.btnWallpaper = WindowButton(go, "btnWallpaper");
-            page.windowBtnGroup = go.transform.Find("windowBtnGroup");
-            page.topToggle = PlayerHost.Child<Toggle>(go, "top/topToggle");
-            page.screenDropdown = PlayerHost.Child<Dropdown>(go, "screen/screenDropdown");
-            page.backgroundMute = PlayerHost.Child<Toggle>(go, "mute/backgroundMute");
-            page.closeTipsToggle = PlayerHost.Child<Toggle>(go, "tips/closeTipsToggle");
-            page.fpsDropdown = Options(PlayerHost.Child<Dropdown>(go, "fps/fpsDropdown"), 4);
-            page.languageDropDown = Options(PlayerHost.Child<Dropdown>(go, "language/languageDropDown"), 11);
-            PlayerHost.Fill(page);
-            page.cheat.SetActive(false);
-            PlayerHost.Fill(page.cheat.AddComponent<Cheat>());
-            Scenes.Prefab(Main.prefabPaths.PageSetting, page);
-            Scenes.Prefab(Windowed, Confirm<SettingConfirmCustom>());
-            Scenes.Prefab(Wallpaper, Confirm<SettingConfirmCustom>());
-            Scenes.Prefab(SaveCopied, Confirm<SettingConfirmCustom>());
-            Scenes.Prefab(WallpaperAgain, Confirm<SettingConfirmWait>());
-            Scenes.Prefab(Main.prefabPaths.SettingConfirm, Confirm<SettingConfirm>());
-        }
-
-        static T Confirm<T>() where T : BaseScriptPopup
-        {
-            T confirm = PlayerHost.Make<T>(typeof(T).Name, null, false);
-            PlayerHost.Child<Button>(confirm.gameObject, "btnClose").gameObject.tag = Main.consts.TAG_BTN_CLOSE;
-            return confirm;
-        }
-
-        // The title's settings page on Login.pageSetting, with its confirmations inside.
-        static Setting BuildTitleSetting(Login login)
-        {
-            GameObject go = login.pageSetting;
-            Setting setting = go.AddComponent<Setting>();
-            setting.btnOrdinary = WindowButton(go, "btnOrdinary");
-            setting.btnFullScreen = WindowButton(go, "btnFullScreen");
-            setting.btnWallpaper = WindowButton(go, "btnWallpaper");
-            setting.windowBtnGroup = go.transform.Find("windowBtnGroup");
-            setting.fpsDropdown = Options(PlayerHost.Child<Dropdown>(go, "fps/fpsDropdown"), 4);
-            setting.languageDropDown = Options(PlayerHost.Child<Dropdown>(go, "language/languageDropDown"), 11);
-            setting.resetSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("resetSettingConfirm", go.transform, false);
-            setting.windowedSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("windowedSettingConfirm", go.transform, false);
-            setting.wallpaperSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("wallpaperSettingConfirm", go.transform, false);
-            setting.saveRecoverSettingConfirm = PlayerHost.Make<LoginSettingConfirm>("saveRecoverSettingConfirm", go.transform, false);
-            setting.wallpaperSettingConfirmAgain = PlayerHost.Make<LoginSettingConfirmWait>("wallpaperSettingConfirmAgain", go.transform, false);
-            PlayerHost.Fill(setting);
-            return setting;
-        }
-
-        static Button WindowButton(GameObject page, string name)
-        {
-            Button button = PlayerHost.Child<Button>(page, "windowBtnGroup/" + name);
-            PlayerHost.Child(button.gameObject, "Text", typeof(Text));
-            button.gameObject.AddComponent<Image>();
-            return button;
-        }
-
-        static Dropdown Options(Dropdown dropdown, int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                dropdown.options.Add(new Dropdown.OptionData(i.ToString()));
-            }
-            return dropdown;
         }
     }
 }

@@ -22,6 +22,7 @@ namespace Tests
             Assert.Equal("start", AudioManager.Instance.musicSource.clip.name);
             Text start = login.btnStart.transform.GetChild(0).GetComponent<Text>();
             Assert.Equal(Main.config.Fg_language.GetLanguageText("L_start"), start.text);
+            Assert.NotEqual("L_start", start.text);
             Assert.False(login.btnPedia.gameObject.activeSelf);
         }
     }

@@ -46,6 +46,7 @@ namespace ProjectCode
         bool TimeAndWeatherChanged; // 时间显示天气是否已经变化
         void Start()
         {
+            isInCampsite = false;
             if (!Main.model.backPackModel.propHold.ContainsKey(6008) && !Main.model.backPackModel.propHold.ContainsKey(6010)) clockAnim.gameObject.SetActive(false); // 当没有时钟与其强化时关闭时钟
             if (!Main.model.backPackModel.propHold.ContainsKey(6021)) fishForecast.SetActive(false); // 当没有预测仪时关闭预报按钮
             if (Main.model.playerModel.tankCfg.id == 40599) btnFishTank.gameObject.SetActive(false); // 第一套鱼缸时关闭鱼缸按钮

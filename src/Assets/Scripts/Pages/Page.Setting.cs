@@ -53,6 +53,7 @@ namespace ProjectCode
 
             ShowWindowExtraSetting();
             PopulateScreenDropdown();
+            ShowQuestionnaire();
 
             closeTipsToggle.isOn = Main.model.settingModel.otherSetting.closeTips;
             backgroundMute.isOn = Main.model.settingModel.otherSetting.backgroundMute;
@@ -81,6 +82,7 @@ namespace ProjectCode
             bugReport.onClick.AddListener(OnClickBtnReport);
             QQ.onClick.AddListener(OnClickBtnQQ);
             Discord.onClick.AddListener(OnClickBtnDiscord);
+            btnQuestionnaire.onClick.AddListener(OnClickBtnbtnQuestionnaire);
 
 
             Main.evtMgr.On(EventType.OnSecondaryConfirmReSetGame, ReSetGame, this);
@@ -119,6 +121,7 @@ namespace ProjectCode
             bugReport.onClick.RemoveListener(OnClickBtnReport);
             QQ.onClick.RemoveListener(OnClickBtnQQ);
             Discord.onClick.RemoveListener(OnClickBtnDiscord);
+            btnQuestionnaire.onClick.RemoveListener(OnClickBtnbtnQuestionnaire);
 
             Main.evtMgr.Off(EventType.OnSecondaryConfirmReSetGame, ReSetGame, this);
             Main.evtMgr.Off(EventType.OnWindowStateChange, OnRecvWindowStateChange, this);
@@ -390,6 +393,7 @@ namespace ProjectCode
             Main.model.settingModel.languageType = (LanguageType)(index + 1);
             Main.evtMgr.Send(EventType.OnLanguageChange);
             FontManager.Instance.ApplyLanguageFont((LanguageType)(index + 1));
+            ShowQuestionnaire();
         }
 
         private void ShowQuestionnaire()

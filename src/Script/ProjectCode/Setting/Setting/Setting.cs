@@ -56,6 +56,7 @@ namespace ProjectCode
 
         private void OnEnable()
         {
+            ShowQuestionnaire();
             btnFullScreen.onClick.AddListener(OnClickBtnFullScreen);
             btnOrdinary.onClick.AddListener(OnClickBtnOrdinary);
             btnWallpaper.onClick.AddListener(OnClickWallpaper);
@@ -77,6 +78,7 @@ namespace ProjectCode
 
             QQ.onClick.AddListener(OnClickBtnQQ);
             Discord.onClick.AddListener(OnClickBtnDiscord);
+            Wishlist.onClick.AddListener(OnClickBtnWishlist);
             btnQuestionnaire.onClick.AddListener(OnClickBtnbtnQuestionnaire);
 
 
@@ -111,6 +113,7 @@ namespace ProjectCode
 
             QQ.onClick.RemoveListener(OnClickBtnQQ);
             Discord.onClick.RemoveListener(OnClickBtnDiscord);
+            Wishlist.onClick.RemoveListener(OnClickBtnWishlist);
             btnQuestionnaire.onClick.RemoveListener(OnClickBtnbtnQuestionnaire);
 
             btnBack.onClick.RemoveListener(OnClickBtnBack);
@@ -323,6 +326,7 @@ namespace ProjectCode
             Main.model.settingModel.languageType = (LanguageType)(index + 1);
             Main.evtMgr.Send(EventType.OnLanguageChange);
             FontManager.Instance.ApplyLanguageFont((LanguageType)(index + 1));
+            ShowQuestionnaire();
         }
 
         private void ShowQuestionnaire()
