@@ -72,6 +72,7 @@ namespace Example
             PlayerHost.Fill(login);
             login.logo.gameObject.SetActive(false);
             login.pageSetting.SetActive(false);
+            SettingPrefabs.BuildTitleSetting(login);
             login.pageCredits.SetActive(false);
             loginGo.SetActive(true);
         }
@@ -214,6 +215,7 @@ namespace Example
             TankPrefabs.Register();
             PagePrefabs.Register();
             ShopPrefabs.Register();
+            SettingPrefabs.Register();
         }
 
         static UnlockFishTips MakeUnlockFishTips()
