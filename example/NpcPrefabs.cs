@@ -58,6 +58,7 @@ namespace Example
             btnAid.SetActive(false);
             spot.clickItems.Add(btnAid.GetComponent<PolygonCollider2D>());
             CatAnimatorCtrl cat = spot.GetComponentInChildren<CatAnimatorCtrl>(true);
+            Object.Destroy(cat.exclamation);
             cat.exclamation = btnAid;
         }
 
@@ -83,9 +84,7 @@ namespace Example
         static PageCommit MakePageCommit()
         {
             PageCommit page = PlayerHost.Make<PageCommit>("PageCommit", null, false);
-            ((RectTransform)page.svl.transform).sizeDelta = new Vector2(100, 1200);
-            page.svl.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(page.svl.gameObject, "content", typeof(GridLayoutGroup)).transform;
-            GameObject item = page.svl.Item = PlayerHost.Child(page.svl.gameObject, "item", typeof(Button));
+            GameObject item = Scenes.List(page.svl);
             foreach (string image in new[] { "Rarity", "fish", "score", "task" })
             {
                 PlayerHost.Child(item, image, typeof(Image));

@@ -192,6 +192,16 @@ namespace Example
             PlayerHost.Child(item, "score", typeof(UnityEngine.UI.Image));
         }
 
+        // A scroll list with room for a dozen rows; returns its row template.
+        public static GameObject List(ScrollViewList list, params System.Type[] components)
+        {
+            ((RectTransform)list.transform).sizeDelta = new Vector2(100, 1200);
+            list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(list.gameObject, "content", typeof(GridLayoutGroup)).transform;
+            list.Item = PlayerHost.Child(list.gameObject, "item", components);
+            list.Item.AddComponent<Button>();
+            return list.Item;
+        }
+
         static GameObject Off(GameObject go)
         {
             go.SetActive(false);

@@ -48,7 +48,7 @@ namespace Example
             {
                 button.gameObject.AddComponent<Image>();
             }
-            GameObject item = List(page.svl, typeof(Animator));
+            GameObject item = Scenes.List(page.svl, typeof(Animator));
             PlayerHost.Child(item, "number", typeof(Text));
             PlayerHost.Child(item, "fish", typeof(Image));
             PlayerHost.Child(item, "name", typeof(Text));
@@ -67,7 +67,7 @@ namespace Example
             Scenes.With(page.btnRare, typeof(ItemTipsBtn), typeof(Image));
             foreach (ScrollViewList list in new[] { page.basketSvl, page.tankSvl })
             {
-                GameObject item = List(list);
+                GameObject item = Scenes.List(list);
                 Scenes.FishRow(item);
             }
             return page;
@@ -81,16 +81,6 @@ namespace Example
             decor.gameObject.AddComponent<CanvasGroup>();
             decor.moveButton.gameObject.AddComponent<Image>();
             return decor;
-        }
-
-        // A scroll list with room for a dozen rows; returns its row template.
-        static GameObject List(ScrollViewList list, params System.Type[] components)
-        {
-            ((RectTransform)list.transform).sizeDelta = new Vector2(100, 1200);
-            list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)PlayerHost.Child(list.gameObject, "content", typeof(GridLayoutGroup)).transform;
-            list.Item = PlayerHost.Child(list.gameObject, "item", components);
-            list.Item.AddComponent<Button>();
-            return list.Item;
         }
     }
 }

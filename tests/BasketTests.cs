@@ -167,9 +167,7 @@ namespace Tests
 
         PageFishBasket OpenBasket()
         {
-            Scenes.hud.btnFishBasket.onClick.Invoke();
-            PlayerHost.Step(0.05f, 5);
-            return Scenes.Find<PageFishBasket>("pageLayer");
+            return OpenPage<PageFishBasket>(Scenes.hud.btnFishBasket);
         }
 
         // The fish shown, top to bottom (one column); each fish of the test is of another kind.

@@ -12,9 +12,7 @@ namespace Tests
     {
         private PageCataLog OpenCataLog()
         {
-            Scenes.hud.btnCollection.onClick.Invoke();
-            PlayerHost.Step(0.05f, 5);
-            return Scenes.Find<PageCataLog>("pageLayer");
+            return OpenPage<PageCataLog>(Scenes.hud.btnCollection);
         }
 
         private static string TextOf(Transform parent, string path)

@@ -491,16 +491,6 @@ namespace Tests
             Assert.True(Main.popMgr.IsTipOpen(Main.prefabPaths.DialogBox));
         }
 
-        // A click on an object of the scene: pressed and released over it.
-        private static void Click(Transform target)
-        {
-            PlayerHost.SetMouse(target.position);
-            PlayerHost.MouseDown(0);
-            PlayerHost.Step();
-            PlayerHost.MouseUp(0);
-            PlayerHost.Step(1f / 60f, 2);
-        }
-
         private static bool IsOpen(string path)
         {
             Transform layer = GameObject.FindGameObjectWithTag("pageLayer").transform;

@@ -89,6 +89,24 @@ namespace Tests
             return Scenes.Find<T>("pageLayer");
         }
 
+        // A page opened by the game's button that opens it.
+        protected static T OpenPage<T>(UnityEngine.UI.Button button) where T : Component
+        {
+            button.onClick.Invoke();
+            PlayerHost.Step(0.05f, 5);
+            return Scenes.Find<T>("pageLayer");
+        }
+
+        // A click on an object of the scene: pressed and released over it.
+        protected static void Click(Transform target)
+        {
+            PlayerHost.SetMouse(target.position);
+            PlayerHost.MouseDown(0);
+            PlayerHost.Step();
+            PlayerHost.MouseUp(0);
+            PlayerHost.Step(1f / 60f, 2);
+        }
+
         // The game entered with the first guide read, as a returning player has it.
         protected Game EnterGameAfterGuide()
         {

@@ -208,11 +208,7 @@ namespace Tests
             EnterGame();
             // left from the campsite: a click on the water chums
             Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
-            PlayerHost.SetMouse(spot.poly.transform.position);
-            PlayerHost.MouseDown(0);
-            PlayerHost.Step();
-            PlayerHost.MouseUp(0);
-            PlayerHost.Step(1f / 60f, 2);
+            Click(spot.poly.transform);
             Assert.Equal(4, Main.model.playerModel.curRemainSprinkleBateNum);
             page = OpenPageSetting();
             Assert.False(page.btnQuestionnaire.gameObject.activeSelf);

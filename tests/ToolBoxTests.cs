@@ -218,9 +218,7 @@ namespace Tests
 
         PageToolBox OpenToolBox()
         {
-            Scenes.hud.btnToolbox.onClick.Invoke();
-            PlayerHost.Step(0.05f, 5);
-            return Scenes.Find<PageToolBox>("pageLayer");
+            return OpenPage<PageToolBox>(Scenes.hud.btnToolbox);
         }
     }
 }

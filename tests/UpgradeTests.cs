@@ -13,9 +13,7 @@ namespace Tests
     {
         private PageUpgrade OpenUpgrade()
         {
-            Scenes.hud.btnUpgrade.onClick.Invoke();
-            PlayerHost.Step(0.05f, 5);
-            return Scenes.Find<PageUpgrade>("pageLayer");
+            return OpenPage<PageUpgrade>(Scenes.hud.btnUpgrade);
         }
 
         private static string Shown(PageUpgrade page, int row, string path)
