@@ -6,10 +6,12 @@ namespace Example
 {
     // Calls the cat's clip events as its Animator's clips would: the stand-in Animator plays no clips,
     // so after each frame this reads the triggers CatAnimatorCtrl.SetAction set and answers them.
+    // A new cat's Animator starts with a cast; an NPC's Leave clip takes the figure away.
     public class CatClips
     {
+        private CatAnimatorCtrl lastCat;
         private int seen;
-        private bool needThrow = true;
+        private bool needThrow;
 
         public void Drive()
         {
@@ -18,11 +20,20 @@ namespace Example
             {
                 return;
             }
-            var triggers = cat.anim.triggers;
-            if (seen > triggers.Count)
+            if (cat != lastCat)
             {
+                lastCat = cat;
                 seen = 0;
+                needThrow = true;
             }
+            foreach (Animator npc in cat.transform.parent.GetComponentsInChildren<Animator>())
+            {
+                if (npc.triggers.Remove("Leave"))
+                {
+                    npc.gameObject.SetActive(false);
+                }
+            }
+            var triggers = cat.anim.triggers;
             for (; seen < triggers.Count; seen++)
             {
                 switch (triggers[seen])

@@ -17,7 +17,7 @@ namespace Example
             PrefabPaths paths = global::Framework.Main.prefabPaths;
             Scenes.Prefab(paths.DialogBox, MakeDialogBox());
             Scenes.Prefab(paths.DialogBoxChoice, MakeDialogBoxChoice());
-            Scenes.Prefab(paths.PageCommit, MakePageCommit());
+            Scenes.Prefab(paths.PageCommit, Scenes.Closable(MakePageCommit()));
             Scenes.Prefab(paths.AwardAni, PlayerHost.Make<AwardAni>("AwardAni", null, false));
             Scenes.Prefab(paths.MiniGameZone, MakeMiniGame());
         }

@@ -11,9 +11,9 @@ namespace Example
         public static void Register()
         {
             PrefabPaths paths = global::Framework.Main.prefabPaths;
-            Scenes.Prefab(paths.PageCataLog, MakePageCataLog());
-            Scenes.Prefab(paths.PageMap, MakePageMap());
-            Scenes.Prefab(paths.PageUpgrade, MakePageUpgrade());
+            Scenes.Prefab(paths.PageCataLog, Scenes.Closable(Scenes.WithTips(MakePageCataLog())));
+            Scenes.Prefab(paths.PageMap, Scenes.Closable(Scenes.WithTips(MakePageMap())));
+            Scenes.Prefab(paths.PageUpgrade, Scenes.Closable(Scenes.WithTips(MakePageUpgrade())));
         }
 
         // The catalogue as its prefab holds it: the four tab buttons, each page's title and its row template.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Framework;
 using ProjectCode;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.UI;
 
@@ -81,6 +82,7 @@ namespace Example
         {
             GameObject ui = new GameObject("UI", typeof(Canvas));
             PlayerHost.Make<Camera>("UICamera");
+            PlayerHost.Make<EventSystem>("EventSystem");
             GameObject pet = PlayerHost.Child(new GameObject("DestopPetContent"), "DesktopPet");
             PlayerHost.Child(ui, "pageLayer").tag = "pageLayer";
             GameObject lowTipLayer = PlayerHost.Child(ui, "lowTipLayer", typeof(Image));
@@ -202,6 +204,26 @@ namespace Example
             return list.Item;
         }
 
+        // A page's close button, tagged as the popups' close buttons are.
+        public static T Closable<T>(T page) where T : Component
+        {
+            PlayerHost.Child(page.gameObject, "btnClose", typeof(Button)).tag = global::Framework.Main.consts.TAG_BTN_CLOSE;
+            return page;
+        }
+
+        // The page's hidden tips box, the one each of its ItemTipsBtn shows when hovered.
+        public static T WithTips<T>(T page) where T : Component
+        {
+            GameObject tips = PlayerHost.Child(page.gameObject, "ItemTips", typeof(ContentSizeFitter));
+            PlayerHost.Fill(tips.AddComponent<ItemTips>());
+            tips.SetActive(false);
+            foreach (ItemTipsBtn button in page.GetComponentsInChildren<ItemTipsBtn>(true))
+            {
+                button.showTips = tips;
+            }
+            return page;
+        }
+
         static GameObject Off(GameObject go)
         {
             go.SetActive(false);
@@ -232,8 +254,7 @@ namespace Example
         {
             UnlockFishTips tips = With(PlayerHost.Make<UnlockFishTips>("UnlockFishTips", null, false), typeof(Animation));
             tips.fishImage.gameObject.AddComponent<ItemTipsBtn>();
-            PlayerHost.Child(tips.gameObject, "btnClose", typeof(Button)).tag = global::Framework.Main.consts.TAG_BTN_CLOSE;
-            return tips;
+            return Closable(WithTips(tips));
         }
 
         // Adds a component to the object of another, as a prefab's object would hold both.
@@ -265,6 +286,9 @@ namespace Example
             catGo.transform.SetParent(spot.transform, false);
             catGo.transform.localPosition = new Vector3(-3, 0, 0);
             spot.clickItems.Add(catGo.AddComponent<PolygonCollider2D>());
+            GameObject basket = PlayerHost.Child(spot.gameObject, "Basket", typeof(PolygonCollider2D));
+            basket.transform.localPosition = new Vector3(-6, 0, 0);
+            spot.clickItems.Add(basket.GetComponent<PolygonCollider2D>());
             catGo.AddComponent<SpriteRenderer>();
             PlayerHost.Child(catGo, "CatTransition", typeof(SpriteRenderer));
             CatAnimatorCtrl cat = catGo.AddComponent<CatAnimatorCtrl>();

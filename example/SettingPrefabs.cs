@@ -18,7 +18,7 @@ namespace Example
         public static void Register()
         {
             PrefabPaths paths = global::Framework.Main.prefabPaths;
-            Scenes.Prefab(paths.PageSetting, MakePageSetting());
+            Scenes.Prefab(paths.PageSetting, Scenes.Closable(MakePageSetting()));
             Scenes.Prefab(Windowed, Confirm<SettingConfirmCustom>());
             Scenes.Prefab(Wallpaper, Confirm<SettingConfirmCustom>());
             Scenes.Prefab(SaveCopied, Confirm<SettingConfirmCustom>());
@@ -53,15 +53,13 @@ namespace Example
         // A confirm popup: its close button tagged as the popups' close buttons are.
         static T Confirm<T>() where T : BaseScriptPopup
         {
-            T confirm = PlayerHost.Make<T>(typeof(T).Name, null, false);
-            PlayerHost.Child<Button>(confirm.gameObject, "btnClose").gameObject.tag = Main.consts.TAG_BTN_CLOSE;
-            return confirm;
+            return Scenes.Closable(PlayerHost.Make<T>(typeof(T).Name, null, false));
         }
 
-        // A page's stand-in prefab at its address: a popup with nothing on it.
+        // A page's stand-in prefab at its address: a popup with only its close button.
         static BaseScriptPopup Page(string path)
         {
-            return PlayerHost.Make<BaseScriptPopup>(path.Split('/').Last(), null, false);
+            return Scenes.Closable(PlayerHost.Make<BaseScriptPopup>(path.Split('/').Last(), null, false));
         }
 
         // The title's settings page on Login.pageSetting, with its confirmations inside.

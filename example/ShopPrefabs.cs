@@ -12,25 +12,22 @@ namespace Example
         public static void Register()
         {
             PrefabPaths paths = global::Framework.Main.prefabPaths;
-            Scenes.Prefab(paths.PageShop, MakeShop());
-            Scenes.Prefab(paths.PageBuy, PlayerHost.Make<PageBuy>("PageBuy", null, false));
-            Scenes.Prefab(paths.AutoPurchasingSetting, MakeAutoPurchasing());
-            Scenes.Prefab(paths.PageFishBasket, MakeBasket());
-            Scenes.Prefab(paths.AutoSellingSetting, MakeAutoSelling());
-            Scenes.Prefab(paths.PageToolBox, MakeToolBox());
-            Scenes.Prefab(paths.PageUseItem, PlayerHost.Make<PageUseItem>("PageUseItem", null, false));
+            Scenes.Prefab(paths.PageShop, Scenes.Closable(Scenes.WithTips(MakeShop())));
+            Scenes.Prefab(paths.PageBuy, Scenes.Closable(PlayerHost.Make<PageBuy>("PageBuy", null, false)));
+            Scenes.Prefab(paths.AutoPurchasingSetting, Scenes.Closable(MakeAutoPurchasing()));
+            Scenes.Prefab(paths.PageFishBasket, Scenes.Closable(Scenes.WithTips(MakeBasket())));
+            Scenes.Prefab(paths.AutoSellingSetting, Scenes.Closable(MakeAutoSelling()));
+            Scenes.Prefab(paths.PageToolBox, Scenes.Closable(Scenes.WithTips(MakeToolBox())));
+            Scenes.Prefab(paths.PageUseItem, Scenes.Closable(PlayerHost.Make<PageUseItem>("PageUseItem", null, false)));
         }
 
-        // The shop: its tab buttons, the hidden ItemTips child, and a row template in each of the four lists
+        // The shop: its tab buttons and a row template in each of the four lists
         // (name, stock, price with its icon, picture, sold-out mark).
         static PageShop MakeShop()
         {
             PageShop shop = PlayerHost.Make<PageShop>("PageShop", null, false);
             shop.btnItem.gameObject.AddComponent<Image>();
             shop.btnDec.gameObject.AddComponent<Image>();
-            GameObject tips = PlayerHost.Child(shop.gameObject, "ItemTips", typeof(ContentSizeFitter));
-            PlayerHost.Fill(tips.AddComponent<ItemTips>());
-            tips.SetActive(false);
             foreach (Transform content in new[] { shop.baitContent, shop.propContent, shop.catDecContent, shop.tankDecContent })
             {
                 GameObject row = PlayerHost.Child(content.gameObject, "item", typeof(Button), typeof(Animator), typeof(ItemTipsBtn));
@@ -40,7 +37,6 @@ namespace Example
                 PlayerHost.Child(row, "price/icon");
                 PlayerHost.Child(row, "fish", typeof(Image));
                 PlayerHost.Child(row, "SoldOut");
-                row.GetComponent<ItemTipsBtn>().showTips = tips;
                 row.SetActive(false);
             }
             return shop;

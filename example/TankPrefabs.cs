@@ -13,8 +13,8 @@ namespace Example
         public static void Register()
         {
             PrefabPaths paths = global::Framework.Main.prefabPaths;
-            Scenes.Prefab(paths.Tank, MakeTank());
-            Scenes.Prefab(paths.PagefishTank, MakePageFishTank());
+            Scenes.Prefab(paths.Tank, Scenes.Closable(MakeTank()));
+            Scenes.Prefab(paths.PagefishTank, Scenes.Closable(Scenes.WithTips(MakePageFishTank())));
             Scenes.Prefab(paths.Fish, PlayerHost.Make<Fish>("Fish", null, false));
             Scenes.Prefab(paths.Bait, PlayerHost.Make<Image>("Bait", null, false));
             Scenes.Prefab(paths.FishGift, PlayerHost.Make<FishGift>("FishGift", null, false));
@@ -30,7 +30,7 @@ namespace Example
             }
         }
 
-        // The tank: its name plate, close button, the fish, bait and gift references and the decoration
+        // The tank: its name plate, the fish, bait and gift references and the decoration
         // panel with its tab buttons and row template.
         static Tank MakeTank()
         {
@@ -42,7 +42,6 @@ namespace Example
             tank.GiftReference = new AssetReference(paths.FishGift);
             PlayerHost.Child(tank.tankName.gameObject, "name", typeof(Text));
             PlayerHost.Child(tank.tankName.gameObject, "income/Text", typeof(Text));
-            PlayerHost.Child(tank.gameObject, "btnClose", typeof(Button)).tag = global::Framework.Main.consts.TAG_BTN_CLOSE;
             PageTankDecoration page = PlayerHost.Fill(tank.pageTankDecoration);
             foreach (Button button in new[] { page.btnItems, page.btnLight, page.btnFrame, page.btnSand, page.btnWall })
             {
@@ -73,10 +72,10 @@ namespace Example
             return page;
         }
 
-        // A decoration: its picture, the group that fades it and its move button.
+        // A decoration: the picture a click hits, the group that fades it and its move button.
         static DecorItem MakeDecor(int id)
         {
-            DecorItem decor = PlayerHost.Make<DecorItem>("TankDec_" + id, null, false);
+            DecorItem decor = Scenes.With(PlayerHost.Make<DecorItem>("TankDec_" + id, null, false), typeof(Image));
             decor.decorImage = PlayerHost.Child<Image>(decor.gameObject, "Image");
             decor.gameObject.AddComponent<CanvasGroup>();
             decor.moveButton.gameObject.AddComponent<Image>();

@@ -22,11 +22,13 @@ namespace Tests
             FishInfo treasure = Catch(17001, 1f);
             FishInfo task = Catch(18001, 0.2f);
             FishInfo mid = Catch(10103, 5.9f);
-            PageFishBasket page = OpenBasket();
+            Click(Scenes.game.spotContent.GetComponentInChildren<Spot>().transform.Find("Basket"));
+            PageFishBasket page = Scenes.Find<PageFishBasket>("pageLayer");
 
             Assert.Equal(new[] { mid, task, treasure, big, small }, Shown(page));
             Assert.True(Row(page, task).Find("task").gameObject.activeSelf);
             Assert.True(Row(page, treasure).Find("put").gameObject.activeSelf);
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_990203"), Hover(page.btnPrice).nameText.text);
             page.btnPrice.onClick.Invoke();
             PlayerHost.Step(0.05f, 5);
             Assert.Equal(new[] { big, treasure, mid, task, small }, Shown(page));
@@ -147,6 +149,7 @@ namespace Tests
             Assert.False(settings.isOn);
             Assert.True(page.autoSellingOff.gameObject.activeSelf);
             Assert.False(page.autoSellingOn.gameObject.activeSelf);
+            Close(popup);
         }
 
         [Fact]

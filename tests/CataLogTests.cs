@@ -48,6 +48,7 @@ namespace Tests
 
             Transform fish = page.spotContent.GetChild(1);
             Assert.Equal(Lang("L_10101"), TextOf(fish, "name"));
+            Assert.Equal(Lang("L_10101"), Hover(fish).nameText.text);
             Assert.True(fish.Find("btnReversal").gameObject.activeSelf);
             Assert.Equal("Badge1", fish.Find("badge").GetComponent<Image>().sprite.name);
             Assert.True(fish.Find("badge").GetComponent<Animation>().isPlaying);

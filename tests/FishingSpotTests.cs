@@ -44,8 +44,7 @@ namespace Tests
                 buttons[i].onClick.Invoke();
                 PlayerHost.Step();
                 Assert.True(IsOpen(pages[i]));
-                Main.popMgr.ClosePopup(pages[i]);
-                PlayerHost.Step();
+                Close(Scenes.Find<BaseScriptPopup>("pageLayer"));
             }
             PlayerHost.KeyDown(KeyCode.Escape);
             PlayerHost.Step();
@@ -138,8 +137,7 @@ namespace Tests
             {
                 Click(camp.clickItemContent.Find(items[i]));
                 Assert.True(IsOpen(pages[i]));
-                Main.popMgr.ClosePopup(pages[i]);
-                PlayerHost.Step();
+                Close(Scenes.Find<BaseScriptPopup>("pageLayer"));
             }
             GameObject fire = camp.clickItemContent.Find("campfire/fire").gameObject;
             bool burning = fire.activeSelf;

@@ -107,6 +107,23 @@ namespace Tests
             PlayerHost.Step(1f / 60f, 2);
         }
 
+        // A page closed by its close button, as the player closes it.
+        protected static void Close(Component page)
+        {
+            page.transform.Find("btnClose").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            PlayerHost.Step();
+            Assert.True(page == null);
+        }
+
+        // The tip shown while the pointer is over that object, as the EventSystem sends the pointer in.
+        protected static ItemTips Hover(Component target)
+        {
+            ItemTipsBtn button = target.GetComponent<ItemTipsBtn>();
+            button.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            Assert.True(button.showTips.activeSelf);
+            return button.showTips.GetComponent<ItemTips>();
+        }
+
         // The game entered with the first guide read, as a returning player has it.
         protected Game EnterGameAfterGuide()
         {

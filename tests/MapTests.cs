@@ -28,6 +28,7 @@ namespace Tests
             Button there = page.spotContent.Find("Spot_2003").GetComponent<Button>();
             Assert.False(here.interactable);
             Assert.True(there.interactable && there.gameObject.activeSelf);
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_2003"), Hover(there).nameText.text);
             Assert.False(page.spotContent.Find("Spot_2002").gameObject.activeSelf);
 
             there.onClick.Invoke();
@@ -57,11 +58,15 @@ namespace Tests
             backPack.AddBait(3003, 5);
             Main.model.playerModel.baitId = 3003;
             backPack.baitHold.Remove(3002);
+            clips.Run(3f);
 
             OpenMap().spotContent.Find("Spot_2002").GetComponent<Button>().onClick.Invoke();
-            PlayerHost.Run(2f);
+            clips.Run(2f);
             Assert.Equal(2002, Main.model.mapModel.curMapId);
             Assert.Equal(3003, Main.model.playerModel.baitId);
+            // the cat at the new spot casts and fishes on
+            clips.Run(120f);
+            Assert.NotEmpty(backPack.fishBasket);
 
             OpenMap().spotContent.Find("Spot_2004").GetComponent<Button>().onClick.Invoke();
             PlayerHost.Run(2f);

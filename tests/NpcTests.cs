@@ -29,7 +29,10 @@ namespace Tests
             Assert.InRange(first.remainLeaveTime, Consts.NPC_LEAVE_TIME * 1000 - 2000, Consts.NPC_LEAVE_TIME * 1000);
 
             PlayerHost.Run(Consts.NPC_LEAVE_TIME, 1f);
-            Assert.Contains("Leave", npc.GetComponent<Animator>().triggers);
+            clips.Drive();
+            Assert.False(npc.activeSelf);
+            Click(new Vector3(10, 0, 0));
+            Assert.False(Main.popMgr.IsTipOpen(Main.prefabPaths.DialogBox));
             Assert.False(first.isShowing);
             Assert.InRange(first.remainRefreshTime, 1, Consts.NPC_ARRIVAL_MAX_TIME * 1000);
 
@@ -258,6 +261,9 @@ namespace Tests
             Click(new Vector3(10, 0, 0));
             DialogBoxChoice choice = Tip<DialogBoxChoice>();
             PlayerHost.Run(3f, 0.02f);
+            choice.btnSubmit.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Close(Scenes.Find<PageCommit>("pageLayer"));
             choice.btnSubmit.onClick.Invoke();
             PlayerHost.Step(1f / 60f, 3);
             PageCommit page = Scenes.Find<PageCommit>("pageLayer");

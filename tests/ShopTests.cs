@@ -27,6 +27,9 @@ namespace Tests
             Assert.Equal(Text("L_990508"), locked.Find("price/Text (Legacy) (2)").GetComponent<Text>().text);
             Assert.False(locked.GetComponent<Button>().interactable);
 
+            Row(shop.baitContent, "L_3003").GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 2);
+            Close(Page<PageBuy>());
             Buy(Row(shop.baitContent, "L_3003"), buy => buy.slider.value = 0.5f);
             Assert.Equal(100, bag.baitHold[3003]);
             Assert.Equal("100", Row(shop.baitContent, "L_3003").Find("Text (Legacy) (3)").GetComponent<Text>().text);
@@ -71,7 +74,7 @@ namespace Tests
             Assert.True(Row(shop.propContent, "L_6002").Find("SoldOut").gameObject.activeSelf);
             Buy(Row(shop.propContent, "L_6028"), null);
             Assert.False(Row(shop.propContent, "L_6011").Find("SoldOut").gameObject.activeSelf);
-            Main.popMgr.ClosePopup(Main.prefabPaths.PageShop);
+            Close(shop);
 
             bag.businessmanInfo.level = 8;
             Assert.Null(Row(OpenShop().propContent, "L_6036"));
@@ -155,6 +158,7 @@ namespace Tests
             auto.bait.isOn = false;
             auto.bait.isOn = true;
             Assert.Equal(gold, bag.goldCoin);
+            Close(auto);
         }
 
         [Fact]

@@ -94,6 +94,7 @@ namespace Tests
             Assert.Empty(bag.incomeTank.fishInfos);
             Assert.Equal(2, bag.fishBasket.Count);
             Assert.Equal(0, Tank.Instance.fishContent.childCount);
+            Assert.Equal("0 / h", Tank.Instance.tankName.GetChild(1).GetComponentInChildren<Text>().text);
 
             page.btnPubInRight.onClick.Invoke();
             PlayerHost.Run(0.5f);
@@ -106,6 +107,7 @@ namespace Tests
             PlayerHost.Run(0.5f);
             Assert.True(page.incomeInfo.gameObject.activeSelf);
             Assert.Equal("(+1%)", page.fishAdd.text);
+            Close(page);
         }
 
         [Fact]
@@ -198,6 +200,9 @@ namespace Tests
             Assert.Equal(new Vector2(placed.posX, placed.posY), decor.GetComponent<RectTransform>().anchoredPosition);
             Assert.True(decor.IsFlipped());
             Assert.Equal("tankFrame_7402", Tank.Instance.tankFrame.sprite.name);
+            Tank.Instance.btnDecor.onClick.Invoke();
+            decor.OnPointerClick(new PointerEventData(EventSystem.current) { position = decor.transform.position });
+            Assert.True(decor.selectionOutline.activeSelf);
 
             decor.removeButton.onClick.Invoke();
             PlayerHost.Step();

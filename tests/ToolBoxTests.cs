@@ -38,6 +38,7 @@ namespace Tests
             // the chum row: its count, and a click opens PageUseItem for it
             Transform chums = page.gearContent.Find("mask/Content/Layout2");
             Assert.Equal(new[] { Text("L_6041") }, Texts(chums, "Text (Legacy) (1)"));
+            Assert.Equal(Text("L_6041"), Hover(chums.GetChild(1)).nameText.text);
             Assert.Equal("2", chums.GetChild(1).Find("Text (Legacy) (2)").GetComponent<Text>().text);
             chums.GetChild(1).GetComponent<Button>().onClick.Invoke();
             PlayerHost.Step(0.05f, 3);
@@ -53,7 +54,7 @@ namespace Tests
             Assert.Null(Scenes.Find<PageUseItem>("pageLayer"));
 
             // the cat fishes with the chosen bait
-            Main.popMgr.ClosePopup(Main.prefabPaths.PageToolBox);
+            Close(page);
             clips.Run(120f);
             Assert.True(backPack.baitHold[3003] < 30);
             Assert.Equal(40, backPack.baitHold[3002]);
@@ -76,6 +77,9 @@ namespace Tests
             Transform row = content.Cast<Transform>().First(r => r.Find("Text (Legacy) (1)").GetComponent<Text>().text == Text("L_6031"));
             Assert.Equal("3", row.Find("Text (Legacy) (2)").GetComponent<Text>().text);
 
+            row.GetComponent<Button>().onClick.Invoke();
+            PlayerHost.Step(0.05f, 3);
+            Close(Scenes.Find<PageUseItem>("pageLayer"));
             row.GetComponent<Button>().onClick.Invoke();
             PlayerHost.Step(0.05f, 3);
             PageUseItem use = Scenes.Find<PageUseItem>("pageLayer");

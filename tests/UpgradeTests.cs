@@ -31,6 +31,7 @@ namespace Tests
 
             Assert.Equal("1", Shown(page, 0, "Text (Legacy) (1)"));
             Assert.Equal(Main.config.Fg_language.GetLanguageText("L_401"), Shown(page, 0, "Text (Legacy) (2)"));
+            Assert.Equal(Main.config.Fg_language.GetLanguageText("L_401"), Hover(page.levelUpContent.GetChild(0)).nameText.text);
             Assert.Equal("100", Shown(page, 0, "price/Text (Legacy) (2)"));
             Assert.Equal(Main.config.Fg_language.GetLanguageText("L_404"), Shown(page, 2, "Text (Legacy) (2)"));
             Assert.Equal("0", Shown(page, 3, "Text (Legacy) (1)"));

@@ -111,6 +111,7 @@ namespace ProjectCode
 
 			Main.evtMgr.On(Framework.EventType.OnPutFishIntoTank, OnPutFishIntoTank, this);
 			Main.evtMgr.On(Framework.EventType.OnRemoveFishInTank, OnRemoveFishInTank, this);
+			Main.evtMgr.On(Framework.EventType.OnHourlyEarningsChange, OnHourlyEarningsChange, this);
 
 			fishs.Clear();
 			BaitReference.InstantiateAsync().Completed += LoadBaitFinish;
@@ -130,6 +131,7 @@ namespace ProjectCode
 
 			Main.evtMgr.Off(Framework.EventType.OnPutFishIntoTank, OnPutFishIntoTank, this);
 			Main.evtMgr.Off(Framework.EventType.OnRemoveFishInTank, OnRemoveFishInTank, this);
+			Main.evtMgr.Off(Framework.EventType.OnHourlyEarningsChange, OnHourlyEarningsChange, this);
 
 			ClearBaitPool();
 			Main.poolMgr.Clear(Main.prefabPaths.Fish);
@@ -254,6 +256,14 @@ namespace ProjectCode
 			Transform obj = fishContent.GetChild(index);
 			Main.poolMgr.Put(obj.gameObject);
 
+			if (selectTankIndex == 0)
+			{
+				ShowTankIncome();
+			}
+		}
+
+		private void OnHourlyEarningsChange(object[] data)
+		{
 			if (selectTankIndex == 0)
 			{
 				ShowTankIncome();

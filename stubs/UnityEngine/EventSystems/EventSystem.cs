@@ -1,12 +1,12 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): no raycasting; RaycastAll returns the hits the host sets.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): RaycastAll finds the active UI graphics whose rect holds the pointer.
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
-        public static List<RaycastResult> hits = new List<RaycastResult>();
 
         private void OnEnable()
         {
@@ -24,7 +24,15 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            raycastResults.AddRange(hits);
+            foreach (Behaviour behaviour in PlayerHost.s_Behaviours)
+            {
+                Graphic graphic = behaviour as Graphic;
+                if (graphic != null && graphic.raycastTarget && graphic.isActiveAndEnabled &&
+                    RectTransformUtility.RectangleContainsScreenPoint((RectTransform)graphic.transform, eventData.position))
+                {
+                    raycastResults.Add(new RaycastResult { gameObject = graphic.gameObject });
+                }
+            }
         }
     }
 }
