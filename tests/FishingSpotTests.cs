@@ -212,6 +212,7 @@ namespace Tests
         [Fact]
         public void DayAndWeatherDriveTheSpotTheMusicAndTheClockTip()
         {
+            WaitClearOfTheClockChanges();
             Game game = EnterGameAfterGuide();
             HUD hud = Scenes.hud;
             GameTime time = GameTime.Instance();
@@ -409,6 +410,22 @@ namespace Tests
         {
             typeof(GameTime).GetProperty("gameHour").SetValue(time, hour);
             typeof(GameTime).GetProperty("gameMinute").SetValue(time, minute);
+        }
+
+        // Waits till the wall clock is clear, for the 4 s the test runs, of the day change and the music changes (4:00,
+        // 10:00, 17:00, 22:00, each up to 3 minutes long, as GameTime reads the time: 4 s are 15 game minutes) and of
+        // the weather's change (GetCurWeather draws it anew each 6 minutes of the wall clock).
+        private static void WaitClearOfTheClockChanges()
+        {
+            GameTime time = GameTime.Instance();
+            int[] changes = { 4, 10, 17, 22 };
+            Tick(time, "CalTime");
+            while (changes.Any(hour => (time.gameHour * 60 + time.gameMinute - hour * 60 + 1440 + 15) % 1440 < 18)
+                || System.DateTime.UtcNow.AddSeconds(4).Minute / 6 != System.DateTime.UtcNow.Minute / 6)
+            {
+                System.Threading.Thread.Sleep(100);
+                Tick(time, "CalTime");
+            }
         }
 
         // One tick of a component's one-second timer, as its coroutine makes it.

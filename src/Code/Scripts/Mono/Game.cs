@@ -1408,33 +1408,36 @@ namespace ProjectCode
         {
             int weather = GameTime.Instance().GetCurWeather(Main.model.mapModel.curMapInfo.mapCfg);
 
-            switch (weather)
+            if (spotAnim != null)     //地点加载中时，加载完毕后由ShowTimeByTimeline播放当前天气
             {
-                case 1:
-                    Log.Info("晴");
-                    spotAnim.SetTrigger("Sunny");
+                switch (weather)
+                {
+                    case 1:
+                        Log.Info("晴");
+                        spotAnim.SetTrigger("Sunny");
                     
-                    break;
-                case 2:
-                    Log.Info("阴");
-                    spotAnim.SetTrigger("Cloudy");
-                    break;
-                case 3:
-                    Log.Info("雨");
-                    spotAnim.SetTrigger("Rainy");
-                    break;
-                case 4:
-                    Log.Info("雪");
-                    spotAnim.SetTrigger("Snowy");
-                    break;
-                case 5:
-                    Log.Info("极光");
-                    spotAnim.SetTrigger("Aurora");
-                    break;
-                case 6:
-                    Log.Info("荧光海");
-                    spotAnim.SetTrigger("Glowing");
-                    break;
+                        break;
+                    case 2:
+                        Log.Info("阴");
+                        spotAnim.SetTrigger("Cloudy");
+                        break;
+                    case 3:
+                        Log.Info("雨");
+                        spotAnim.SetTrigger("Rainy");
+                        break;
+                    case 4:
+                        Log.Info("雪");
+                        spotAnim.SetTrigger("Snowy");
+                        break;
+                    case 5:
+                        Log.Info("极光");
+                        spotAnim.SetTrigger("Aurora");
+                        break;
+                    case 6:
+                        Log.Info("荧光海");
+                        spotAnim.SetTrigger("Glowing");
+                        break;
+                }
             }
 
             if (campsite.gameObject.activeSelf)     //若在场景内的露营场景有切换动作
