@@ -281,6 +281,53 @@ namespace Tests
         }
 
         [Fact]
+        public void DecliningASpecialTaskWithNoDailyTaskShowsTheCancelDialogAndKeepsTheVisits()
+        {
+            EnterGameAfterGuide();
+            NpcInfo otto = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            otto.Upgrade();
+            otto.favorabilityLevel = otto.condition;
+            otto.UnlockUpgradeTask();
+            otto.specialDialog = 0;
+            otto.arrivalNum = 2;
+            Main.popMgr.OpenTip(Main.prefabPaths.DialogBoxChoice, otto, Vector2.zero);
+            PlayerHost.Run(3f, 0.02f);
+            DialogBoxChoice choice = Tip<DialogBoxChoice>();
+            choice.btnNotSubmit.onClick.Invoke();
+            PlayerHost.Run(2f, 0.02f);
+            Assert.Equal(Text("L_8000036_1"), choice.dialogText.text);
+            Assert.Equal(2, otto.arrivalNum);
+        }
+
+        [Fact]
+        public void TappingAFishMoreThanTheTaskNeedsLeavesOnlyThatFishMarked()
+        {
+            EnterGameAfterGuide();
+            NpcInfo otto = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            otto.ReceivingDailyTask(802101);
+            Fg_fish fit = Main.config.Fg_fish.GetValue(10101);
+            List<FishInfo> basket = Main.model.backPackModel.fishBasket;
+            basket.Clear();
+            for (int i = 0; i < 3; i++)
+            {
+                basket.Add(new FishInfo(fit, fit.weight[1], FishVersion.Normal));
+            }
+            Main.popMgr.OpenPopup(Main.prefabPaths.PageCommit, otto);
+            PlayerHost.Step(1f / 60f, 3);
+            PageCommit page = Scenes.Find<PageCommit>("pageLayer");
+            List<Transform> rows = Rows(page.svl);
+            Assert.Equal(3, rows.Count);
+            foreach (Transform row in rows)
+            {
+                row.GetComponent<Button>().onClick.Invoke();
+            }
+            Assert.False(rows[0].Find("select").gameObject.activeSelf);
+            Assert.False(rows[1].Find("select").gameObject.activeSelf);
+            Assert.True(rows[2].Find("select").gameObject.activeSelf);
+            Assert.False(page.btnSubmit.interactable);
+        }
+
+        [Fact]
         public void TheMerchantTellsHisStoryAndLevelsUpFromCoinsOnceTheCatalogueAllows()
         {
             Campsite campsite = EnterCampsite();

@@ -79,6 +79,7 @@ namespace Tests
 
             row.GetComponent<Button>().onClick.Invoke();
             PlayerHost.Step(0.05f, 3);
+            Assert.Equal("1", Scenes.Find<PageUseItem>("pageLayer").num.text);
             Close(Scenes.Find<PageUseItem>("pageLayer"));
             row.GetComponent<Button>().onClick.Invoke();
             PlayerHost.Step(0.05f, 3);

@@ -219,7 +219,7 @@ namespace ProjectCode
             dialogList.Clear();
             curDialogIndex = 0;
             Fg_dialog dialogCfg;
-            if(npcInfo.curDailyTask == 0)
+            if(taskType == NpcTaskType.Daily && npcInfo.curDailyTask == 0)//拒绝新的日常任务
             {
                 dialogCfg = Main.config.Fg_dialog.GetValue(taskCfg.proposed_reject);
                 npcInfo.arrivalNum = 0;

@@ -73,10 +73,11 @@ namespace ProjectCode
                 return;
             }
 
-            Main.evtMgr.Send(Framework.EventType.OnSubmitTask, new object[] { taskCfg, taskFish.Contains(selectFish[0]) });
+            bool satisfied = selectFish.Count == 0 || taskFish.Contains(selectFish[0]); //快速提交时可不选鱼
+            Main.evtMgr.Send(Framework.EventType.OnSubmitTask, new object[] { taskCfg, satisfied });
             Main.evtMgr.Send(Framework.EventType.OnFishCountChange, null);
 
-            npcInfo.SubmitTask(taskCfg, selectFish, taskFish.Contains(selectFish[0]));
+            npcInfo.SubmitTask(taskCfg, selectFish, satisfied);
 
             Main.popMgr.ClosePopup(Main.prefabPaths.PageCommit);
         }
@@ -249,7 +250,10 @@ namespace ProjectCode
                 if (selectFish.Count >= taskCfg.require_number)
                 {
                     selectFish.Clear();
-                    currentSelectObject.SetActive(false);
+                    foreach (Transform row in svl.GetComponent<ScrollRect>().content)
+                    {
+                        row.Find("select").gameObject.SetActive(false);
+                    }
                 }
 
                 selectFish.Add(fishInfo);

@@ -106,7 +106,7 @@ namespace ProjectCode
         void SetUI()
         {
             nameText.text = Main.config.Fg_language.GetLanguageText(itemCfg.name);
-            num.text = "0";
+            num.text = curNum.ToString();
             string path = "Assets/Images/Items/item_" + itemCfg.id.ToString() + ".png";
             Main.utils.SetImage(itemImage, path);
             if(maxNum > 1)
