@@ -276,14 +276,15 @@ namespace ProjectCode
             int hugeCount = 0;
             if (randomCount <= 3)
             {
-                while (hash.Count < randomCount)
+                while (hash.Count < Mathf.Min(randomCount, decorList.Count))
                 {
                     hash.Add(rand.Next(0, decorList.Count));
                 }
             }
             else
             {
-                while (hash.Count < randomCount)
+                //前14个最多选一个，可选的不够时选完为止
+                while (hash.Count < Mathf.Min(randomCount, Mathf.Min(decorList.Count, 1) + Mathf.Max(decorList.Count - 14, 0)))
                 {
                     int randomIndex = rand.Next(0, decorList.Count);
                     if(randomIndex < 14)
@@ -303,7 +304,7 @@ namespace ProjectCode
                 randomDecorList.Add(decorList[i]);
             }
             
-            if(!hash.Contains(decorList.Count - 1))
+            if(decorList.Count > 0 && !hash.Contains(decorList.Count - 1))
             {
                 randomDecorList.Add(decorList[decorList.Count - 1]);
             }
@@ -501,6 +502,11 @@ namespace ProjectCode
                         soldOutImage.SetActive(false);
                         btn.interactable = true;
                     }
+                }
+                else
+                {
+                    soldOutImage.SetActive(false);
+                    btn.interactable = true;
                 }
             }
 

@@ -293,10 +293,15 @@ namespace ProjectCode
 					else
 					{
 						item = spotContent.GetChild(num2 + 1);
+						((Component)item).gameObject.SetActive(true);
 					}
 					SetFishItem(item, list[i]);
 					num2++;
 				}
+			}
+			for (int j = num2 + 1; j < spotContent.childCount; j++)
+			{
+				((Component)spotContent.GetChild(j)).gameObject.SetActive(false);
 			}
 		}
 
