@@ -75,8 +75,9 @@ namespace ProjectCode
         /// </summary>
         private void SetImage(Image image, string url, bool isNativeSize = false)
         {
+            int page = index;
             Main.assetMgr.LoadAssetAsync<Sprite>(url, (sprite, path, data) => {
-                if (sprite != null && image != null)
+                if (sprite != null && image != null && page == index)
                 {
                     image.gameObject.SetActive(true);
                     image.sprite = sprite as Sprite;
@@ -88,6 +89,11 @@ namespace ProjectCode
 
                     ClearTexts();
                     ShowText();
+                }
+                else if (sprite != null)
+                {
+                    //已翻页或已关闭，不再显示，释放
+                    Main.assetMgr.Release(sprite);
                 }
             });
         }
