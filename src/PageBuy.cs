@@ -164,7 +164,7 @@ namespace ProjectCode
         {
             // 设置道具名称
             nameText.text = Main.config.Fg_language.GetLanguageText(commodityCfg.name);
-            num.text = "0";
+            num.text = curNum.ToString();
             costText.text = (commodityCfg.price * curNum).ToString();
             string url;
             if(commodityCfg.type == 4)

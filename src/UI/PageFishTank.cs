@@ -182,6 +182,7 @@ namespace ProjectCode
                 }
             }
             SetUI();
+            rightScrollRect.verticalNormalizedPosition = 1;
         }
 
         void SetUI()

@@ -44,6 +44,10 @@ namespace ProjectCode
             AudioManager.Instance.PlayAudio("sfx_car");
             Main.evtMgr.Send(EventType.OnSpotChange, null);
             Invoke("ChangeSpot", 1.4f);
+            for (int i = 0; i < spotContent.childCount; i++)
+            {
+                spotContent.GetChild(i).GetComponent<Button>().interactable = false;
+            }
         }
 
         void ChangeSpot()

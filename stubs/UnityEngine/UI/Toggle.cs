@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Toggle (Unity engine): isOn raises onValueChanged when it changes.
+// Stand-in for UnityEngine.UI.Toggle (Unity engine): isOn raises onValueChanged when it changes, SetIsOnWithoutNotify does not.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -24,6 +24,11 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged.Invoke(value);
             }
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            m_IsOn = value;
         }
 
         protected internal override void OnAfterClone()

@@ -411,6 +411,7 @@ namespace ProjectCode
         {
             item.gameObject.SetActive(true);
             Fg_bait baitCfg= Main.config.Fg_bait.GetValue(id);
+            item.Find("Text (Legacy) (2)").gameObject.SetActive(id != 3001);
             if (id!=3001)
                 item.Find("Text (Legacy) (2)").GetComponent<Text>().text = Main.model.backPackModel.baitHold[id].ToString();
             item.Find("Text (Legacy) (1)").GetComponent<Text>().text = Main.config.Fg_language.GetLanguageText(baitCfg.name);

@@ -561,6 +561,7 @@ namespace ProjectCode
                     fishInfos.Remove(fishInfo);
                     if(selectFishInfos.Contains(fishInfo))
                         selectFishInfos.Remove(fishInfo);
+                    CalPriceSum();
                     Framework.Main.model.backPackModel.ChangeTankDecorHold(fishInfo.fishCfgId, 1);
                     Framework.Main.evtMgr.Send(Framework.EventType.OnFishCountChange);
                 });
@@ -611,6 +612,7 @@ namespace ProjectCode
             {
                 select.gameObject.SetActive(false);
                 selectFishInfos.Remove(fishInfo);
+                CalPriceSum();
             }
         }
 

@@ -137,6 +137,9 @@ namespace ProjectCode
             ShowWindowBtnSp(index);
             ShowWindowExtraSetting();
 
+            //init top
+            topToggle.SetIsOnWithoutNotify(Main.model.settingModel.windowInfo.Top);
+
             //init language
             languageDropDown.value = (int)Main.model.settingModel.languageType - 1;
 
@@ -187,6 +190,10 @@ namespace ProjectCode
             if (Main.model.settingModel.windowState == WindowState.Normal)
             {
                 WindowController.SaveWindowInfo();
+            }
+            else if (Main.model.settingModel.windowState == WindowState.TablePet)
+            {
+                desktopPet.SetActive(false);
             }
             StartCoroutine(FullScreen());
 

@@ -306,12 +306,12 @@ namespace ProjectCode
             int a = (int)A;
             int b = (int)B;
 
-            if (a > 7310)
+            if (a > 7310 && b <= 7310)
             {
                 return 1;
             }
 
-            if (b > 7310)
+            if (b > 7310 && a <= 7310)
             {
                 return -1;
             }
