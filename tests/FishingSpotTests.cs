@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Example;
 using Framework;
 using ProjectCode;
 using UnityEngine;
+using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 using Xunit;
 
@@ -46,10 +49,29 @@ namespace Tests
                 Assert.True(IsOpen(pages[i]));
                 Close(Scenes.Find<BaseScriptPopup>("pageLayer"));
             }
+            AsyncOperationHandle first = Handles()[Main.prefabPaths.PageSetting];
             PlayerHost.KeyDown(KeyCode.Escape);
             PlayerHost.Step();
             PlayerHost.Step();
             Assert.True(IsOpen(Main.prefabPaths.PageSetting));
+            // the page loaded again lets its first load go
+            Assert.False(first.IsValid());
+        }
+
+        // A listener that joins while the event is sent leaves the others hearing it.
+        [Fact]
+        public void AListenerJoiningWhileTheFishCountIsSentLeavesTheHudShowingIt()
+        {
+            Main.evtMgr.On(Framework.EventType.OnFishCountChange, data => Main.evtMgr.On(Framework.EventType.OnFishCountChange, d => { }, saveFolder), this);
+            EnterGameAfterGuide();
+            Main.model.backPackModel.fishBasket.Add(new FishInfo(true, 19901));
+            Main.evtMgr.Send(Framework.EventType.OnFishCountChange);
+            Assert.Equal("1/10", Scenes.hud.fishCountText.text);
+        }
+
+        static Dictionary<string, AsyncOperationHandle> Handles()
+        {
+            return (Dictionary<string, AsyncOperationHandle>)typeof(AssetManager).GetField("handleMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main.assetMgr);
         }
 
         [Fact]

@@ -54,6 +54,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ATipsPoolAskedForTwiceBeforeItLoadsIsMadeOnce()
+        {
+            EnterGameAfterGuide();
+            Main.poolMgr.InitPool(Main.prefabPaths.FishTips);
+            Main.poolMgr.InitPool(Main.prefabPaths.FishTips);
+            PlayerHost.Step();
+            Assert.True(Main.poolMgr.TryGet(Main.prefabPaths.FishTips, out GameObject tip));
+            Assert.NotNull(tip.GetComponent<FishTips>());
+        }
+
+        [Fact]
         public void AFullBasketMakesTheCatRestUntilThereIsRoom()
         {
             EnterGameAfterGuide();

@@ -157,6 +157,7 @@ namespace Tests
 
             page.closeTipsToggle.isOn = true;
             Main.popMgr.CloseAll();
+            Assert.False(GameObject.FindGameObjectWithTag("lowTipLayer").GetComponent<Image>().enabled);
             FishInfo fish = new FishInfo(Main.config.Fg_fish.GetValue(10101), 1f, FishVersion.Normal);
             Main.popMgr.OpenTip(Main.prefabPaths.FishTips, new object[] { fish });
             PlayerHost.Step(1f / 60f, 2);
@@ -199,6 +200,8 @@ namespace Tests
             page.languageDropDown.value = (int)LanguageType.Japanese - 1;
             Assert.False(page.btnQuestionnaire.gameObject.activeSelf);
 
+            Main.popMgr.OpenGuidePopup(Main.prefabPaths.PageGuide, 9803);
+            PlayerHost.Step(1f / 60f, 3);
             page.btnExit.onClick.Invoke();
             Assert.Contains("\"goldCoin\":5000", File.ReadAllText(saveFolder + Main.consts.BACKPACKDATA_FILE_NAME));
             StartTitle().btnSetting.onClick.Invoke();
@@ -206,6 +209,7 @@ namespace Tests
             Assert.False(Scenes.login.pageSetting.GetComponent<Setting>().btnQuestionnaire.gameObject.activeSelf);
 
             EnterGame();
+            Assert.False(Main.popMgr.IsHaveOpenPopup());
             // left from the campsite: a click on the water chums
             Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
             Click(spot.poly.transform);
@@ -252,6 +256,16 @@ namespace Tests
             Assert.Equal(WindowState.FullScreen, Main.model.settingModel.windowState);
             Assert.Equal(1600, Main.model.settingModel.windowInfo.width);
             Assert.Equal(new[] { 0, 1 }, new[] { page.screenDropdown.value, page.screenDropdown.options.Count - 1 });
+
+            // back from the wallpaper at once: the window leaves the desktop with its own style
+            int style = SimulatedDesktop.windowStyle;
+            page.btnWallpaper.onClick.Invoke();
+            PlayerHost.Step();
+            Popup<SettingConfirmCustom>(SettingPrefabs.Wallpaper).btnConfirm.onClick.Invoke();
+            PlayerHost.Run(0.3f, 1f / 60f);
+            Popup<SettingConfirmWait>(SettingPrefabs.WallpaperAgain).btnCancel.onClick.Invoke();
+            Assert.Equal(IntPtr.Zero, SimulatedDesktop.windowParent);
+            Assert.Equal(style, SimulatedDesktop.windowStyle);
         }
 
         [Fact]

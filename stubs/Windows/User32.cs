@@ -1,4 +1,4 @@
-// Stand-in for the Windows user32.dll calls the game makes: they act on SimulatedDesktop, where only the game window, Progman and its WorkerW exist.
+// Stand-in for the Windows user32.dll calls the game makes: they act on SimulatedDesktop, where only the game window, Progman and its WorkerW exist; a call on another window changes nothing.
 using System;
 
 namespace Windows
@@ -13,9 +13,10 @@ namespace Windows
         static readonly IntPtr HWND_TOPMOST = new IntPtr(-1);
         static readonly IntPtr HWND_NOTOPMOST = new IntPtr(-2);
 
+        // A child window, as the game window is under the wallpaper, is never the active one.
         public static IntPtr GetActiveWindow()
         {
-            return SimulatedDesktop.gameWindow;
+            return SimulatedDesktop.windowParent == IntPtr.Zero ? SimulatedDesktop.gameWindow : IntPtr.Zero;
         }
 
         public static bool GetWindowRect(IntPtr hWnd, out RECT lpRect)
@@ -26,6 +27,10 @@ namespace Windows
 
         public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags)
         {
+            if (hWnd != SimulatedDesktop.gameWindow)
+            {
+                return false;
+            }
             RECT rect = SimulatedDesktop.windowRect;
             int width = rect.Right - rect.Left;
             int height = rect.Bottom - rect.Top;
@@ -59,7 +64,7 @@ namespace Windows
 
         public static int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong)
         {
-            if (nIndex != GWL_STYLE)
+            if (nIndex != GWL_STYLE || hWnd != SimulatedDesktop.gameWindow)
             {
                 return 0;
             }
@@ -135,6 +140,10 @@ namespace Windows
 
         public static IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent)
         {
+            if (hWndChild != SimulatedDesktop.gameWindow)
+            {
+                return IntPtr.Zero;
+            }
             IntPtr old = SimulatedDesktop.windowParent;
             SimulatedDesktop.windowParent = hWndNewParent;
             return old;

@@ -31,6 +31,7 @@ namespace Framework
         public void LoadAssetAsync<T>(string path, Callback callback, object[] data = null)
         {
             var handle = Addressables.LoadAssetAsync<T>(path);
+            ReleaseByKey(path); //同一路径再次加载时释放之前的句柄
             handleMap[path] = handle;
 
             handle.Completed += (h) =>
@@ -57,6 +58,7 @@ namespace Framework
         {
             var handle = Addressables.LoadAssetsAsync<T>(keys, null);
             string newKey = string.Join("|",keys);
+            ReleaseByKey(newKey);
             handleMap[newKey] = handle;
 
             handle.Completed += (h) =>
@@ -65,6 +67,10 @@ namespace Framework
                 {
                     List<T> result = h.Result.ToList();
                     callback.Invoke(result);
+                }
+                else
+                {
+                    Debug.LogError("键为:" + newKey + " 的资源批量加载失败");
                 }
             };
             
@@ -75,6 +81,7 @@ namespace Framework
         public void LoadAssetsAsync<T>(string label, System.Action<List<T>> callback)
         {
             var handle = Addressables.LoadAssetsAsync<T>(label,null);
+            ReleaseByKey(label);
             handleMap[label] = handle;
 
             handle.Completed += (h) =>
@@ -83,6 +90,10 @@ namespace Framework
                 {
                     List<T> result = h.Result.ToList();
                     callback.Invoke(result);
+                }
+                else
+                {
+                    Debug.LogError("标签为:" + label + " 的资源批量加载失败");
                 }
             };
         }

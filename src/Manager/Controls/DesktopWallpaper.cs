@@ -28,26 +28,30 @@ namespace Framework
         private const uint SWP_NOZORDER = 0x0004;
         private const uint SWP_SHOWWINDOW = 0x0040;
 
+        // the window's style before it became the wallpaper, given back when it leaves
+        private int style;
+
         private void OnEnable()
         {
             IntPtr progman = User32.FindWindow("Progman", null);
             User32.SendMessageTimeout(progman, WM_SPAWN_WORKER, IntPtr.Zero, IntPtr.Zero, SMTO_NORMAL, 1000, out IntPtr result);
             IntPtr workerW = User32.FindWindowEx(progman, IntPtr.Zero, "WorkerW", null);
 
-            IntPtr window = User32.GetActiveWindow();
-            User32.SetWindowLong(window, GWL_STYLE, WS_CHILD | WS_VISIBLE);
+            IntPtr window = WindowController.Window;
+            style = User32.SetWindowLong(window, GWL_STYLE, WS_CHILD | WS_VISIBLE);
             User32.SetParent(window, workerW);
             SetWallpaperToTarget(WindowController.GetCurrentScreenInfo());
         }
 
         private void OnDisable()
         {
-            User32.SetParent(User32.GetActiveWindow(), IntPtr.Zero);
+            User32.SetParent(WindowController.Window, IntPtr.Zero);
+            User32.SetWindowLong(WindowController.Window, GWL_STYLE, style);
         }
 
         public void SetWallpaperToTarget(ScreenRect rect)
         {
-            User32.SetWindowPos(User32.GetActiveWindow(), IntPtr.Zero, rect.Left, rect.Top, rect.Width, rect.Height, SWP_NOZORDER | SWP_SHOWWINDOW);
+            User32.SetWindowPos(WindowController.Window, IntPtr.Zero, rect.Left, rect.Top, rect.Width, rect.Height, SWP_NOZORDER | SWP_SHOWWINDOW);
         }
     }
 }

@@ -55,9 +55,19 @@ namespace Framework
             }
         }
 
-        private static IntPtr Window
+        private static IntPtr window;
+
+        // the game window, found while it is the active one: as the wallpaper's child it is never active
+        public static IntPtr Window
         {
-            get { return User32.GetActiveWindow(); }
+            get
+            {
+                if (window == IntPtr.Zero)
+                {
+                    window = User32.GetActiveWindow();
+                }
+                return window;
+            }
         }
 
         private static MONITORINFO GetCurrentMonitor()

@@ -34,6 +34,10 @@ namespace Framework
 
         public long GetTimeLong(DateTime dateTime)
         {
+            if (dateTime.Kind == DateTimeKind.Local)
+            {
+                dateTime = dateTime.ToUniversalTime();
+            }
             long utc = (dateTime.Ticks - epoch) / TimeSpan.TicksPerMillisecond;
             return utc;
         }

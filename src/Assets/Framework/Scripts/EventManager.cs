@@ -75,7 +75,7 @@ namespace Framework
                 {
                     return;
                 }
-                foreach (Callback callback in fn.Values)
+                foreach (Callback callback in new List<Callback>(fn.Values)) //回调中可能注册或取消监听
                 {
                     callback(data);
                 }

@@ -51,11 +51,16 @@ namespace Framework
                 {
                     if (handle.Status == UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationStatus.Succeeded)
                     {
-                        if (handle.Result != null)
+                        if (handle.Result != null && !poolDic.ContainsKey(path))
                         {
                             Pool pool = new Pool(handle.Result as GameObject, path, num);
                             //将池子做一个分类
                             poolDic.Add(path, pool);
+                        }
+                        else
+                        {
+                            //资源为空，或同一路径的池子已由先完成的加载建好：释放这次加载的资源
+                            Addressables.Release(handle);
                         }
                     }
                     else

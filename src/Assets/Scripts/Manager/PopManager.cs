@@ -36,7 +36,7 @@ namespace Framework
         {
             get
             {
-                if (_pageLayer == null) _pageLayer = GameObject.FindGameObjectWithTag("pageLayer").transform;
+                if (_pageLayer == null) _pageLayer = GameObject.FindGameObjectWithTag("pageLayer")?.transform;
                 return _pageLayer;
             }
         }
@@ -73,7 +73,7 @@ namespace Framework
         {
             get
             {
-                if (_guideLayer == null) _guideLayer = GameObject.FindGameObjectWithTag("GuideLayer").transform;
+                if (_guideLayer == null) _guideLayer = GameObject.FindGameObjectWithTag("GuideLayer")?.transform;
                 return _guideLayer;
             }
         }
@@ -349,7 +349,7 @@ namespace Framework
         {
             if (asset != null)
             {
-                if (lowTipLayer != null)
+                if (guideLayer != null)
                 {
                     Main.poolMgr.InitPool(asset as GameObject, path, 1);
                     if (Main.poolMgr.TryGet(path, out var popup))
@@ -400,6 +400,10 @@ namespace Framework
             }
 
             tipsDic.Clear();
+            isInGuide = false;
+
+            if (_blackImage != null && _blackImage.enabled)
+                _blackImage.enabled = false;
         }
     }
 }

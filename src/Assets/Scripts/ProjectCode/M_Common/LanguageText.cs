@@ -19,7 +19,6 @@ namespace ProjectCode
             ShowText();
         }
 
-        // not in OnEnable: a text enabled by an OnLanguageChange listener would change the listeners while they are called
         private void Start()
         {
             Main.evtMgr.On(EventType.OnLanguageChange, OnLanguageChange, this);

@@ -195,14 +195,14 @@ namespace ProjectCode
 
         private IEnumerator FullScreen()
         {
-            yield return null;
-            WindowController.Instance().FullScreen();
-            yield return null;
             if (Main.model.settingModel.windowState == WindowState.Wallpaper)
             {
                 DesktopWallpaper.Instance().gameObject.SetActive(false);
 
             }
+            yield return null;
+            WindowController.Instance().FullScreen();
+            yield return null;
             Main.model.settingModel.windowState = WindowState.FullScreen;
             Main.evtMgr.Send(EventType.OnWindowStateChange);
 
