@@ -215,7 +215,7 @@ namespace Framework
                 }
 
                 // 写入临时文件
-                FileStream fs = new FileStream(tempFilePath, FileMode.Create);
+                using FileStream fs = new FileStream(tempFilePath, FileMode.Create);
                 fs.Write(dataBytes, 0, dataBytes.Length);
                 fs.Close();
 
@@ -308,7 +308,7 @@ namespace Framework
         {
             if (File.Exists(Application.dataPath + fileName))
             {
-                FileStream fs = new FileStream(Application.dataPath + fileName, FileMode.Open);
+                using FileStream fs = new FileStream(Application.dataPath + fileName, FileMode.Open);
                 byte[] dataBytes = new byte[fs.Length];
                 fs.Read(dataBytes, 0, (int)fs.Length);
                 string str = Encoding.UTF8.GetString(dataBytes, 0, dataBytes.Length);

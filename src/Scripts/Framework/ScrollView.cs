@@ -540,7 +540,7 @@ namespace Framework
                     {
                         Transform item = noUseItem[0];
                         noUseItem.RemoveAt(0);
-                        item.localPosition = new Vector3(1, 1, 1);
+                        item.localScale = new Vector3(1, 1, 1);
                         item.localPosition = new Vector3(x, y, 1);
                         item.gameObject.SetActive(true);
                         itemDic.Add(i, item);
@@ -591,7 +591,7 @@ namespace Framework
                     if (index >= maxCount)
                     {
                         itemDic.Add(item, itemTrans);
-                        break;
+                        continue;
                     }
                     callback(itemTrans, datas[index], index);
                     itemTrans.localPosition = new Vector2(targetX, itemTrans.localPosition.y);

@@ -36,6 +36,8 @@ namespace Framework
             public SoundArea soundArea;
             [HideInInspector]
             public AudioSource source; //音源
+            [HideInInspector]
+            public IEnumerator fadeIE; //正在进行的渐入或渐出
 
         }
 
@@ -144,6 +146,7 @@ namespace Framework
                 //解决重复播放
                 if (!audioDict[name].isPlaying)
                 {
+                    audioDict[name].pitch = 1f;
                     audioDict[name].Play();
                 }
                 return;
@@ -155,6 +158,7 @@ namespace Framework
                 return;
             }
 
+            audioDict[name].pitch = 1f;
             audioDict[name].Play();
         }
         /// <summary>
@@ -223,10 +227,12 @@ namespace Framework
         {
             foreach (var an in outdoorAudioList)
             {
-
+                if (an.fadeIE != null)
+                    StopCoroutine(an.fadeIE);
                 if (an.source.isPlaying)
                 {
-                    StartCoroutine(FadeOutAudio(an, 0.5f));
+                    an.fadeIE = FadeOutAudio(an, 0.5f);
+                    StartCoroutine(an.fadeIE);
                 }
                 else
                 {
@@ -241,9 +247,12 @@ namespace Framework
         {
             foreach (var an in outdoorAudioList)
             {
+                if (an.fadeIE != null)
+                    StopCoroutine(an.fadeIE);
                 if (an.source.isPlaying)
                 {
-                    StartCoroutine(FadeInAudio(an, 0.5f));
+                    an.fadeIE = FadeInAudio(an, 0.5f);
+                    StartCoroutine(an.fadeIE);
                 }
                 else
                 {
