@@ -73,5 +73,29 @@ namespace Tests
             Assert.Equal(2004, Main.model.mapModel.curMapId);
             Assert.Equal(3001, Main.model.playerModel.baitId);
         }
+
+        [Fact]
+        public void ASpotChangeWhileTheCatRestsLeavesNoTeaBreakOnceThereIsRoom()
+        {
+            EnterGameAfterGuide();
+            Main.model.backPackModel.UseItem(Main.config.Fg_item.GetValue(6002), 1);
+            var basket = Main.model.backPackModel.fishBasket;
+            while (basket.Count < Main.model.playerModel.basketCapacity)
+            {
+                basket.Add(new FishInfo(true, 19901));
+            }
+            clips.Run(60f);
+
+            OpenMap().spotContent.Find("Spot_2002").GetComponent<Button>().onClick.Invoke();
+            clips.Run(5f);
+            Assert.Equal(2002, Main.model.mapModel.curMapId);
+            Main.model.playerModel.basketCapacity = 100000;
+            clips.Run(5f);
+            var triggers = CatAnimatorCtrl.Instance.anim.triggers;
+            int seen = triggers.LastIndexOf("RestOver");
+            Assert.True(seen >= 0);
+            clips.Run(90f);
+            Assert.DoesNotContain("DrinkTea", triggers.GetRange(seen, triggers.Count - seen));
+        }
     }
 }

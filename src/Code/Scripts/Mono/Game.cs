@@ -175,6 +175,8 @@ namespace ProjectCode
         {
             if (fishingIE != null)
                 StopCoroutine(fishingIE);
+            if (randomAniIE != null)
+                StopCoroutine(randomAniIE);
 
             StartMinigameCountdown(false);
 
@@ -235,6 +237,10 @@ namespace ProjectCode
             if (slackOffIE != null)
             {
                 StopCoroutine(slackOffIE);
+            }
+            if (slackOffCountDownIE != null)
+            {
+                StopCoroutine(slackOffCountDownIE);
             }
             slackingOff = false;
             slackOffIE = SlackOffIE();
