@@ -470,6 +470,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ChummingGoesOnAfterTheSpotIsHiddenDuringItsAnimation()
+        {
+            EnterGameAfterGuide();
+            Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
+            PlayerHost.Step();
+            Click(spot.poly.transform);
+            Assert.Equal(4, Main.model.playerModel.curRemainSprinkleBateNum);
+
+            spot.gameObject.SetActive(false);
+            PlayerHost.Step();
+            spot.gameObject.SetActive(true);
+            PlayerHost.Run(1.2f);
+            Assert.False(spot.sprinkleAnim.gameObject.activeSelf);
+            Click(spot.poly.transform);
+            Assert.Equal(3, Main.model.playerModel.curRemainSprinkleBateNum);
+        }
+
+        [Fact]
         public void CampsiteShowsUnlocksAndMedalsAndTheMerchantChatsByHimself()
         {
             EnterGameAfterGuide();

@@ -46,6 +46,9 @@ namespace ProjectCode
         private void OnEnable()
         {
             isInManualDialog = false;
+            //停用时撒饵动画协程已中止，重新启用时收起撒饵动画
+            isShowSprinkleAnim = false;
+            sprinkleAnim.gameObject.SetActive(false);
 
             Main.evtMgr.On(EventType.OnStartManualDialog, OnRevStartManualDialog, this);
             Main.evtMgr.On(EventType.OnFinishManualDialog, OnRevFinishManualDialog, this);
@@ -61,6 +64,10 @@ namespace ProjectCode
             if (Main.model.mapModel.curMapInfo.sprinkleBaitRemainTime > 0)
             {
                 sprinkleFX.SetActive(true);
+            }
+            else
+            {
+                sprinkleFX.SetActive(false);
             }
 
             Main.model.backPackModel.businessmanInfo.CheckSideStoryDialog(Main.model.mapModel.curMapId);
@@ -144,7 +151,10 @@ namespace ProjectCode
                         {
                             CursorManager.Instance.ShowInteractTexture();
                         }
-                        
+                        else
+                        {
+                            CursorManager.Instance.ShowDefaultTexture();
+                        }
                     }
                 }
             }
