@@ -488,6 +488,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ChargesComeBackWhileTheGameIsClosedAndTheNextOneKeepsItsTimeLeft()
+        {
+            EnterGameAfterGuide();
+            Main.model.playerModel.curRemainSprinkleBateNum = 2;
+            Main.model.playerModel.baitRestoreRemainTime = 100;
+            PlayerHost.Quit();
+
+            // closed for 1800 s, 200 s at the offline pace: one charge back at 100 s, the next 500 s away
+            string poleFile = saveFolder + Main.consts.FISHPOLEDATA_FILE_NAME;
+            var data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(poleFile));
+            data["lastSaveTime"] = (long)data["lastSaveTime"] - 1800 * 1000;
+            System.IO.File.WriteAllText(poleFile, data.ToString());
+            StartTitle();
+            Assert.Equal(3, Main.model.playerModel.curRemainSprinkleBateNum);
+            Assert.InRange(Main.model.playerModel.baitRestoreRemainTime, 495, 500);
+        }
+
+        [Fact]
         public void CampsiteShowsUnlocksAndMedalsAndTheMerchantChatsByHimself()
         {
             EnterGameAfterGuide();

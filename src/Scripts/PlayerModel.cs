@@ -223,7 +223,7 @@ namespace Framework
                     else
                     {
 
-                        baitRestoreRemainTime = (deltaTime - baitRestoreRemainTime) % Main.consts.BAIT_RESTORE_TIME;
+                        baitRestoreRemainTime = Main.consts.BAIT_RESTORE_TIME - (deltaTime - baitRestoreRemainTime) % Main.consts.BAIT_RESTORE_TIME;
                         curRemainSprinkleBateNum += restoreNum;
                     }
                 }
