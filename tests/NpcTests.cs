@@ -49,6 +49,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AnNpcUnlockedWhileItIsThereArrivesNoSecondTime()
+        {
+            EnterGameAfterGuide();
+            NpcInfo first = Main.model.mapModel.curMapInfo.unlockNpc[802];
+            PlayerHost.Run(121f, 1f);
+            Assert.Equal(1, first.arrivalNum);
+            long leave = first.remainLeaveTime;
+
+            Main.evtMgr.Send(Framework.EventType.OnNpcUnlock, 8021);
+            Assert.True(Npc("802").activeSelf);
+            PlayerHost.Run(3f, 1f);
+            Assert.Equal(1, first.arrivalNum);
+            Assert.True(first.isShowing);
+            Assert.InRange(first.remainLeaveTime, leave - 4000, leave - 2000);
+        }
+
+        [Fact]
         public void ClickingAnNpcTypesItsDialogPageByPageAndGivesTheGift()
         {
             EnterGameAfterGuide();

@@ -201,8 +201,10 @@ namespace ProjectCode
                 npcShowing = true;
                 CheckNpcVariation(npc, npcInfo);
             }
-
-            StartCoroutine(NpcArriveIE(npcInfo));
+            else
+            {
+                StartCoroutine(NpcArriveIE(npcInfo));
+            }
         }
 
         /// <summary>
