@@ -212,6 +212,38 @@ namespace Tests
         }
 
         [Fact]
+        public void ClickingTheChosenDecorationWhereFewerOverlapKeepsItChosen()
+        {
+            EnterGameAfterGuide();
+            BackPackModel bag = Main.model.backPackModel;
+            Main.model.playerModel.tankLevel = 40500;
+            bag.ChangeTankDecorHold(17001);
+            bag.ChangeTankDecorHold(17002);
+            Scenes.hud.btnFishTank.onClick.Invoke();
+            PlayerHost.Step(1f / 60f, 3);
+            Tank tank = Tank.Instance;
+            tank.btnDecor.onClick.Invoke();
+            foreach (string name in new[] { "L_17001", "L_17002" })
+            {
+                Row(tank.pageTankDecoration.svl, name).onClick.Invoke();
+                PlayerHost.Step(1f / 60f, 3);
+            }
+            // moved so that they overlap in part: a click where both are goes through them, lowest first
+            DecorItem low = Decor(17001);
+            DecorItem high = Decor(17002);
+            low.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -460);
+            high.GetComponent<RectTransform>().anchoredPosition = new Vector2(60, -450);
+            Vector2 both = (Vector2)high.transform.position - new Vector2(30, 5);
+            high.OnPointerClick(new PointerEventData(EventSystem.current) { position = both });
+            low.OnPointerClick(new PointerEventData(EventSystem.current) { position = both });
+            Assert.True(high.selectionOutline.activeSelf);
+
+            high.OnPointerClick(new PointerEventData(EventSystem.current) { position = (Vector2)high.transform.position + new Vector2(40, 0) });
+            Assert.True(high.selectionOutline.activeSelf);
+            Assert.False(low.selectionOutline.activeSelf);
+        }
+
+        [Fact]
         public void Dlc1OrnamentsShowOnlyWhenOwnedAndATankHoldsAtMostAHundredDecorations()
         {
             EnterGameAfterGuide();

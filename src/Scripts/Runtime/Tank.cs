@@ -718,7 +718,7 @@ namespace ProjectCode
 			{
 				currentStackIndex = 0;
 			}
-			else if (decorStack.Count > 1)
+			else
 			{
 				currentStackIndex = (currentStackIndex + 1) % decorStack.Count;
 			}
