@@ -184,7 +184,7 @@ public class Common
         int total = 0;
         foreach (Fg_fish fishCfg in Main.config.Fg_fish.list)
         {
-            if (IsSpotFish(fishCfg) && fishCfg.spot == spot)
+            if (IsSpotFish(fishCfg) && fishCfg.spot == spot && (fishCfg.dlc_group != 2 || DLCManager.HasDLC2()))
             {
                 points += GetCatalogPoints(fishCfg.id);
                 total += FISH_CATALOG_POINTS;
