@@ -277,7 +277,8 @@ public class Campsite : MonoBehaviour
         if (Main.model.backPackModel.businessmanInfo.specialDialog != 0)
         {
             chatSign.gameObject.SetActive(true);
-            levelUpFx.gameObject.SetActive(true);
+            if (Main.model.backPackModel.businessmanInfo.specialDialog != 8010090)
+                levelUpFx.gameObject.SetActive(true);
             return;
         }
 

@@ -291,6 +291,7 @@ namespace Framework
             incomeTank.tankDecItems = InitNewTankDecorations();
             businessmanInfo = new BusinessmanInfo(80100);
             autoSellingSetting = new AutoSellingSetting();
+            autoPurchasingSetting = new AutoPurchasingSetting();
             catDecHold.Clear();
             curCatDec = new CatDecorationSet();
             tankDecHold = new TankDecorationStorage();

@@ -320,7 +320,7 @@ namespace Framework
         //提交任务
         public void SubmitTask(Fg_task taskcfg, List<FishInfo> fishInfos, bool satisfied = true)
         {
-            if ( taskcfg != null)
+            if ( taskcfg != null && taskcfg.id == (taskcfg.type == 1 ? this.curDailyTask : this.specialTask))
             {
                 //type = 1 for regular task
                 if( taskcfg.type == 1 )

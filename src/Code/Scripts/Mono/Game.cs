@@ -1663,6 +1663,10 @@ namespace ProjectCode
                 newScale.x = scale;
                 newScale.y = scale;
                 transform.localScale = newScale;
+                if (transform.position != Vector3.zero)
+                {
+                    transform.position = Vector3.zero;
+                }
                 canvasScaler.matchWidthOrHeight = 1;
             }
             else if (currentAspect > standardAspect) //超过16:9
@@ -1712,6 +1716,7 @@ namespace ProjectCode
             }
             else
             {
+                transform.localScale = new Vector3(1f, 1f, transform.localScale.z);
                 if (transform.position != Vector3.zero)
                 {
                     transform.position = Vector3.zero;
