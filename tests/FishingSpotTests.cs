@@ -492,6 +492,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ChummingGoesOnAfterTheSpotIsHiddenDuringItsAnimation()
+        {
+            EnterGameAfterGuide();
+            Spot spot = Scenes.game.spotContent.GetComponentInChildren<Spot>();
+            PlayerHost.Step();
+            Click(spot.poly.transform);
+            Assert.Equal(4, Main.model.playerModel.curRemainSprinkleBateNum);
+
+            spot.gameObject.SetActive(false);
+            PlayerHost.Step();
+            spot.gameObject.SetActive(true);
+            PlayerHost.Run(1.2f);
+            Assert.False(spot.sprinkleAnim.gameObject.activeSelf);
+            Click(spot.poly.transform);
+            Assert.Equal(3, Main.model.playerModel.curRemainSprinkleBateNum);
+        }
+
+        [Fact]
+        public void ChargesComeBackWhileTheGameIsClosedAndTheNextOneKeepsItsTimeLeft()
+        {
+            EnterGameAfterGuide();
+            Main.model.playerModel.curRemainSprinkleBateNum = 2;
+            Main.model.playerModel.baitRestoreRemainTime = 100;
+            PlayerHost.Quit();
+
+            // closed for 1800 s, 200 s at the offline pace: one charge back at 100 s, the next 500 s away
+            string poleFile = saveFolder + Main.consts.FISHPOLEDATA_FILE_NAME;
+            var data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(poleFile));
+            data["lastSaveTime"] = (long)data["lastSaveTime"] - 1800 * 1000;
+            System.IO.File.WriteAllText(poleFile, data.ToString());
+            StartTitle();
+            Assert.Equal(3, Main.model.playerModel.curRemainSprinkleBateNum);
+            Assert.InRange(Main.model.playerModel.baitRestoreRemainTime, 495, 500);
+        }
+
+        [Fact]
         public void CampsiteShowsUnlocksAndMedalsAndTheMerchantChatsByHimself()
         {
             EnterGameAfterGuide();

@@ -175,6 +175,8 @@ namespace ProjectCode
         {
             if (fishingIE != null)
                 StopCoroutine(fishingIE);
+            if (randomAniIE != null)
+                StopCoroutine(randomAniIE);
 
             StartMinigameCountdown(false);
 
@@ -235,6 +237,10 @@ namespace ProjectCode
             if (slackOffIE != null)
             {
                 StopCoroutine(slackOffIE);
+            }
+            if (slackOffCountDownIE != null)
+            {
+                StopCoroutine(slackOffCountDownIE);
             }
             slackingOff = false;
             slackOffIE = SlackOffIE();
@@ -1657,6 +1663,10 @@ namespace ProjectCode
                 newScale.x = scale;
                 newScale.y = scale;
                 transform.localScale = newScale;
+                if (transform.position != Vector3.zero)
+                {
+                    transform.position = Vector3.zero;
+                }
                 canvasScaler.matchWidthOrHeight = 1;
             }
             else if (currentAspect > standardAspect) //超过16:9
@@ -1706,6 +1716,7 @@ namespace ProjectCode
             }
             else
             {
+                transform.localScale = new Vector3(1f, 1f, transform.localScale.z);
                 if (transform.position != Vector3.zero)
                 {
                     transform.position = Vector3.zero;
