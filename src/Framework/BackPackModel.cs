@@ -335,7 +335,8 @@ namespace Framework
             int bigFishTankCount = 0;
             if(num > 3)
             {
-                while (selectedIndices.Count < num) // 随机选择num种装饰品
+                //前14个最多选一个，可选的不够时选完为止
+                while (selectedIndices.Count < Mathf.Min(num, Mathf.Min(allavailable.Count, 1) + Mathf.Max(allavailable.Count - 14, 0))) // 随机选择num种装饰品
                 {
                     int index = random.Next(0, allavailable.Count);
                     if(index < 14)
@@ -351,7 +352,7 @@ namespace Framework
             }
             else
             {
-                while (selectedIndices.Count < num) // 随机选择num种装饰品
+                while (selectedIndices.Count < Mathf.Min(num, allavailable.Count)) // 随机选择num种装饰品
                 {
                     int index = random.Next(0, allavailable.Count);
                     selectedIndices.Add(index);
