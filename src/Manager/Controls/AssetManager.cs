@@ -48,9 +48,9 @@ namespace Framework
             };
         }
 
-        public void LoadAssetAsync<T>(string path, Callback callback, object a, object b = null)
+        public void LoadAssetAsync<T>(string path, Callback callback, object data0, object data1 = null)
         {
-            LoadAssetAsync<T>(path, callback, new object[] { a, b });
+            LoadAssetAsync<T>(path, callback, new object[] { data0, data1 });
         }
 
         ///借助设置的标签批量加载

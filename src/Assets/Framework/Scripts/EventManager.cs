@@ -82,9 +82,9 @@ namespace Framework
             }
         }
 
-        public void Send(EventType eventType, object a, object b = null)
+        public void Send(EventType eventType, object data0, object data1 = null)
         {
-            Send(eventType, new object[] { a, b });
+            Send(eventType, new object[] { data0, data1 });
         }
     }
 }

@@ -90,9 +90,9 @@ namespace Framework
             }
         }
 
-        public void OpenPopup(string path, object a, object b = null)
+        public void OpenPopup(string path, object data0, object data1 = null)
         {
-            OpenPopup(path, new object[] { a, b });
+            OpenPopup(path, new object[] { data0, data1 });
         }
 
         private void LoadPopupFinish(Object asset, string path, object[] data)
@@ -193,9 +193,9 @@ namespace Framework
             return this.popList[this.popList.Count - 1] == path;
         }
 
-        public void OpenTip(string path, object a, object b = null)
+        public void OpenTip(string path, object data0, object data1 = null)
         {
-            OpenTip(path, new object[] { a, b });
+            OpenTip(path, new object[] { data0, data1 });
         }
 
         public void OpenTip(string path, object[] data)
@@ -324,9 +324,9 @@ namespace Framework
             }
         }
 
-        public void OpenGuidePopup(string path, object a)
+        public void OpenGuidePopup(string path, object data0)
         {
-            OpenGuidePopup(path, new object[] { a });
+            OpenGuidePopup(path, new object[] { data0 });
         }
 
         public void OpenGuidePopup(string path, object[] data)
