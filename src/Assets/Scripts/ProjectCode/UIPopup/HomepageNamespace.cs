@@ -1,7 +1,4 @@
 namespace Page.Homepage
 {
-    // the namespace AutoPurchasingSetting and AutoSellingSetting name in a using; nothing in it is used
-    internal static class HomepageNamespace
-    {
-    }
+    // the namespace AutoPurchasingSetting and AutoSellingSetting name in a using
 }
