@@ -34,7 +34,7 @@ public class Common
     {
         if (fishCfg.weight == null || fishCfg.weight[1] <= fishCfg.weight[0])
         {
-            return (FishScore)(SCORE_COUNT - 1);
+            return FishScore.Plain;
         }
         float ratio = (weight - fishCfg.weight[0]) / (fishCfg.weight[1] - fishCfg.weight[0]);
         int band = Mathf.Clamp(Mathf.FloorToInt(ratio * SCORE_COUNT), 0, SCORE_COUNT - 1);
@@ -159,18 +159,18 @@ public class Common
         }
     }
 
-    // QUALITY_COLOR_TEXT_1..5 go from low to high: the best grade (0) is 5
+    // QUALITY_COLOR_TEXT_1..5 go from low to high: the best grade (Rainbow) is 5
     public Color GetQualityTextColorByFishScore(FishScore score)
     {
-        switch ((int)score)
+        switch (score)
         {
-            case 0:
+            case FishScore.Rainbow:
                 return Main.consts.QUALITY_COLOR_TEXT_5;
-            case 1:
+            case FishScore.Gold:
                 return Main.consts.QUALITY_COLOR_TEXT_4;
-            case 2:
+            case FishScore.Silver:
                 return Main.consts.QUALITY_COLOR_TEXT_3;
-            case 3:
+            case FishScore.Bronze:
                 return Main.consts.QUALITY_COLOR_TEXT_2;
             default:
                 return Main.consts.QUALITY_COLOR_TEXT_1;
