@@ -16,11 +16,11 @@ namespace Tests
             Common common = Common.Instance();
 
             Assert.Equal(FishScore.Rainbow, common.GetFishScore(0.6f, carp));
-            Assert.Equal((FishScore)4, common.GetFishScore(0.1f, carp));
-            Assert.Equal((FishScore)2, common.GetFishScore(0.35f, carp));
+            Assert.Equal(FishScore.Plain, common.GetFishScore(0.1f, carp));
+            Assert.Equal(FishScore.Silver, common.GetFishScore(0.35f, carp));
             Assert.Equal(FishScore.Rainbow, common.GetFishScore(5f, carp));
 
-            Assert.Equal(6, common.GetFishIncome((FishScore)4, carp, FishVersion.Normal));
+            Assert.Equal(6, common.GetFishIncome(FishScore.Plain, carp, FishVersion.Normal));
             Assert.Equal(12, common.GetFishIncome(FishScore.Rainbow, carp, FishVersion.Normal));
             Assert.Equal(24, common.GetFishIncome(FishScore.Rainbow, carp, FishVersion.Glitter));
             FishInfo fish = new FishInfo(carp, 0.6f, FishVersion.Glitter);
