@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The rules of Common that the jobs rest on, and the save's backups.
+    // The rules of Common that the game rests on, and the save's backups.
     public class EconomyTests : GameTest
     {
         [Fact]
