@@ -56,8 +56,7 @@ namespace Example
         static PageFishBasket MakeBasket()
         {
             PageFishBasket page = PlayerHost.Make<PageFishBasket>("PageFishBasket", null, false);
-            GameObject go = page.gameObject;
-            page.priceSumText = PlayerHost.Child<Text>(go, "sum/priceSumText");
+            page.priceSumText = PlayerHost.Child<Text>(page.gameObject, "sum/priceSumText");
             foreach (Button b in new[] { page.btnWeight, page.btnPrice, page.btnRare, page.btnOrder })
             {
                 b.gameObject.AddComponent<Image>();
@@ -100,14 +99,13 @@ namespace Example
         static PageToolBox MakeToolBox()
         {
             PageToolBox page = PlayerHost.Make<PageToolBox>("PageToolBox", null, false);
-            GameObject go = page.gameObject;
             foreach (Button b in new[] { page.btnBait, page.btnProp, page.btnDec })
             {
                 b.gameObject.AddComponent<Image>();
             }
             Row(PlayerHost.Child(page.gearContent.gameObject, "mask/Content/Layout1"), true);
             Row(PlayerHost.Child(page.gearContent.gameObject, "mask/Content/Layout2"), true).AddComponent<ItemTipsBtn>();
-            page.propSvl.transform.SetParent(PlayerHost.Child(go, "props").transform, false);
+            page.propSvl.transform.SetParent(PlayerHost.Child(page.gameObject, "props").transform, false);
             ScrollRect scroll = page.propSvl.gameObject.AddComponent<ScrollRect>();
             scroll.content = (RectTransform)PlayerHost.Child(page.propSvl.gameObject, "Content", typeof(GridLayoutGroup)).transform;
             page.propSvl.Item = Row(scroll.content.gameObject, true);
