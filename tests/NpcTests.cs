@@ -430,7 +430,7 @@ namespace Tests
         [Fact]
         public void TheMerchantChattersByHimselfEveryThirtySecondsAfterHisFirstStory()
         {
-            Campsite campsite = EnterCampsite();
+            EnterCampsite();
             PlayerHost.Run(40f, 0.5f);
             Assert.Null(Tip<DialogBox>());
 
