@@ -183,15 +183,15 @@ namespace Example
         // What a fish row of the basket's and the tanks' lists shows: rarity, picture, glitters, name, weight, price, grade.
         public static void FishRow(GameObject item)
         {
-            PlayerHost.Child(item, "Rarity", typeof(UnityEngine.UI.Image));
-            PlayerHost.Child(item, "fish", typeof(UnityEngine.UI.Image));
+            PlayerHost.Child(item, "Rarity", typeof(Image));
+            PlayerHost.Child(item, "fish", typeof(Image));
             PlayerHost.Child(item, "fish/glitter");
             PlayerHost.Child(item, "fish/rainbowGlitter");
-            PlayerHost.Child(item, "fish/FX", typeof(UnityEngine.UI.Image));
-            PlayerHost.Child(item, "name", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "weight", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "price/price", typeof(UnityEngine.UI.Text));
-            PlayerHost.Child(item, "score", typeof(UnityEngine.UI.Image));
+            PlayerHost.Child(item, "fish/FX", typeof(Image));
+            PlayerHost.Child(item, "name", typeof(Text));
+            PlayerHost.Child(item, "weight", typeof(Text));
+            PlayerHost.Child(item, "price/price", typeof(Text));
+            PlayerHost.Child(item, "score", typeof(Image));
         }
 
         // A scroll list with room for a dozen rows; returns its row template.
