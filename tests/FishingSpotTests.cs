@@ -453,7 +453,7 @@ namespace Tests
         // One tick of a component's one-second timer, as its coroutine makes it.
         private static void Tick(object target, string method)
         {
-            target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
         }
 
         [Fact]
